@@ -1,0 +1,37 @@
+using System.Data;
+
+namespace BusinessAccessLayer
+{
+    /// <summary>
+    /// Business-layer entry for dashboard data; each call builds its own parameter object and holds
+    /// no state between calls.
+    /// </summary>
+    public class Dashboard
+    {
+        public void getDashboardDetails(EmployeeEventData objEmployeeEventData)
+        {
+             EmployeeProperty objEmployeeProperty = new EmployeeProperty();
+             DashboardParameter groupMasterParameter = new DashboardParameter();
+
+
+             // These assignments fill a local property object that is discarded on return, so this
+             // method leaves no visible effect.
+             objEmployeeProperty.ProConnectionString = objEmployeeEventData.ConnectionDB;
+             objEmployeeProperty.LoginEmployeeId = objEmployeeEventData.LoginEmployeeId;
+             objEmployeeProperty.LevelId = objEmployeeEventData.LevelId;
+             objEmployeeProperty.SelectedShift = objEmployeeEventData.SelectedShift;
+             objEmployeeProperty.From_Date = objEmployeeEventData.From_Date;
+        }
+
+        public DataSet getDashboardUsedShift(int strEmpId)
+        {
+            DashboardParameter groupMasterParameter = new DashboardParameter();            
+
+            // The employee id is passed straight through; the data layer decides what an empty
+            // result means.
+            return groupMasterParameter.getDashboardUsedShift(strEmpId);
+
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+using Windows.Foundation;
+using Windows.Foundation.Collections;
+using Windows.UI.Xaml.Interop;
+
+namespace EASendMail
+{
+    [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
+    [Windows.Foundation.Metadata.GuidAttribute(1284431631u, 23411, 20547, 94, 50, 76,
+    151, 110, 145, 19, 78)]
+    public interface IMimePartPtr
+    {
+        Windows.Foundation.IAsyncAction SaveAsAsync([System.Runtime.InteropServices.In] string fileName,
+        [System.Runtime.InteropServices.In] bool bOverwrite);
+    }
+}

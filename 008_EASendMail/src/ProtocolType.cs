@@ -1,0 +1,11 @@
+namespace EASendMail
+{
+    [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
+    internal enum ProtocolType : int
+    {
+        SMTP = 0,
+        ExchangeEWS = 1,
+        ExchangeWebDav = 2,
+        GmailApi = 3,
+    }
+}

@@ -1,0 +1,244 @@
+using System;
+using System.Text;
+using System.Runtime.InteropServices.WindowsRuntime;
+using System.Threading.Tasks;
+
+namespace EASendMail
+{
+    sealed partial class SmtpTransport : MailClientBase
+    {
+        /// <summary>
+        /// Raises the disconnecting event, sends QUIT and closes the connection; the server's reply
+        /// to QUIT is never checked.
+        /// </summary>
+        private async Task QuitAsync()
+        {
+            // The handler list is read once; a null list means no listeners, and the status event
+            // is then skipped.
+            EventHandler<StatusEventArgs> eventHandler = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref this.disconnectingTokens).InvocationList;
+            if (eventHandler != null)
+            {
+                StatusEventArgs statusEventArgs = new StatusEventArgs();
+                statusEventArgs.Status = "Disconnecting ...";
+                eventHandler(this, statusEventArgs);
+            }
+            this.currentCommand = "Quit\r\n";
+            // Failures while sending QUIT or reading its reply are discarded, so Close always runs
+            // and a dead connection still ends the session.
+            try
+            {
+                await this.SendStringAsync(this.currentCommand);
+                await this.ReadSmtpResponseAsync();
+            }
+            catch (Exception)
+            {
+            }
+            this.Close();
+        }
+
+        private async Task AuthPlainAsync(string userName, string password)
+        {
+            this.currentCommand = "AUTH PLAIN\r\n";
+            await this.SendStringAsync(this.currentCommand);
+            string result = "";
+            string result2 = "";
+            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            // Only the first character of the code is checked; 3xx means the server wants more
+            // data and 2xx means accepted. An empty code would throw IndexOutOfRangeException here
+            // rather than MailOperationException.
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(userName);
+            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            // The payload is NUL user NUL password, so two extra bytes; the array starts zeroed,
+            // leaving index 0 and index 1+user length as the separators. Example: user "ab",
+            // password "xyz" gives 7 bytes, NUL a b NUL x y z.
+            byte[] array = new byte[bytes.Length + bytes2.Length + 2];
+            Buffer.BlockCopy(bytes, 0, array, 1, bytes.Length);
+            Buffer.BlockCopy(bytes2, 0, array, 1 + bytes.Length + 1, bytes2.Length);
+            string s = Convert.ToBase64String(array);
+            this.currentCommand = string.Format("{0}\r\n", s);
+            await this.SendStringAsync(this.currentCommand);
+            response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+        }
+
+        private async Task AuthCramMd5Async(string userName, string password)
+        {
+            this.currentCommand = "AUTH CRAM-MD5\r\n";
+            await this.SendStringAsync(this.currentCommand);
+            string result = "";
+            string text = "";
+            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            text = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, text)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+            int num = text.IndexOf(' ');
+            if (num == -1)
+            {
+                throw new MailOperationException(result, text)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+            // The challenge is the Base64 text after the first space of the reply; a reply with no
+            // space was already rejected above, and text that is not valid Base64 throws
+            // FormatException here.
+            byte[] bytes = Convert.FromBase64String(text.Substring(num + 1).Trim(" \r\n".ToCharArray()));
+            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            // HMAC-MD5 always yields 16 bytes, so the digest buffer is fixed at that size.
+            byte[] array = new byte[16];
+            this.ComputeHmacMd5(bytes, bytes2, array);
+            StringBuilder stringBuilder = new StringBuilder();
+            // Each byte becomes two lowercase hex digits, giving a 32-character digest after the
+            // user name and one space.
+            for (int i = 0; i < array.Length; i++)
+            {
+                byte b = array[i];
+                stringBuilder.Append(b.ToString("x2"));
+            }
+            string s = string.Format("{0} {1}", userName, stringBuilder.ToString());
+            byte[] bytes3 = Encoding.UTF8.GetBytes(s);
+            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes3));
+            await this.SendStringAsync(this.currentCommand);
+            response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            text = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, text)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+        }
+
+        /// <summary>
+        /// Sends the access token in one AUTH XOAUTH2 line with no separate challenge round.
+        /// </summary>
+        private async Task AuthXOAuth2Async(string userName, string accessToken)
+        {
+            string str = string.Format("user={0}", userName);
+            // Fields of the token string are separated by the control character with code 1, and
+            // the string ends with two of them.
+            string str2 = Convert.ToChar(1).ToString();
+            string str3 = Convert.ToChar(1).ToString();
+            string s = str + str2 + "auth=Bearer " + accessToken + str3 + str3;
+
+            byte[] bytes = Encoding.UTF8.GetBytes(s);
+            this.currentCommand = string.Format("AUTH XOAUTH2 {0}\r\n", Convert.ToBase64String(bytes));
+            await this.SendStringAsync(this.currentCommand);
+            string result = "";
+            string result2 = "";
+            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            // Only a 2xx reply counts as success here, since the token goes out with the AUTH
+            // command itself and a 3xx reply carries an error challenge rather than a prompt.
+            if (result[0] != '2')
+            {
+                // An empty line answers the server's error challenge so it sends its final reply;
+                // that reply, not the challenge, is what the exception carries.
+                await this.SendStringAsync("\r\n");
+                result = "";
+                result2 = "";
+                response = await this.ReadSmtpResponseAsync();
+                result = response.Code;
+                result2 = response.Text;
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+        }
+
+        /// <summary>
+        /// The user name and the password each go in their own Base64 line, and every step must get
+        /// a 2xx or 3xx reply before the next one.
+        /// </summary>
+        private async Task AuthLoginAsync(string userName, string password)
+        {
+            this.currentCommand = "AUTH LOGIN\r\n";
+            await this.SendStringAsync(this.currentCommand);
+            string result = "";
+            string result2 = "";
+            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(userName);
+            string s = Convert.ToBase64String(bytes);
+            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            // currentCommand is not updated for the user name step, so an error at this step
+            // reports "AUTH LOGIN\r\n" as its Reference.
+            await this.SendStringAsync(string.Format("{0}\r\n", s));
+            response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes2));
+            await this.SendStringAsync(this.currentCommand);
+            response = await this.ReadSmtpResponseAsync();
+            result = response.Code;
+            result2 = response.Text;
+            if (result[0] != '3' && result[0] != '2')
+            {
+                throw new MailOperationException(result, result2)
+                {
+                    Context = this.conversation.ToString(),
+                    Response = this.currentServer.Copy(),
+                    Reference = this.currentCommand
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace EASendMail
+{
+    [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
+    internal enum TransferEncoding : int
+    {
+        EncodingAuto = 0,
+        EncodingQuotedPrintable = 1,
+        EncodingBase64 = 2,
+        EncodingNone = 3,
+    }
+}
