@@ -5,7 +5,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using Common;
 public partial class Masters_AjaxEmpSwipeCardValid : Base.BasePage
 {
     EmployeeEventData objEmployee = new EmployeeEventData();

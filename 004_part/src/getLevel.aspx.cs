@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 using System.Data.Common;
-using BusinessAccessLayer;
 
 public partial class Masters_getLevel : Base.BasePage
 {

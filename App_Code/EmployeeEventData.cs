@@ -1,0 +1,31 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using Microsoft.Practices.EnterpriseLibrary.Data;
+
+/// <summary>
+/// Employee data: reporting persons, swipe cards.
+/// </summary>
+public partial class EmployeeEventData
+{
+    private Database DBCon = DatabaseFactory.CreateDatabase("DBConnection");
+
+    /// <summary>
+    /// The employees who may be reporting persons for the job title: those holding the title it reports to.
+    /// </summary>
+    public DataSet SelectReportingPerson(int designationId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectReportingPerson", designationId);
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>
+    /// How many other employees hold the swipe card: all of them on "Add", all but the one being modified
+    /// (AutoID) on "Modify".
+    /// </summary>
+    public int CheckDuplicateEmployeeSwipeCardAddupdate(string swipeCard, string empAutoId, string type)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckDuplicateSwipeCard", swipeCard, Convert.ToInt32(empAutoId), type);
+        return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]);
+    }
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using System.Globalization;
+using System.Web;
+using Microsoft.Practices.EnterpriseLibrary.Data;
+
+/// <summary>
+/// Helpers shared by the pages: the menu, date conversion and the site's settings.
+/// </summary>
+public class cls_Common
+{
+    private Database DBCon = DatabaseFactory.CreateDatabase("DBConnection");
+
+    /// <summary>
+    /// Loads the pages of the menu group that the signed-in group may view, for the site's menu, and
+    /// keeps the page opened as the current one.
+    /// </summary>
+    public void menu(string menuGroup, string pageId)
+    {
+        HttpContext context = HttpContext.Current;
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectMenu", Convert.ToInt32(context.Session["userGroup_Id"]), menuGroup);
+        context.Session["MenuData"] = DBCon.ExecuteDataSet(cmd);
+        context.Session["MenuPageId"] = pageId;
+    }
+
+    /// <summary>
+    /// Converts a date typed in the user's format (e.g. dd/MM/yyyy) into the database's yyyy-MM-dd.
+    /// </summary>
+    public string DateConvertion(string format, string date)
+    {
+        return DateTime.ParseExact(date.Trim(), format, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
+    }
+}
