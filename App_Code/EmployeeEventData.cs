@@ -6,7 +6,7 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 /// <summary>
 /// Employee data: reporting persons, swipe cards.
 /// </summary>
-public partial class EmployeeEventData
+public class EmployeeEventData
 {
     private Database DBCon = DatabaseFactory.CreateDatabase("DBConnection");
 

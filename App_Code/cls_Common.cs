@@ -31,4 +31,13 @@ public class cls_Common
     {
         return DateTime.ParseExact(date.Trim(), format, CultureInfo.InvariantCulture).ToString("yyyy-MM-dd");
     }
+
+    /// <summary>
+    /// 1 when the installed licence grants the page, else 0 (a licence check: no licence is shipped).
+    /// </summary>
+    public int CheckPageExistsInLicense(int pageId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckPageExistsInLicense", pageId);
+        return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]) > 0 ? 1 : 0;
+    }
 }

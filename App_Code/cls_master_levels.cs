@@ -5,7 +5,7 @@ using Microsoft.Practices.EnterpriseLibrary.Data;
 /// <summary>
 /// The organisation levels (company, branch, department ...), each under a parent level.
 /// </summary>
-public partial class cls_master_levels
+public class cls_master_levels
 {
     private Database DBCon = DatabaseFactory.CreateDatabase("DBConnection");
 
