@@ -8,7 +8,7 @@ namespace EASendMail
 	[global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
 	[global::Windows.Foundation.Metadata.VersionAttribute(117964807u)]
 	[global::Windows.Foundation.Metadata.ActivatableAttribute(117964807u)]
-	internal sealed class ActivatableClass : global::EASendMail.CertificateBase
+	public sealed class ActivatableClass : global::EASendMail.CertificateBase
 	{
 		/// <summary>
 		/// Adds no members; it only exposes CertificateBase through activation.

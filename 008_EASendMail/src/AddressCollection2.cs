@@ -8,7 +8,7 @@ namespace EASendMail
     /// Ordered list of recipient addresses. Parse splits delimited text into entries, and the other
     /// members mostly pass straight through to the list.
     /// </summary>
-    internal sealed class AddressCollection2 : IList<MailAddress2>, IAddressCollection
+    public sealed class AddressCollection2 : IList<MailAddress2>, IAddressCollection
     {
         /// <summary>
         /// The quote character is a delimiter only so that Parse can toggle quoted mode. Separators

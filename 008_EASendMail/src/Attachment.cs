@@ -17,6 +17,19 @@ namespace EASendMail
         public extern Windows.Foundation.IAsyncAction LoadAsync([System.Runtime.InteropServices.In] string fileName);
         public extern void Load([System.Runtime.InteropServices.In] string fileName, [System.Runtime.InteropServices.In]
         [System.Runtime.InteropServices.WindowsRuntime.ReadOnlyArray()] byte[] content);
+        extern HeaderCollection2 IMimePartPtr.Headers { get; }
+        extern MimePartList IMimePartPtr.MimeParts { get; }
+        extern bool IMimePartPtr.IsBodyText { get; }
+        extern string IMimePartPtr.Boundary { get; set; }
+        extern string IMimePartPtr.Charset { get; set; }
+        extern string IMimePartPtr.ContentID { get; }
+        extern byte[] IMimePartPtr.EncodedContent { get; }
+        extern int IMimePartPtr.EncodedLength { get; }
+        extern string IMimePartPtr.Name { get; }
+        extern string IMimePartPtr.ReportType { get; set; }
+        extern string IMimePartPtr.Source { get; }
+        extern ContentTransferEncoding IMimePartPtr.TransferEncoding { get; set; }
+        extern byte[] IMimePartPtr.UnencodeContent { get; set; }
         public sealed override extern string ToString();
         extern string Windows.Foundation.IStringable.ToString();
     }

@@ -16,7 +16,7 @@ namespace EASendMail
     [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)]
     [global::Windows.Foundation.Metadata.VersionAttribute(117964807u)]
     [global::Windows.Foundation.Metadata.ActivatableAttribute(117964807u)]
-    internal sealed class Attachment2 : IMimePartPtr, IAttachmentOperations
+    public sealed class Attachment2 : IMimePartPtr, IAttachmentOperations
     {
         private string m_strPath;
 
@@ -51,7 +51,7 @@ namespace EASendMail
             m_headers = new HeaderCollection2();
             mimeParts = new MimePartList();
 
-            m_Charset = MailConstants.aom();
+            m_Charset = MailConstants.GetDefaultCharset();
             m_name = "";
             m_ContentID = "";
             m_DecodeBytes = new byte[0];
@@ -151,7 +151,7 @@ namespace EASendMail
 
                     if (m_name.Length > 0)
                     {
-                        m_name = MailConstants.anh((ByteCursor)m_name, Charset);
+                        m_name = MailConstants.DecodeHeader((ByteCursor)m_name, Charset);
 
                         // Only the last path segment is kept, so a name with a directory or URL
                         // path becomes a plain file name.
@@ -186,11 +186,11 @@ namespace EASendMail
 
                 string strType = MailConstants.aof(m_name);
 
-                string strInfo = MailConstants.anx(m_name, Charset, m_headerEncoding);
+                string strInfo = MailConstants.getEncodedHeaderValue(m_name, Charset, m_headerEncoding);
 
-                string strContentType = String.Format("{0};{1}name=\"{2}\"", strType, MailConstants.amw, strInfo);
+                string strContentType = String.Format("{0};{1}name=\"{2}\"", strType, MailConstants.CRLFTAB, strInfo);
 
-                string strContentDisposition = String.Format("{0};{1}filename=\"{2}\"", "attachment", MailConstants.amw, strInfo);
+                string strContentDisposition = String.Format("{0};{1}filename=\"{2}\"", "attachment", MailConstants.CRLFTAB, strInfo);
 
                 Headers.ReplaceHeader(new HeaderItem2("Content-Type", strContentType));
                 // An inline part with a Content-ID keeps its inline disposition instead of
@@ -266,7 +266,7 @@ namespace EASendMail
                 switch (TransferEncoding)
                 {
                     case ContentTransferEncoding.EncodingQuotedPrintable:
-                        strSource = MailConstants.aol(m_DecodeBytes, MailConstants.amu, MailConstants.amv, BodyEncodingType.EncodingText);
+                        strSource = MailConstants.QuotedEncode(m_DecodeBytes, MailConstants.CRLF, MailConstants.CRLF, BodyEncodingType.EncodingText);
                         break;
                     case ContentTransferEncoding.EncodingBase64:
                         break;
@@ -283,7 +283,7 @@ namespace EASendMail
                 // The switch above has already forced any unlisted encoding to base64, so only
                 // base64 and quoted-printable reach here.
                 if (TransferEncoding == ContentTransferEncoding.EncodingBase64)
-                    encodedBytes = MailConstants.aoc(m_DecodeBytes, MailConstants.amu, MailConstants.amv);
+                    encodedBytes = MailConstants.Base64Encode(m_DecodeBytes, MailConstants.CRLF, MailConstants.CRLF);
                 else
                     encodedBytes = encoding.GetBytes(strSource);
 
@@ -296,7 +296,7 @@ namespace EASendMail
             StringBuilder strBuilder = new StringBuilder();
 
             strBuilder.Append(Headers.ToString());
-            strBuilder.Append(MailConstants.amv);
+            strBuilder.Append(MailConstants.CRLF);
             strBuilder.Append(Encoding.UTF8.GetString(EncodedContent, 0, EncodedContent.Length));
 
             return strBuilder.ToString();
@@ -538,8 +538,8 @@ namespace EASendMail
                         byte[] pRes = null;
                         // The decoder is called twice: the first call, with a null output, only
                         // reports the decoded length, and the second fills the array of that size.
-                        pRes = new byte[MailConstants.ank(encodedBytes, ref pRes)];
-                        MailConstants.ank(encodedBytes, ref pRes);
+                        pRes = new byte[MailConstants.DecodeBase64(encodedBytes, ref pRes)];
+                        MailConstants.DecodeBase64(encodedBytes, ref pRes);
                         m_DecodeBytes = pRes;
                     }
                     else if (String.Compare(strCte, 0, "quoted-printable", 0, "quoted-printable".Length, StringComparison.OrdinalIgnoreCase) == 0)
@@ -548,8 +548,8 @@ namespace EASendMail
                         byte[] pRes = null;
                         // Same two-pass sizing as the base64 branch: length first, then decoding
                         // into the sized array.
-                        pRes = new byte[MailConstants.ann(encodedBytes, ref pRes)];
-                        MailConstants.ann(encodedBytes, ref pRes);
+                        pRes = new byte[MailConstants.DecodeQuotedPrintable(encodedBytes, ref pRes)];
+                        MailConstants.DecodeQuotedPrintable(encodedBytes, ref pRes);
                         m_DecodeBytes = pRes;
                     }
                     else if (String.Compare(strCte, 0, "7bit", 0, "7bit".Length, StringComparison.OrdinalIgnoreCase) == 0)
@@ -664,7 +664,7 @@ namespace EASendMail
                         break;
                 }
 
-                string strTemp = String.Format("{0};{1}boundary=\"{2}\"", contentType, MailConstants.amw, m_boundary);
+                string strTemp = String.Format("{0};{1}boundary=\"{2}\"", contentType, MailConstants.CRLFTAB, m_boundary);
                 Headers.ReplaceHeader(new HeaderItem2("Content-Type", strTemp));
             }
         }

@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum AuthType : int
+    public enum AuthType : int
     {
         AuthAuto = 0,
         AuthLogin = 1,

@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum ConnectionType : int
+    public enum ConnectionType : int
     {
         ConnectNormal = 0,
         ConnectSSLAuto = 1,

@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum ContentTransferEncoding : int
+    public enum ContentTransferEncoding : int
     {
         Encoding7bit = 0,
         Encoding8bit = 1,

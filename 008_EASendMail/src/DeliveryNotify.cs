@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum DeliveryNotify : int
+    public enum DeliveryNotify : int
     {
         None = 0,
         OnSuccess = 2,

@@ -32,7 +32,7 @@ namespace EASendMail
 		{
 			headers = new HeaderCollection2();
 			partList = new MimePartList();
-			charset = MailConstants.DefaultTextCharset();
+			charset = MailConstants.GetDefaultCharset();
             isBodyText = true;
             name = "";
             cid = "";
@@ -499,7 +499,7 @@ namespace EASendMail
     /// <summary>
     /// List of Mime Parts
     /// </summary>
-    internal sealed class MimePartList : IList<IMimePartPtr>, IPartContainer
+    public sealed class MimePartList : IList<IMimePartPtr>, IPartContainer
     {
         private List<IMimePartPtr> m_List;
 

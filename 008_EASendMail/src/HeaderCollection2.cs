@@ -11,7 +11,7 @@ namespace EASendMail
     [Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
     [Windows.Foundation.Metadata.Version(117964807u)]
     [Windows.Foundation.Metadata.Activatable(117964807u)]
-    internal sealed class HeaderCollection2 : IList<HeaderItem2>, ICollection<HeaderItem2>, IEnumerable<HeaderItem2>, System.Collections.IEnumerable, IHeaderCollection
+    public sealed class HeaderCollection2 : IList<HeaderItem2>, ICollection<HeaderItem2>, IEnumerable<HeaderItem2>, System.Collections.IEnumerable, IHeaderCollection
     {
         private List<HeaderItem2> innerList = new List<HeaderItem2>();
 
@@ -173,7 +173,7 @@ namespace EASendMail
                 if ((innerList[i].HeaderValue.Length > 0) || innerList[i].ShowAnyway != false)
                 {
                     sb.Append(innerList[i].ToString());
-                    sb.Append(MailConstants.CrLf);
+                    sb.Append(MailConstants.CRLF);
                 }
             }
             return sb.ToString();
@@ -199,7 +199,7 @@ namespace EASendMail
                 if ((item.HeaderValue.Length > 0) || item.ShowAnyway != false)
                 {
                     sb.Append(item.ToString());
-                    sb.Append(MailConstants.CrLf);
+                    sb.Append(MailConstants.CRLF);
                 }
             }
             return sb.ToString();
@@ -232,7 +232,7 @@ namespace EASendMail
         public void ReplaceHeader(HeaderItem2 item)
         {
             // Only the first header whose key matches, ignoring case, is changed; later duplicates
-            // keep their old values, and nothing is added when no key matches.
+            // keep their old values, and the header is added when no key matches.
             for (int i = 0; i < innerList.Count; i++)
             {
                 HeaderItem2 a = innerList[i];
@@ -244,6 +244,7 @@ namespace EASendMail
                     return;
                 }
             }
+            Add(item);
         }
 
         /// <summary>
@@ -253,7 +254,7 @@ namespace EASendMail
         /// <param name="headerValue">The value of MIME header.</param>
         public void ReplaceHeader(string headerKey, string headerValue)
         {
-            // Same first-match rule: later duplicates are left alone and a missing key is not
+            // Same first-match rule: later duplicates are left alone and a missing key is
             // added.
             for (int i = 0; i < innerList.Count; i++)
             {
@@ -264,6 +265,7 @@ namespace EASendMail
                     return;
                 }
             }
+            Add(new HeaderItem2(headerKey, headerValue));
         }
 
         /// <summary>
@@ -285,6 +287,7 @@ namespace EASendMail
                     return;
                 }
             }
+            Add(item);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace EASendMail
     [Windows.Foundation.Metadata.Version(117964807u)]
     [Windows.Foundation.Metadata.ActivatableAttribute(typeof(IHeaderItemFactory), 117964807u)]
     [Windows.Foundation.Metadata.StaticAttribute(typeof(IHeaderItemStatic), 117964807u)]
-    internal sealed class HeaderItem2 : HeaderItemBase
+    public sealed class HeaderItem2 : HeaderItemBase
     {
         private string headerKey;
         private string headerValue;

@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum HtmlImportOptions : int
+    public enum HtmlImportOptions : int
     {
         NoOptions = 0,
         ImportLocalPictures = 1,

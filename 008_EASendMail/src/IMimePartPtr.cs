@@ -11,5 +11,18 @@ namespace EASendMail
     {
         Windows.Foundation.IAsyncAction SaveAsAsync([System.Runtime.InteropServices.In] string fileName,
         [System.Runtime.InteropServices.In] bool bOverwrite);
+        HeaderCollection2 Headers { get; }
+        MimePartList MimeParts { get; }
+        bool IsBodyText { get; }
+        string Boundary { get; set; }
+        string Charset { get; set; }
+        string ContentID { get; }
+        byte[] EncodedContent { get; }
+        int EncodedLength { get; }
+        string Name { get; }
+        string ReportType { get; set; }
+        string Source { get; }
+        ContentTransferEncoding TransferEncoding { get; set; }
+        byte[] UnencodeContent { get; set; }
     }
 }

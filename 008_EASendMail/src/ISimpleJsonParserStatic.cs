@@ -7,7 +7,7 @@ namespace EASendMail
     [global::Windows.Foundation.Metadata.VersionAttribute(117964807u)]
     [global::Windows.Foundation.Metadata.GuidAttribute(2819233262u, 8994, 21536, 125, 173,
     213, 170, 43, 35, 114, 209)]
-    [global::Windows.Foundation.Metadata.ExclusiveToAttribute(typeof(SimpleJsonParser))]
+    [global::Windows.Foundation.Metadata.ExclusiveToAttribute(typeof(JsonParser))]
     internal interface ISimpleJsonParserStatic
     {
         string DecodeJwtPlayload([global::System.Runtime.InteropServices.In] string input);

@@ -5,11 +5,11 @@ using Windows.UI.Xaml.Interop;
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    [Windows.Foundation.Metadata.ExclusiveToAttribute(typeof(SmtpServer))]
+    [Windows.Foundation.Metadata.ExclusiveToAttribute(typeof(ServerProfile))]
     [Windows.Foundation.Metadata.GuidAttribute(456977797u, 24333, 21414, 118, 233, 184,
     13, 67, 29, 224, 179)]
     internal interface ISmtpServerStatic
     {
-        EASendMail.SmtpServer FromString([System.Runtime.InteropServices.In] string v);
+        EASendMail.ServerProfile FromString([System.Runtime.InteropServices.In] string v);
     }
 }

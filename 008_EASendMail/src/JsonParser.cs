@@ -454,5 +454,24 @@ namespace EASendMail
 
             return -1;
         }
+
+        /// <summary>Resolves the escapes of a JSON string value.</summary>
+        private static string FormatJsonValue(string value)
+        {
+            return System.Text.RegularExpressions.Regex.Replace(value, @"\\(u[0-9a-fA-F]{4}|.)", m =>
+            {
+                string e = m.Groups[1].Value;
+                switch (e[0])
+                {
+                    case 'u': return ((char)Convert.ToInt32(e.Substring(1), 16)).ToString();
+                    case 'b': return "\b";
+                    case 'f': return "\f";
+                    case 'n': return "\n";
+                    case 'r': return "\r";
+                    case 't': return "\t";
+                    default: return e;
+                }
+            });
+        }
     }
 }

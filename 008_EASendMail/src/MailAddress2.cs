@@ -7,7 +7,7 @@ namespace EASendMail
     [Windows.Foundation.Metadata.Threading(Windows.Foundation.Metadata.ThreadingModel.Both)]
     [Windows.Foundation.Metadata.Version(117964807u)]
     [Windows.Foundation.Metadata.ActivatableAttribute(typeof(IMailAddressFactory), 117964807u), Windows.Foundation.Metadata.StaticAttribute(typeof(IMailAddressStatic), 117964807u)]
-    internal sealed class MailAddress2 : IMailAddress
+    public sealed class MailAddress2 : IMailAddress
     {
         private string m_DisplayName = "";
         private string m_Address = "";
@@ -242,7 +242,7 @@ namespace EASendMail
             {
                 // The name is encoded first and then checked for quoting, so the quoting decision
                 // applies to the encoded text.
-                return string.Format("{0} <{1}>", GetDisplayNameString(MailConstants.Encode(m_DisplayName, charset, encodingType)), this.m_Address);
+                return string.Format("{0} <{1}>", GetDisplayNameString(MailConstants.getEncodedHeaderValue(m_DisplayName, charset, encodingType)), this.m_Address);
             }
             else
             {

@@ -1885,8 +1885,8 @@ namespace EASendMail
 
                         byte[] content = null;
                         char[] chars = data.ToCharArray();
-                        content = new byte[MailConstants.Base64Decode(System.Text.Encoding.UTF8.GetBytes(chars, 0, chars.Length), ref content)];
-                        MailConstants.Base64Decode(System.Text.Encoding.UTF8.GetBytes(chars, 0, chars.Length), ref content);
+                        content = new byte[MailConstants.DecodeBase64(System.Text.Encoding.UTF8.GetBytes(chars, 0, chars.Length), ref content)];
+                        MailConstants.DecodeBase64(System.Text.Encoding.UTF8.GetBytes(chars, 0, chars.Length), ref content);
 
                         myImage.Load(fileName, content);
 
@@ -2169,7 +2169,7 @@ namespace EASendMail
 
         public byte[] u_EncodedContent(ProtocolType protocol)
         {
-            if (protocol == ProtocolType.ExchangeSOAP)
+            if (protocol == ProtocolType.ExchangeWebDav)
             {
                 if (Bcc.Count > 0)
                 {
@@ -2321,9 +2321,10 @@ namespace EASendMail
             Encoding enc = System.Text.Encoding.GetEncoding(_Charset);
 
             int contentTypePos = -1;
+            HeaderCollection2 tempHeader = null;
             if (isTopMime)
             {
-                HeaderCollection2 tempHeader = GenerateHeader();
+                tempHeader = GenerateHeader();
                 contentTypePos = tempHeader.SearchKey("Content-Type");
 
                 if (contentTypePos == -1)
@@ -2335,7 +2336,7 @@ namespace EASendMail
             AppendBytes(enc.GetBytes(pMimePart.Headers.ToString()), ref buffer, ref offset);
 
             if (contentTypePos != -1)
-                AppendBytes(enc.GetBytes(Headers.ToString(contentTypePos + 1, Headers.Count)), ref buffer, ref offset);
+                AppendBytes(enc.GetBytes(tempHeader.ToString(contentTypePos + 1, tempHeader.Count)), ref buffer, ref offset);
 
             AppendBytes(enc.GetBytes(sCrLf), ref buffer, ref offset);
 
@@ -2440,9 +2441,10 @@ namespace EASendMail
             int nSize = 0;
 
             int contentTypePos = -1;
+            HeaderCollection2 tempHeader = null;
             if (isTopMime)
             {
-                HeaderCollection2 tempHeader = GenerateHeader();
+                tempHeader = GenerateHeader();
 
                 contentTypePos = tempHeader.SearchKey("Content-Type");
 
@@ -2459,7 +2461,7 @@ namespace EASendMail
 
             if (contentTypePos != -1)
             {
-                nSize += Headers.ToString(contentTypePos + 1, Headers.Count).Length;
+                nSize += tempHeader.ToString(contentTypePos + 1, tempHeader.Count).Length;
             }
             nSize += sCrLf.Length;
 
@@ -2505,8 +2507,8 @@ namespace EASendMail
             IMimePartPtr tempMsg = new MimePart();
             IMimePartPtr msg2 = new MimePart();
 
-            string textContentType = string.Format("text/plain;{0}charset=\"{1}\"", MailConstants.HeaderFold, _Charset);
-            string htmlContentType = string.Format("text/html;{0}charset=\"{1}\"", MailConstants.HeaderFold, _Charset);
+            string textContentType = string.Format("text/plain;{0}charset=\"{1}\"", MailConstants.CRLFTAB, _Charset);
+            string htmlContentType = string.Format("text/html;{0}charset=\"{1}\"", MailConstants.CRLFTAB, _Charset);
 
             if (_Html.Length > 0 && _Text.Length == 0 && _bAutoTextBody)
             {

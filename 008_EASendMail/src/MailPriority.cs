@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum MailPriority : int
+    public enum MailPriority : int
     {
         Normal = 0,
         High = 1,

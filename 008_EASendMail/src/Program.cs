@@ -8,7 +8,7 @@ using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace EASendMail
 {
-	internal sealed partial class SmtpTransport : MailClientBase
+	public sealed partial class SmtpTransport : MailClientBase
 	{
 		/// <summary>
 		/// Uploads a raw message by PUT to url, adds any Bcc header through PROPPATCH, then MOVEs
@@ -55,7 +55,7 @@ namespace EASendMail
 
 				// Create http request stream and write data
 				conversation.Append("Ready to PUT data\r\n");
-				await LoadAsync("Ready to PUT data\r\n");
+				await AppendLogFileAsync("Ready to PUT data\r\n");
 				Stream stream = await request.GetRequestStreamAsync();
 
 				EventHandler<StatusEventArgs> statusHandler = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref connectedTokens).InvocationList;
@@ -131,17 +131,17 @@ namespace EASendMail
 				}
 
 				conversation.Append("End to PUT data\r\n");
-				await LoadAsync("End to PUT data\r\n");
+				await AppendLogFileAsync("End to PUT data\r\n");
 
 				// Read http put response body
 				WebResponse response = await request.GetResponseAsync();
 				stream.Dispose();
 				stream = response.GetResponseStream();
 
-				byte[] readBuff = await ReadBytesAsync(stream, 0);
+				byte[] readBuff = await GetResponseDataAsync(stream, 0);
 				String responseText = Encoding.UTF8.GetString(readBuff, 0, readBuff.Length);
 				conversation.Append(responseText);
-				await LoadAsync(responseText);
+				await AppendLogFileAsync(responseText);
 
 				// Check if email has Bcc
 				int nFrom = 0;
@@ -150,7 +150,7 @@ namespace EASendMail
 				HttpWebRequest moveRequest = null;
 				// The Bcc value is read from the raw message and XML-escaped before it goes into
 				// the property update for the same url.
-				if (MailConstants.GetHeaderField((ByteCursor)body, "Bcc", ref strBcc, ref nFrom, ref nTo))
+				if (MailConstants.GetBetween((ByteCursor)body, "Bcc", ref strBcc, ref nFrom, ref nTo))
 				{
 					// We use WebDav to update header.
 					String propReq = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>" +
@@ -163,7 +163,7 @@ namespace EASendMail
 					byte[] bodyBytes = Encoding.UTF8.GetBytes(propReq);
 
 					conversation.Append("Add Bcc\r\n");
-					await LoadAsync("Add Bcc\r\n");
+					await AppendLogFileAsync("Add Bcc\r\n");
 
 					moveRequest = WebRequest.Create(url) as HttpWebRequest;
 					if (domain.Length == 0)
@@ -238,10 +238,10 @@ namespace EASendMail
 					response = await moveRequest.GetResponseAsync();
 					stream.Dispose();
 					stream = response.GetResponseStream();
-					readBuff = await ReadBytesAsync(stream, 0);
+					readBuff = await GetResponseDataAsync(stream, 0);
 
 					conversation.Append("End to Add Bcc\r\n");
-					await LoadAsync("End to Add Bcc\r\n");
+					await AppendLogFileAsync("End to Add Bcc\r\n");
 				}
 
 				// Use Move method to move the email message to the destination folder
@@ -269,16 +269,16 @@ namespace EASendMail
 				moveRequest.Headers["Destination"] = mailbox;
 
 				conversation.Append("Ready to MOVE\r\n");
-				await LoadAsync("Ready to MOVE\r\n");
+				await AppendLogFileAsync("Ready to MOVE\r\n");
 				response = await moveRequest.GetResponseAsync();
 				conversation.Append("End to Move\r\n");
-				await LoadAsync("End to Move\r\n");
+				await AppendLogFileAsync("End to Move\r\n");
 
 				stream = response.GetResponseStream();
-				readBuff = await ReadBytesAsync(stream, 0);
+				readBuff = await GetResponseDataAsync(stream, 0);
 				responseText = Encoding.UTF8.GetString(readBuff, 0, readBuff.Length);
 				conversation.Append(responseText);
-				await LoadAsync(responseText);
+				await AppendLogFileAsync(responseText);
 				return responseText;
 			}
 			catch (Exception ep)

@@ -8,7 +8,7 @@ namespace EASendMail
     /// handler computing a ratio must check for a zero Total first, since 3 sent of 0 would divide
     /// by zero.
     /// </summary>
-    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)] [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)] [global::Windows.Foundation.Metadata.VersionAttribute(117964807)] [global::Windows.Foundation.Metadata.ActivatableAttribute(117964807)] internal sealed class ProgressEventArgs : ProgressReport
+    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)] [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)] [global::Windows.Foundation.Metadata.VersionAttribute(117964807)] [global::Windows.Foundation.Metadata.ActivatableAttribute(117964807)] public sealed class ProgressEventArgs : ProgressReport
     {
         global::System.Int32 sent;
         global::System.Int32 total;

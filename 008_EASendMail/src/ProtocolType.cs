@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum ProtocolType : int
+    public enum ProtocolType : int
     {
         SMTP = 0,
         ExchangeEWS = 1,

@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum ProxyType : int
+    public enum ProxyType : int
     {
         Socks4 = 0,
         Socks5 = 1,

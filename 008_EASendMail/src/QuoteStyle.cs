@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum QuoteStyle : int
+    public enum QuoteStyle : int
     {
         EASendMailStyle = 0,
         OutlookExpressStyle = 1,

@@ -7,7 +7,7 @@ namespace EASendMail
     /// Error and Rcpt start null and SendNext starts false, so a handler that sets nothing leaves
     /// SendNext false.
     /// </summary>
-    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)] [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)] [global::Windows.Foundation.Metadata.VersionAttribute(117964807)] [global::Windows.Foundation.Metadata.ActivatableAttribute(117964807)] internal sealed class RecipientEventArgs : RecipientReportBase
+    [global::Windows.Foundation.Metadata.MarshalingBehaviorAttribute(global::Windows.Foundation.Metadata.MarshalingType.Agile)] [global::Windows.Foundation.Metadata.ThreadingAttribute(global::Windows.Foundation.Metadata.ThreadingModel.Both)] [global::Windows.Foundation.Metadata.VersionAttribute(117964807)] [global::Windows.Foundation.Metadata.ActivatableAttribute(117964807)] public sealed class RecipientEventArgs : RecipientReportBase
     {
         global::System.String error;
         global::System.String rcpt;

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace EASendMail
 {
-    internal sealed class ServerProfile : ServerProfileBase
+    public sealed class ServerProfile : ServerProfileBase
 	{
         private string server = "";
 		private string ewsImpersonatedUser = "";

@@ -9,7 +9,7 @@ using Windows.Storage.Streams;
 
 namespace EASendMail
 {
-    internal sealed partial class SmtpTransport
+    public sealed partial class SmtpTransport
     {
         /// <summary>
         /// Reads one SMTP reply, which may span several lines such as "250-first" and "250 last".
@@ -82,7 +82,7 @@ namespace EASendMail
                 string text = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
                 accumulator.Append(text);
 
-                if (text.Length > terminator.Length &&
+                if (text.Length >= terminator.Length &&
                     string.Compare(text.Substring(text.Length - terminator.Length), terminator) == 0)
                 {
                     return accumulator.ToString();
@@ -94,6 +94,11 @@ namespace EASendMail
         /// Writes one buffer with the same timeout and cancellation rules as reads. An empty or
         /// null buffer sends nothing.
         /// </summary>
+        Task SendStringAsync(string command)
+        {
+            return SendPayloadAsync(Encoding.UTF8.GetBytes(command));
+        }
+
         async Task SendPayloadAsync(byte[] buffer)
         {
             if (buffer == null || buffer.Length == 0)
@@ -147,7 +152,7 @@ namespace EASendMail
             {
                 string log = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
                 conversation.Append(log);
-                await LoadAsync(log);
+                await AppendLogFileAsync(log);
             }
         }
 
@@ -200,7 +205,7 @@ namespace EASendMail
 
             string log = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
             conversation.Append(log);
-            await LoadAsync(log);
+            await AppendLogFileAsync(log);
 
             return buffer;
         }
@@ -248,7 +253,7 @@ namespace EASendMail
                     nLeft = nLeft - buffer.Length;
                     // Only the marker is logged, not the body bytes.
                     conversation.Append("\r\n.\r\n");
-                    await LoadAsync("\r\n.\r\n");
+                    await AppendLogFileAsync("\r\n.\r\n");
                 }
                 else
                 {
@@ -301,14 +306,14 @@ namespace EASendMail
             conversation.Append("\r\n");
             // At this point the log holds only the lines just added, so sending the whole log here
             // passes on just those lines.
-            await LoadAsync(conversation.ToString());
+            await AppendLogFileAsync(conversation.ToString());
 
             try
             {
                 {
                     string log = string.Format("Create socket stream ...\r\n", Array.Empty<object>());
                     conversation.Append(log);
-                    await LoadAsync(log);
+                    await AppendLogFileAsync(log);
                 }
                 socket = new Windows.Networking.Sockets.StreamSocket();
             }
@@ -324,12 +329,12 @@ namespace EASendMail
             try
             {
                 conversation.Append("Start to connecting ... \r\n");
-                await LoadAsync("Start to connecting ... \r\n");
+                await AppendLogFileAsync("Start to connecting ... \r\n");
 
                 {
                     string log = string.Format("{0}, {1}\r\n", strHostName, nPort);
                     conversation.Append(log);
-                    await LoadAsync(log);
+                    await AppendLogFileAsync(log);
                 }
 
                 // The timer starts before ConnectAsync, so name resolution and the connect both
@@ -350,7 +355,7 @@ namespace EASendMail
                 }
 
                 conversation.Append("Connected\r\n\r\n");
-                await LoadAsync("Connected\r\n\r\n");
+                await AppendLogFileAsync("Connected\r\n\r\n");
             }
             catch (TaskCanceledException ex)
             {

@@ -8,7 +8,7 @@ using Windows.Storage;
 
 namespace EASendMail
 {
-    sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
         /// <summary>
         /// Returns the transport header block followed by the encoded message; headers are
@@ -35,7 +35,7 @@ namespace EASendMail
                 dkHeader = Encoding.GetEncoding(mail.Charset).GetBytes(String.Format("X-DK-File: {0}\r\n", dkFile));
             byte[] serverHeader = null;
             if (server != null)
-                serverHeader = BuildSmtpServerHeader(server);
+                serverHeader = GetDeliverData(server);
             // X-SaveCopy is always written, as "true" or "false"; the transport headers carry no
             // space after the colon, while X-DK-File does.
             byte[] saveCopyHeader = Encoding.UTF8.GetBytes(String.Format("X-SaveCopy:{0}\r\n", mailer.SaveCopy ? "true" : "false"));
@@ -180,7 +180,7 @@ namespace EASendMail
                 currentCommand = "RSET\r\n";
                 await SendStringAsync(currentCommand);
                 string code = "", text = "";
-                SmtpResponse response = await ReadSmtpResponseAsync();
+                SmtpResponse response = await GetSmtpResponse();
                 code = response.Code;
                 text = response.Text;
                 // Any reply class other than 2xx to RSET becomes a MailOperationException carrying
@@ -200,11 +200,6 @@ namespace EASendMail
                 lastError = ex.Message;
                 throw ex;
             }
-        }
-        public IAsyncAction ConnectAsync(ServerProfile server)
-        {
-            // The token passed by AsyncInfo is not forwarded to SendEhloAsync.
-            return AsyncInfo.Run(delegate (CancellationToken token) { return SendEhloAsync(server); });
         }
         public void Close()
         {

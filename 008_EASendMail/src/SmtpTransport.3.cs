@@ -5,13 +5,13 @@ using System.Threading.Tasks;
 
 namespace EASendMail
 {
-    sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
         /// <summary>
         /// Raises the disconnecting event, sends QUIT and closes the connection; the server's reply
         /// to QUIT is never checked.
         /// </summary>
-        private async Task QuitAsync()
+        private async Task QuitCoreAsync()
         {
             // The handler list is read once; a null list means no listeners, and the status event
             // is then skipped.
@@ -28,7 +28,7 @@ namespace EASendMail
             try
             {
                 await this.SendStringAsync(this.currentCommand);
-                await this.ReadSmtpResponseAsync();
+                await this.GetSmtpResponse();
             }
             catch (Exception)
             {
@@ -42,7 +42,7 @@ namespace EASendMail
             await this.SendStringAsync(this.currentCommand);
             string result = "";
             string result2 = "";
-            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            SmtpResponse response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             // Only the first character of the code is checked; 3xx means the server wants more
@@ -68,7 +68,7 @@ namespace EASendMail
             string s = Convert.ToBase64String(array);
             this.currentCommand = string.Format("{0}\r\n", s);
             await this.SendStringAsync(this.currentCommand);
-            response = await this.ReadSmtpResponseAsync();
+            response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             if (result[0] != '3' && result[0] != '2')
@@ -88,7 +88,7 @@ namespace EASendMail
             await this.SendStringAsync(this.currentCommand);
             string result = "";
             string text = "";
-            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            SmtpResponse response = await this.GetSmtpResponse();
             result = response.Code;
             text = response.Text;
             if (result[0] != '3' && result[0] != '2')
@@ -117,7 +117,7 @@ namespace EASendMail
             byte[] bytes2 = Encoding.UTF8.GetBytes(password);
             // HMAC-MD5 always yields 16 bytes, so the digest buffer is fixed at that size.
             byte[] array = new byte[16];
-            this.ComputeHmacMd5(bytes, bytes2, array);
+            this.HmacMd5(bytes, bytes2, array);
             StringBuilder stringBuilder = new StringBuilder();
             // Each byte becomes two lowercase hex digits, giving a 32-character digest after the
             // user name and one space.
@@ -130,7 +130,7 @@ namespace EASendMail
             byte[] bytes3 = Encoding.UTF8.GetBytes(s);
             this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes3));
             await this.SendStringAsync(this.currentCommand);
-            response = await this.ReadSmtpResponseAsync();
+            response = await this.GetSmtpResponse();
             result = response.Code;
             text = response.Text;
             if (result[0] != '3' && result[0] != '2')
@@ -161,7 +161,7 @@ namespace EASendMail
             await this.SendStringAsync(this.currentCommand);
             string result = "";
             string result2 = "";
-            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            SmtpResponse response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             // Only a 2xx reply counts as success here, since the token goes out with the AUTH
@@ -173,7 +173,7 @@ namespace EASendMail
                 await this.SendStringAsync("\r\n");
                 result = "";
                 result2 = "";
-                response = await this.ReadSmtpResponseAsync();
+                response = await this.GetSmtpResponse();
                 result = response.Code;
                 result2 = response.Text;
                 throw new MailOperationException(result, result2)
@@ -195,7 +195,7 @@ namespace EASendMail
             await this.SendStringAsync(this.currentCommand);
             string result = "";
             string result2 = "";
-            SmtpResponse response = await this.ReadSmtpResponseAsync();
+            SmtpResponse response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             if (result[0] != '3' && result[0] != '2')
@@ -213,7 +213,7 @@ namespace EASendMail
             // currentCommand is not updated for the user name step, so an error at this step
             // reports "AUTH LOGIN\r\n" as its Reference.
             await this.SendStringAsync(string.Format("{0}\r\n", s));
-            response = await this.ReadSmtpResponseAsync();
+            response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             if (result[0] != '3' && result[0] != '2')
@@ -227,7 +227,7 @@ namespace EASendMail
             }
             this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes2));
             await this.SendStringAsync(this.currentCommand);
-            response = await this.ReadSmtpResponseAsync();
+            response = await this.GetSmtpResponse();
             result = response.Code;
             result2 = response.Text;
             if (result[0] != '3' && result[0] != '2')

@@ -9,7 +9,7 @@ using System.Runtime.InteropServices;
 
 namespace EASendMail
 {
-    internal sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
         private partial struct SendBytesStateMachine : IAsyncStateMachine
         {
@@ -53,17 +53,17 @@ namespace EASendMail
 
                                 if (protocol == ProtocolType.ExchangeEWS)
                                 {
-                                    awaiter = transport.SendBufferAsync(Options, payload).GetAwaiter();
+                                    awaiter = transport.SendExchangeMailAsync(Options, payload).GetAwaiter();
                                     step = 0;
                                 }
                                 else if (protocol == ProtocolType.GmailApi)
                                 {
-                                    awaiter = transport.WriteDataAsync(Options, payload).GetAwaiter();
+                                    awaiter = transport.HttpLogoutAsync(Options, payload).GetAwaiter();
                                     step = 1;
                                 }
                                 else if (protocol == ProtocolType.ExchangeWebDav)
                                 {
-                                    awaiter = transport.SendDataAsync(Options, payload).GetAwaiter();
+                                    awaiter = transport.SubmitDavAsync(Options, payload).GetAwaiter();
                                     step = 2;
                                 }
                                 else
@@ -76,7 +76,7 @@ namespace EASendMail
                                     int length = 0;
                                     // The sender is taken from the From header only when Settings
                                     // is null; with no From header it stays null.
-                                    if (Settings == null && MailConstants.FindHeader(mime, "From", ref text, ref offset, ref length))
+                                    if (Settings == null && MailConstants.GetBetween(mime, "From", ref text, ref offset, ref length))
                                         Settings = new MailAddress2(text);
 
                                     // Recipients come from the headers only when none were
@@ -86,7 +86,7 @@ namespace EASendMail
                                     {
                                         StringBuilder stringBuilder = new StringBuilder();
                                         ByteCursor header = mime.Clone();
-                                        while (MailConstants.FindHeader(header, "To", ref text, ref offset, ref length))
+                                        while (MailConstants.GetBetween(header, "To", ref text, ref offset, ref length))
                                         {
                                             // Moves the cursor past the header just found so the
                                             // next search finds the following "To" line. If the
@@ -111,7 +111,7 @@ namespace EASendMail
                                         // A fresh clone for each header name, so the Cc search
                                         // starts from the top of the message again.
                                         header = mime.Clone();
-                                        while (MailConstants.FindHeader(header, "Cc", ref text, ref offset, ref length))
+                                        while (MailConstants.GetBetween(header, "Cc", ref text, ref offset, ref length))
                                         {
                                             header += length;
                                             offset = 0;
@@ -126,7 +126,7 @@ namespace EASendMail
 
                                         stringBuilder.Remove(0, stringBuilder.Length);
                                         header = mime.Clone();
-                                        while (MailConstants.FindHeader(header, "Bcc", ref text, ref offset, ref length))
+                                        while (MailConstants.GetBetween(header, "Bcc", ref text, ref offset, ref length))
                                         {
                                             header += length;
                                             offset = 0;
@@ -151,7 +151,7 @@ namespace EASendMail
                                 awaiter.GetResult();
                                 if (step == 3)
                                 {
-                                    awaiter = transport.SendRawBytesAsync(payload, Settings, State2).GetAwaiter();
+                                    awaiter = transport.SendEnvelopeAsync(Settings, State2, payload).GetAwaiter();
                                     step = 4;
                                 }
                                 else if (step == 4)
@@ -287,17 +287,17 @@ namespace EASendMail
                                         settings.Validate();
                                         if (settings.Protocol == ProtocolType.ExchangeEWS)
                                         {
-                                            current = transport.SendBufferAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
+                                            current = transport.SendExchangeMailAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
                                             step = 0;
                                         }
                                         else if (settings.Protocol == ProtocolType.GmailApi)
                                         {
-                                            current = transport.WriteDataAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
+                                            current = transport.HttpLogoutAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
                                             step = 1;
                                         }
                                         else if (settings.Protocol == ProtocolType.ExchangeWebDav)
                                         {
-                                            current = transport.SendDataAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeWebDav)).GetAwaiter();
+                                            current = transport.SubmitDavAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeWebDav)).GetAwaiter();
                                             step = 2;
                                         }
                                     }
@@ -367,7 +367,7 @@ namespace EASendMail
                         {
                             // The log write is awaited first; the send still fails afterwards with
                             // the same exception.
-                            current = transport.LoadAsync(error.Message).GetAwaiter();
+                            current = transport.AppendLogFileAsync(error.Message).GetAwaiter();
                             step = 6;
                             if (!current.IsCompleted)
                             {
@@ -505,7 +505,7 @@ namespace EASendMail
                                     // No payload is passed, so recipients are only checked against
                                     // the server and no message data is sent. ReturnPath is the
                                     // sender when its address is non-empty, otherwise From.
-                                    current = transport.SendRawBytesAsync(null, (message.ReturnPath.Address.Length != 0) ? message.ReturnPath : message.From, message.Recipients).GetAwaiter();
+                                    current = transport.SendEnvelopeAsync((message.ReturnPath.Address.Length != 0) ? message.ReturnPath : message.From, message.Recipients, null).GetAwaiter();
                                     step = 1;
                                 }
                                 else if (step == 1)
@@ -574,38 +574,37 @@ namespace EASendMail
             }
         }
 
-        [StructLayout(LayoutKind.Auto)]
-        private partial struct SendMailStateMachine : IAsyncStateMachine
+        private partial struct SendBytesStateMachine
         {
-            public int State;
-
-            public AsyncTaskMethodBuilder Builder;
-
             public SmtpTransport Owner;
+            public int State;
+            public AsyncTaskMethodBuilder Builder;
+            private TaskAwaiter pendingAwaiter;
+            public ServerProfile Options;
+            public byte[] payload;
+            public MailAddress2 Settings;
+            public AddressCollection2 State2;
+        }
 
-            public MailAddress2 FromAddress;
+        private Task SendRawCoreAsync(ServerProfile server, byte[] content, MailAddress2 from, AddressCollection2 recipients)
+        {
+            var machine = new SendBytesStateMachine { Owner = this, State = -1, Builder = AsyncTaskMethodBuilder.Create(), Options = server, payload = content, Settings = from, State2 = recipients };
+            machine.Builder.Start(ref machine);
+            return machine.Builder.Task;
+        }
 
-            public AddressCollection2 Recipients;
+        private Task SendMailCoreAsync(ServerProfile server, MailMessage mail)
+        {
+            var machine = new SendMailCoreState { owner = this, state = -1, builder = AsyncTaskMethodBuilder.Create(), settings = server, message = mail };
+            machine.builder.Start(ref machine);
+            return machine.builder.Task;
+        }
 
-            public byte[] Data;
-
-            private string ResponseCode;
-
-            private string ResponseText;
-
-            private DeliveryNotify NotifyOptions;
-
-            private AddressCollection2 PendingRecipients;
-
-            private int AcceptedCount;
-
-            private TaskAwaiter SmtpAwaiter;
-
-            private TaskAwaiter<SmtpResponse> ResponseAwaiter;
-
-            private int RecipientIndex;
-
-            private MailAddress2 CurrentRecipient;
+        private Task TestRecipientsCoreAsync(ServerProfile server, MailMessage mail)
+        {
+            var machine = new TestRecipientsCoreState { owner = this, state = -1, builder = AsyncTaskMethodBuilder.Create(), settings = server, message = mail };
+            machine.builder.Start(ref machine);
+            return machine.builder.Task;
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace EASendMail
 {
-    internal sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
         private sealed class SendMailContext
         {
@@ -102,7 +102,7 @@ namespace EASendMail
             {
                 if (!this.isAuthenticated || !this.currentServer.PIPELINING)
                 {
-                    SmtpResponse ret = await ReadSmtpResponseAsync();
+                    SmtpResponse ret = await GetSmtpResponse();
                     reply = ret.Code;
                     replyMsg = ret.Text;
 
@@ -183,7 +183,7 @@ namespace EASendMail
                     // here.
                     if (!this.isAuthenticated || !this.currentServer.PIPELINING)
                     {
-                        SmtpResponse ret = await ReadSmtpResponseAsync();
+                        SmtpResponse ret = await GetSmtpResponse();
                         reply = ret.Code;
                         replyMsg = ret.Text;
 
@@ -255,7 +255,7 @@ namespace EASendMail
 
                     if (!this.isAuthenticated || !this.currentServer.PIPELINING)
                     {
-                        SmtpResponse ret = await ReadSmtpResponseAsync();
+                        SmtpResponse ret = await GetSmtpResponse();
                         reply = ret.Code;
                         replyMsg = ret.Text;
 
@@ -273,7 +273,7 @@ namespace EASendMail
                         // In pipelined mode this collects the replies queued for MAIL FROM, each
                         // RCPT TO and DATA; it must run before the body is written or the body
                         // would be sent ahead of those replies.
-                        await this.HandshakeAsync(from, recipients);
+                        await this.HandshakeAsync(recipients, from);
                     }
 
                     // isConnected and the pending counters are set around the body write only;
@@ -286,13 +286,13 @@ namespace EASendMail
                     this.currentCommand = (string.Format("[Data Stream: {0}]\r\n", data.Length));
                     this.conversation.Append(this.currentCommand);
 
-                    await LoadAsync(this.currentCommand);
+                    await AppendLogFileAsync(this.currentCommand);
 
-                    await SendBinaryAsync(data);
+                    await SendBytesAsync(data);
 
                     this.isConnected = false;
 
-                    SmtpResponse replyRet = await ReadSmtpResponseAsync();
+                    SmtpResponse replyRet = await GetSmtpResponse();
                     reply = replyRet.Code;
                     replyMsg = replyRet.Text;
 
@@ -325,7 +325,7 @@ namespace EASendMail
                 }
 
                 // An empty return path falls back to the From address as the envelope sender.
-                await SendRawBytesAsync(message.EncodedContent, (message.ReturnPath.Address.Length == 0) ? message.From : message.ReturnPath, message.Recipients);
+                await SendEnvelopeAsync((message.ReturnPath.Address.Length == 0) ? message.From : message.ReturnPath, message.Recipients, message.EncodedContent);
 
                 if (currentServer != null)
                 {
@@ -370,7 +370,7 @@ namespace EASendMail
 
             this.isConnected = true;
 
-            str = await this.LoginWithOptionsAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
+            str = await this.LoginAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
             this.isConnected = false;
 
             Windows.Data.Xml.Dom.XmlDocument objDoc = new Windows.Data.Xml.Dom.XmlDocument();
@@ -433,7 +433,7 @@ namespace EASendMail
                 user = user.Substring(pos + 1);
             }
 
-            string fileName = MailConstants.CreateMessageId("", QuoteStyle.None, DateTime.Now.Ticks, attemptCount++);
+            string fileName = MailConstants.getMimeBoundary("", QuoteStyle.EASendMailStyle, DateTime.Now.Ticks, attemptCount++);
             // attemptCount is passed into the generated identifier and wraps after 90, keeping the
             // counter small while still varying names created within the same tick.
             if (attemptCount > 90)
@@ -501,21 +501,21 @@ namespace EASendMail
             conversation.Append(currentServer.ToConversationString());
             conversation.Append("\r\n");
 
-            await LoadAsync(conversation.ToString());
+            await AppendLogFileAsync(conversation.ToString());
 
             conversation.Append("Prepare PUT DATA\r\n");
-            await LoadAsync("Prepare PUT DATA\r\n");
+            await AppendLogFileAsync("Prepare PUT DATA\r\n");
 
             conversation.Append(url);
             conversation.Append("\r\n");
-            await LoadAsync(url);
-            await LoadAsync("\r\n");
+            await AppendLogFileAsync(url);
+            await AppendLogFileAsync("\r\n");
 
             EventHandler<StatusEventArgs> statusHandler = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref disconnectingTokens).InvocationList;
 
             try
             {
-                await this.AuthenticateAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
+                await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
 
                 if (statusHandler != null)
                 {
@@ -543,9 +543,9 @@ namespace EASendMail
             }
 
             // reauth and request again
-            await this.SendCommandAsync(account, url);
+            await this.FormBasedAuthenticationAsync(url, account);
 
-            await this.AuthenticateAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
+            await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
 
             if (statusHandler != null)
             {

@@ -10,7 +10,7 @@ using System.Net;
 
 namespace EASendMail
 {
-    internal sealed partial class SmtpTransport
+    public sealed partial class SmtpTransport
     {
         public async Task<byte[]> GetResponseDataAsync(Stream targetStream, int bufferSize)
         {
@@ -144,7 +144,7 @@ namespace EASendMail
 
                 string prompt = "Try Form-Based Authentication\r\n";
                 conversation.Append(prompt);
-                await LoadAsync(prompt);
+                await AppendLogFileAsync(prompt);
 
                 Stream requestStream = await request.GetRequestStreamAsync();
                 await requestStream.WriteAsync(requestBytes, 0, requestBytes.Length);

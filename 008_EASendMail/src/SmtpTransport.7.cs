@@ -14,7 +14,7 @@ using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace EASendMail
 {
-    internal sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace EASendMail
                 webRequest.ContentType = "message/rfc822";
 
                 conversation.Append("Ready to post data\r\n");
-                await LoadAsync("Ready to post data\r\n");
+                await AppendLogFileAsync("Ready to post data\r\n");
 
                 Stream dataStream = await webRequest.GetRequestStreamAsync();
 
@@ -109,17 +109,17 @@ namespace EASendMail
                 }
 
                 conversation.Append("End to post data\r\n");
-                await LoadAsync("End to post data\r\n");
+                await AppendLogFileAsync("End to post data\r\n");
 
                 conversation.Append("Ready to get data\r\n");
-                await LoadAsync("Ready to get data\r\n");
+                await AppendLogFileAsync("Ready to get data\r\n");
 
                 // The reply is requested only after the whole body has been written. Non-success
                 // status codes surface as a WebException handled below.
                 WebResponse webResponse = await webRequest.GetResponseAsync();
 
                 conversation.Append("End to get data\r\n");
-                await LoadAsync("End to get data\r\n");
+                await AppendLogFileAsync("End to get data\r\n");
 
                 // The request stream is disposed only once the response has arrived, and the same
                 // variable is then reused for the response body.
@@ -128,12 +128,12 @@ namespace EASendMail
                 dataStream = webResponse.GetResponseStream();
 
                 // The reply is decoded as UTF-8 regardless of any charset the server declares.
-                byte[] buffer = await ReadBytesAsync(dataStream, 0);
+                byte[] buffer = await GetResponseDataAsync(dataStream, 0);
 
                 String responseText = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 
                 conversation.Append(responseText);
-                await LoadAsync(responseText);
+                await AppendLogFileAsync(responseText);
 
                 return responseText;
             }
@@ -216,7 +216,7 @@ namespace EASendMail
                 webRequest.ContentType = "text/xml";
 
                 conversation.Append("Ready to post data\r\n");
-                await LoadAsync("Ready to post data\r\n");
+                await AppendLogFileAsync("Ready to post data\r\n");
 
                 Stream dataStream = await webRequest.GetRequestStreamAsync();
 
@@ -279,26 +279,26 @@ namespace EASendMail
                 }
 
                 conversation.Append("End to post data\r\n");
-                await LoadAsync("End to post data\r\n");
+                await AppendLogFileAsync("End to post data\r\n");
 
                 conversation.Append("Ready to get data\r\n");
-                await LoadAsync("Ready to get data\r\n");
+                await AppendLogFileAsync("Ready to get data\r\n");
 
                 WebResponse webResponse = await webRequest.GetResponseAsync();
 
                 conversation.Append("End to get data\r\n");
-                await LoadAsync("End to get data\r\n");
+                await AppendLogFileAsync("End to get data\r\n");
 
                 dataStream.Dispose();
 
                 dataStream = webResponse.GetResponseStream();
 
-                byte[] buffer = await ReadBytesAsync(dataStream, 0);
+                byte[] buffer = await GetResponseDataAsync(dataStream, 0);
 
                 String responseText = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 
                 conversation.Append(responseText);
-                await LoadAsync(responseText);
+                await AppendLogFileAsync(responseText);
 
                 return responseText;
             }
@@ -328,10 +328,10 @@ namespace EASendMail
             conversation.Append("Resolving server ...\r\n");
             conversation.Append(currentServer.ToConversationString());
             conversation.Append("\r\n");
-            await LoadAsync(conversation.ToString());
+            await AppendLogFileAsync(conversation.ToString());
 
             conversation.Append("Prepare PostData\r\n");
-            await LoadAsync("Prepare PostData\r\n");
+            await AppendLogFileAsync("Prepare PostData\r\n");
 
             // An empty anchor mailbox is passed so that no X-AnchorMailbox header is sent.
             await LoginAsync(serverName, currentServer.User, currentServer.Password, server.AuthType, data, "");

@@ -6,33 +6,20 @@ using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Foundation.Metadata; 
 using Windows.Foundation; 
 using Windows.Foundation.Collections; 
-using Windows.UI.Xaml; 
-using Windows.UI.Xaml.Controls; 
-using Windows.UI.Xaml.Controls.Primitives; 
-using Windows.UI.Xaml.Data; 
-using Windows.UI.Xaml.Input; 
-using Windows.UI.Xaml.Media; 
-using Windows.UI.Xaml.Navigation; 
 using Windows.Storage;
 using Windows.Storage.Streams;
 using System.Text;
 using System.Threading.Tasks;
 using Windows.Networking.Sockets;
-using Windows.Storage.Pickers;
-using Windows.System;
-using Windows.Storage.FileProperties;
-using Windows.Storage.Provider;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
 using System.Threading;
-using Windows.Security.Cryptography.Certificates;
-using Windows.Networking.Connectivity;
 using Windows.Data.Xml.Dom;
 
 namespace EASendMail
 {
     //mail handler
-    internal sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
         private async Task SendExchangeMailAsync(ServerProfile server, byte[] mimeData)
         {
@@ -69,7 +56,7 @@ namespace EASendMail
             conversation.Append("Resolving server ...\r\n");
             conversation.Append(currentServer.ToConversationString());
             conversation.Append("\r\n");
-            await LoadAsync(conversation.ToString());
+            await AppendLogFileAsync(conversation.ToString());
 
             string reqdata = @"<?xml version=""1.0"" encoding=""utf-8""?>
 <s:Envelope xmlns:s=""http://schemas.xmlsoap.org/soap/envelope/"" xmlns:t=""http://schemas.microsoft.com/exchange/services/2006/types"">
@@ -141,11 +128,11 @@ namespace EASendMail
             byte[] arr = Encoding.UTF8.GetBytes(reqdata);
             conversation.Append("Prepare PostData\r\n");
             conversation.Append(data);
-            await this.LoadAsync("Prepare PostData\r\n");
-            await this.LoadAsync(data);
+            await this.AppendLogFileAsync("Prepare PostData\r\n");
+            await this.AppendLogFileAsync(data);
 
             string strReceived;
-            strReceived = await this.LoginWithOptionsAsync(url, currentServer.User, currentServer.Password, server.AuthType, arr, mailboxTo);
+            strReceived = await this.LoginAsync(url, currentServer.User, currentServer.Password, server.AuthType, arr, mailboxTo);
             StatusEventArgs args;
             // Disconnecting is raised once the reply arrives and before it is parsed, so handlers
             // see it even when the reply reports an error.
@@ -198,7 +185,7 @@ namespace EASendMail
             // on extensions that HELO does not report.
             if (server.EHLO == true ||
                 (server.User.Length > 0 && server.Password.Length > 0) ||
-                server.DeliveryNotification != ServerProfile.DSNStyle.NoDSN)
+                server.DeliveryNotification != DeliveryNotify.None)
             {
                 // let EHLO do the job always
                 string command = string.Format("EHLO {0}\r\n", server.HeloDomain);
@@ -214,7 +201,7 @@ namespace EASendMail
             string val = "";
             string val2 = "";
 
-            SmtpResponse rec = await ReadSmtpResponseAsync();
+            SmtpResponse rec = await GetSmtpResponse();
             val = rec.Code;
             val2 = rec.Text;
 
@@ -267,7 +254,7 @@ namespace EASendMail
                 isEhlo = false;
                 // A missing DSN extension is fatal only when notifications were requested and
                 // errors for them are not ignored.
-                if (server.DeliveryNotification != ServerProfile.DSNStyle.NoDSN && server.IgnoreDeliveryNotificationError == false)
+                if (server.DeliveryNotification != DeliveryNotify.None && server.IgnoreDeliveryNotificationError == false)
                 {
                     throw new MailOperationException("500", "No supported DSN marshal found - Server does not support DeliveryNotification!")
                     {
@@ -298,7 +285,7 @@ namespace EASendMail
             // still attempted; only auto-select fails here.
             if (authPos == -1)
             {
-                if (authType == AuthType.AuthAutoSelect)
+                if (authType == AuthType.AuthAuto)
                 {
                     throw new MailOperationException("500", "No supported authentication marshal found!")
                     {
@@ -324,7 +311,7 @@ namespace EASendMail
 
             // Auto-select picks the first match in a fixed order: LOGIN, then CRAM-MD5, NTLM,
             // PLAIN, MSN and XOAUTH2. It is not the order the server lists them in.
-            if (authType == AuthType.AuthAutoSelect)
+            if (authType == AuthType.AuthAuto)
             {
                 if (strReceived.IndexOf("LOGIN") != -1)
                 {
@@ -363,16 +350,16 @@ namespace EASendMail
             {
                 //PLAIN
                 case AuthType.AuthPlain:
-                    await AuthenticateAsync(user, password, null, null);
+                    await AuthPlainAsync(user, password);
                     break;
 
                 case AuthType.AuthCRAM5:
                     //CRAM-MD5 authentication
-                    await LoginAsync(user, password, null);
+                    await AuthCramMd5Async(user, password);
                     break;
 
                 case AuthType.AuthLogin:
-                    await SendLineAsync(user, password);
+                    await AuthLoginAsync(user, password);
                     break;
                 case AuthType.AuthNTLM:
                     // NTLM and MSN can be selected automatically but then always fail, so a server
@@ -381,7 +368,7 @@ namespace EASendMail
                 case AuthType.AuthMSN:
                     throw new MailOperationException("500", "No supported authentication marshal found - MSN!");
                 case AuthType.XOAUTH2:
-                    await ConnectCoreAsync(user, password, null, null, null);
+                    await AuthXOAuth2Async(user, password);
                     break;
                 default:
                     break;

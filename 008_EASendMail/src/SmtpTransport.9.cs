@@ -7,9 +7,9 @@ namespace EASendMail
     using Windows.Networking;
     using Windows.Networking.Sockets;
 
-    internal sealed partial class SmtpTransport : MailClientBase
+    public sealed partial class SmtpTransport : MailClientBase
     {
-        private async Task ConnectAsync(ServerProfile server)
+        private async Task SendEhloAsync(ServerProfile server)
         {
             try
             {
@@ -31,7 +31,7 @@ namespace EASendMail
                 isConnected = false;
                 isSslConnection = false;
                 isClosed = false;
-                await SendLineAsync(currentServer.Server, currentServer.Port);
+                await InternalConnect(currentServer.Server, currentServer.Port);
 
                 async Task SecureAsync()
                 {
@@ -73,8 +73,8 @@ namespace EASendMail
                 ConnectionType connectType = currentServer.ConnectType;
                 if (connectType == ConnectionType.ConnectNormal)
                 {
-                    await FlushAsync();
-                    await ReadReplyAsync(currentServer, true);
+                    await CheckResponseAsync();
+                    await SendHelloAsync(currentServer, true);
                     return;
                 }
 
@@ -89,22 +89,23 @@ namespace EASendMail
                 {
                     await SecureAsync();
                     isSslConnection = true;
-                    await FlushAsync();
-                    await ReadReplyAsync(currentServer, true);
+                    await CheckResponseAsync();
+                    await SendHelloAsync(currentServer, true);
                 }
                 else if (connectType == ConnectionType.ConnectSTARTTLS || connectType == ConnectionType.ConnectTryTLS)
                 {
-                    await FlushAsync();
+                    await CheckResponseAsync();
                     currentServer.EHLO = true;
-                    string reply = await ReadReplyAsync(currentServer, false);
+                    string reply = await SendHelloAsync(currentServer, false);
                     if (!isClosed && connectType == ConnectionType.ConnectTryTLS)
                     {
                         await ExecuteCommandAsync(currentServer, true, reply);
                         return;
                     }
 
-                    await SendStringAsync("");
-                    SmtpResponse response = await ReadSmtpResponseAsync();
+                    currentCommand = "STARTTLS\r\n";
+                    await SendStringAsync(currentCommand);
+                    SmtpResponse response = await GetSmtpResponse();
                     string code = response.Code;
                     string text = response.Text;
                     if (code[0] != '2')
@@ -119,7 +120,7 @@ namespace EASendMail
 
                     await SecureAsync();
                     isSslConnection = true;
-                    await ReadReplyAsync(currentServer, true);
+                    await SendHelloAsync(currentServer, true);
                 }
             }
             catch (Exception ex)
@@ -266,7 +267,7 @@ namespace EASendMail
 
         private async Task CheckResponseAsync()
         {
-            SmtpResponse response = await ReadSmtpResponseAsync();
+            SmtpResponse response = await GetSmtpResponse();
             string code = response.Code;
             string text = response.Text;
             if (code[0] != '2')

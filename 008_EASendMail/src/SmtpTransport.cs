@@ -25,7 +25,7 @@ namespace EASendMail
         /// The size of the receive buffer in bytes.
         /// </summary>
         private const int m_recvBufsize = 8191;
-        private Windows.Networking.Sockets.StreamSocket m_socket;
+        private Windows.Networking.Sockets.StreamSocket socket;
 
         ///
         /// The constructor of SmtpTransport.
@@ -47,72 +47,105 @@ namespace EASendMail
         /// <summary>
         /// The receive timeout, in seconds.
         /// </summary>
-        private int m_recvTimeout = 60;
-        private StringBuilder m_conversation = new StringBuilder();
-        private string m_logFileName = "";
-        private string m_lasterror = "";            
-        private bool m_bSaveCopy = true;
+        private int timeout = 60;
+        private StringBuilder conversation = new StringBuilder();
+        private string logFileName = "";
+        private string lastError = "";            
+        private bool saveCopy = true;
         private byte[] m_ReadData = new byte[0];
         private string m_strLastResponse = "";
         private int m_ReadDataSize;
         private int m_ReadStartPos;
         private int m_PRE_MAX_BLOCK_SIZE;
-        private bool m_bConnected;
-        private bool m_rcptToErrorContinue;
-        private ServerProfile m_server;
+        private bool isConnected;
+        private bool rcptToErrorContinue;
+        private ServerProfile currentServer;
         private object m_Tag;
-        private bool isSSLConnection;
-        private bool m_bAuthenticated;
+        private bool isSslConnection;
+        private bool isAuthenticated;
         private bool m_bFileDeliver;
         private bool m_bNoDelay;
-        private CookieCollection m_cookies;
+        private CookieCollection cookies;
         /// <summary>
         /// This collection is filled with recipients the server rejected. It is exposed as is
         /// through RecipientsFailed.
         /// </summary>
-        private AddressCollection2 m_recipientsFailed = new AddressCollection2();
-        private CancellationToken m_cancelToken = CancellationToken.None;
+        private AddressCollection2 recipientsFailed = new AddressCollection2();
+        private CancellationToken cancellationToken = CancellationToken.None;
+        private string currentCommand = "";
+        private bool isClosed;
+        private bool isEhlo;
+        private int bytesPending;
+        private int pendingLines;
+        private int attemptCount;
+        private EventRegistrationTokenTable<EventHandler<StatusEventArgs>> connectedTokens, authorizedTokens, disconnectingTokens, securingTokens;
+        private EventRegistrationTokenTable<EventHandler<RecipientEventArgs>> rcptToErrorTokens;
+        private EventRegistrationTokenTable<EventHandler<ProgressEventArgs>> sendingDataStreamTokens;
 
         ///
         /// This event will be fired while the message data is being sent.
         /// 
 
-        public event System.EventHandler<ProgressEventArgs> SendingDataStream;
+        public event System.EventHandler<ProgressEventArgs> SendingDataStream
+        {
+            add { EventRegistrationTokenTable<EventHandler<ProgressEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref sendingDataStreamTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<ProgressEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref sendingDataStreamTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// This event will be fired while connect SMTP server. 
         /// Define the handler of this event to handle connected event.
         /// 
 
-        public event System.EventHandler<StatusEventArgs> Connected;
+        public event System.EventHandler<StatusEventArgs> Connected
+        {
+            add { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref connectedTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref connectedTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// This event will be fired while disconnect SMTP server. 
         /// Define the handler of this event to handle disconnecting event.
         /// 
 
-        public event System.EventHandler<StatusEventArgs> Disconnecting;
+        public event System.EventHandler<StatusEventArgs> Disconnecting
+        {
+            add { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref disconnectingTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref disconnectingTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// This event will be fired while the TLS/SSL authentication is starting. 
         /// Define the handler of this event to handle securing event.
         /// 
 
-        public event System.EventHandler<StatusEventArgs> Securing;
+        public event System.EventHandler<StatusEventArgs> Securing
+        {
+            add { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref securingTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref securingTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// This event will be fired while the SMTP authentication is started. 
         /// Define the handler of this event to handle authorized event.
         /// 
 
-        public event System.EventHandler<StatusEventArgs> Authorized;
+        public event System.EventHandler<StatusEventArgs> Authorized
+        {
+            add { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref authorizedTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref authorizedTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// This event will be fired while the SMTP client got RcptToError.
         /// Define the handler of this event to handle RcptToError event.
         /// 
 
-        public event System.EventHandler<RecipientEventArgs> RcptToError;
+        public event System.EventHandler<RecipientEventArgs> RcptToError
+        {
+            add { EventRegistrationTokenTable<EventHandler<RecipientEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref rcptToErrorTokens).AddEventHandler(value); }
+            remove { EventRegistrationTokenTable<EventHandler<RecipientEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref rcptToErrorTokens).RemoveEventHandler(value); }
+        }
 
         ///
         /// True for SSL connection.
@@ -122,7 +155,7 @@ namespace EASendMail
         {
             get
             {
-                return isSSLConnection;
+                return isSslConnection;
             }
         }
 
@@ -134,7 +167,7 @@ namespace EASendMail
         {
             get
             {
-                return m_lasterror;
+                return lastError;
             }
         }
 
@@ -146,7 +179,7 @@ namespace EASendMail
         {
             get
             {
-                return m_conversation.ToString();
+                return conversation.ToString();
             }
         }
 
@@ -158,12 +191,12 @@ namespace EASendMail
         {
             get
             {
-                return m_logFileName;
+                return logFileName;
             }
 
             set
             {
-                m_logFileName = value;
+                logFileName = value;
             }
         }
 
@@ -175,12 +208,12 @@ namespace EASendMail
         {
             get
             {
-                return m_bSaveCopy;
+                return saveCopy;
             }
 
             set
             {
-                m_bSaveCopy = value;
+                saveCopy = value;
             }
         }
 
@@ -280,7 +313,7 @@ namespace EASendMail
         {
             get
             {
-                return m_recipientsFailed;
+                return recipientsFailed;
             }
         }
 
@@ -288,11 +321,11 @@ namespace EASendMail
         {
             get
             {
-                return m_rcptToErrorContinue;
+                return rcptToErrorContinue;
             }
             set
             {
-                m_rcptToErrorContinue = value;
+                rcptToErrorContinue = value;
             }
         }
 
@@ -300,7 +333,7 @@ namespace EASendMail
         {
             get
             {
-                return m_server;
+                return currentServer;
             }
         }
 
@@ -389,14 +422,7 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction SendRawMailAsync(ServerProfile server, [ReadOnlyArray()] Byte[] mail, MailAddress2 from, AddressCollection2 recipients)
         {
-            // The call is started before m_ctsCurrent is linked to the caller's token, so the
-            // token source is assigned while the send is already under way.
-            return AsyncInfo.Run((token)=>
-            {
-                var task = DoSendRawMailAsync(server, mail, from, recipients);
-                m_ctsCurrent = CancellationTokenSource.CreateLinkedTokenSource(token);
-                return task;
-            });
+            return AsyncInfo.Run(new SendRawMailState { owner = this, settings = server, content = mail, from = from, recipients = recipients }.SendAsync);
         }
 
         /// 
@@ -407,22 +433,12 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction SendMailAsync(ServerProfile server, MailMessage mail)
         {
-            return AsyncInfo.Run((token)=>
-            {
-                var task = DoSendMailAsync(server, mail);
-                m_ctsCurrent = CancellationTokenSource.CreateLinkedTokenSource(token);
-                return task;
-            });
+            return AsyncInfo.Run(new SendMailState { owner = this, settings = server, message = mail }.SendAsync);
         }
 
         public Windows.Foundation.IAsyncAction TestRecipientsAsync(ServerProfile server, MailMessage mail)
         {
-            return AsyncInfo.Run((token)=>
-            {
-                var task = DoTestRecipientsAsync(server, mail);
-                m_ctsCurrent = CancellationTokenSource.CreateLinkedTokenSource(token);
-                return task;
-            });
+            return AsyncInfo.Run(new TestRecipientsState { owner = this, settings = server, message = mail }.SendAsync);
         }
 
         ///
@@ -431,12 +447,7 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction SendMailAsync(MailMessage mail)
         {
-            return AsyncInfo.Run((token)=>
-            {
-                var task = DoSendMailAsync(mail);
-                m_ctsCurrent = CancellationTokenSource.CreateLinkedTokenSource(token);
-                return task;
-            });
+            return AsyncInfo.Run(new SendMailContext { Owner = this, Message = mail }.SendMessageAsync);
         }
 
         ///
@@ -451,12 +462,7 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction PostToRemoteQueueAsync(ServerProfile server, MailMessage mail, string instance, string url, string user, string password)
         {
-            return AsyncInfo.Run((token)=>
-            {
-                var task = DoPostToRemoteQueueAsync(server, mail, instance, url, user, password);
-                m_ctsCurrent = CancellationTokenSource.CreateLinkedTokenSource(token);
-                return task;
-            });
+            return AsyncInfo.Run(new PostRemoteQueueState { Owner = this, Account = server, Message = mail, ServerHost = instance, UserName = url, Password = user, Folder = password }.SendWithOptionsAsync);
         }
 
         /// <summary>

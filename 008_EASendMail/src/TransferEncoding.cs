@@ -1,7 +1,7 @@
 namespace EASendMail
 {
     [Windows.Foundation.Metadata.VersionAttribute(117964807u)]
-    internal enum TransferEncoding : int
+    public enum TransferEncoding : int
     {
         EncodingAuto = 0,
         EncodingQuotedPrintable = 1,
