@@ -42,8 +42,8 @@ namespace Windows.UI.Xaml.Interop
 
 namespace Windows.Foundation.Metadata
 {
-    public enum ThreadingModel { STA = 1, MTA, Both, InvalidThreading = 0 }
-    public enum MarshalingType { None = 1, Agile, Standard, InvalidMarshaling = 0 }
+    public enum ThreadingModel { Both = 3 }
+    public enum MarshalingType { Agile = 2 }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public sealed class VersionAttribute : Attribute { public VersionAttribute(uint version) { } }

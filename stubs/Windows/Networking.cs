@@ -23,7 +23,7 @@ namespace Windows.Networking
 
 namespace Windows.Networking.Sockets
 {
-    public enum SocketProtectionLevel { PlainSocket = 0, Ssl = 1, SslAllowNullEncryption = 2, BluetoothEncryptionAllowNullAuthentication = 3, BluetoothEncryptionWithAuthentication = 4, Ssl3AllowWeakEncryption = 5, Tls10 = 6, Tls11 = 7, Tls12 = 8 }
+    public enum SocketProtectionLevel { PlainSocket = 0, Tls12 = 8 }
 
     public interface IOutputStream
     {
@@ -61,9 +61,8 @@ namespace Windows.Networking.Sockets
                 ServicePointManager.ServerCertificateValidationCallback != null
                     ? ServicePointManager.ServerCertificateValidationCallback(sender, certificate, chain, errors)
                     : errors == SslPolicyErrors.None);
-            SslProtocols protocols = protectionLevel == SocketProtectionLevel.Tls12 ? SslProtocols.Tls12 : SslProtocols.Tls12 | SslProtocols.Tls11 | SslProtocols.Tls;
             stream = ssl;
-            return ssl.AuthenticateAsClientAsync(validationHostName.CanonicalName, null, protocols, false).AsAsyncAction();
+            return ssl.AuthenticateAsClientAsync(validationHostName.CanonicalName, null, SslProtocols.Tls12, false).AsAsyncAction();
         }
 
         public void Dispose()

@@ -11,7 +11,7 @@ using Windows.Storage.Streams;
 
 namespace Windows.Storage
 {
-    public enum CreationCollisionOption { GenerateUniqueName, ReplaceExisting, FailIfExists, OpenIfExists }
+    public enum CreationCollisionOption { ReplaceExisting = 1, FailIfExists = 2, OpenIfExists = 3 }
 
     public sealed class StorageFile
     {
@@ -148,8 +148,8 @@ namespace System.IO
 
 namespace Windows.Storage.Streams
 {
-    public enum UnicodeEncoding { Utf8, Utf16LE, Utf16BE }
-    public enum InputStreamOptions { None = 0, Partial = 1, ReadAhead = 2 }
+    public enum UnicodeEncoding { Utf8 }
+    public enum InputStreamOptions { None = 0, Partial = 1 }
 
     public interface IBuffer { uint Length { get; } }
     public interface IInputStream { }
@@ -183,7 +183,7 @@ namespace Windows.Storage.Streams
             return new DataReader(null) { loaded = ((ArrayBuffer)buffer).Data };
         }
 
-        /// <summary>Reads up to count bytes; with Partial it ends as soon as some arrive. 0 means the stream ended.</summary>
+        /// <summary>Reads what has arrived, up to count bytes (the Partial way). 0 means the stream ended.</summary>
         public IAsyncOperation<uint> LoadAsync(uint count)
         {
             var cancel = new CancellationTokenSource();
@@ -192,17 +192,11 @@ namespace Windows.Storage.Streams
 
         private async Task<uint> Load(int count, CancellationToken token)
         {
-            byte[] data = new byte[count];
-            int total = 0, read;
-            do
-            {
-                read = await input.Stream.ReadAsync(data, total, count - total, token).ConfigureAwait(false);
-                total += read;
-            } while (read > 0 && total < count && InputStreamOptions != InputStreamOptions.Partial);
-            Array.Resize(ref data, total);
-            loaded = data;
+            loaded = new byte[count];
+            int read = await input.Stream.ReadAsync(loaded, 0, count, token).ConfigureAwait(false);
+            Array.Resize(ref loaded, read);
             position = 0;
-            return (uint)total;
+            return (uint)read;
         }
 
         public void ReadBytes(byte[] value)
