@@ -54,7 +54,11 @@ namespace Base
 
         private void RegisterAlert(string script)
         {
-            ScriptManager.RegisterStartupScript(this, GetType(), "alertBox" + script.GetHashCode(), script, true);
+            // Mono's ScriptManager registers nothing on a page that has none, so such a page registers its own.
+            if (ScriptManager.GetCurrent(this) != null)
+                ScriptManager.RegisterStartupScript(this, GetType(), "alertBox" + script.GetHashCode(), script, true);
+            else
+                ClientScript.RegisterStartupScript(GetType(), "alertBox" + script.GetHashCode(), script, true);
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 /// <summary>
-/// Employee data: reporting persons, swipe cards.
+/// Employee data: reporting persons, swipe cards, the places of addresses.
 /// </summary>
 public class EmployeeEventData
 {
@@ -27,5 +27,26 @@ public class EmployeeEventData
     {
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckDuplicateSwipeCard", swipeCard, Convert.ToInt32(empAutoId), type);
         return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]);
+    }
+
+    /// <summary>The countries (ID, Title).</summary>
+    public DataSet SelectCountries()
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectCountries");
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>The states of the country (ID, Title).</summary>
+    public DataSet SelectStates(int countryId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectStates", countryId);
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>The cities of the state (ID, Title).</summary>
+    public DataSet SelectCities(int stateId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectCities", stateId);
+        return DBCon.ExecuteDataSet(cmd);
     }
 }

@@ -47,18 +47,10 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
         ContractorID = Convert.ToInt32(Request.QueryString["Id"]);
         if (IsPostBack)
         {
-            if (Session["country"] != null)
-            {
-                intCountry = Convert.ToInt32(Session["country"]);
-            }
-            if (Session["state"] != null)
-            {
-                intState = Convert.ToInt32(Session["state"]);
-            }
-            if (Session["city"] != null)
-            {
-                intNativeplace = Convert.ToInt32(Session["city"]);
-            }
+            // The places picked in the lists (the session keeps only those loaded at the first request).
+            intCountry = Convert.ToInt32(ddl_Country.SelectedValue);
+            intState = Convert.ToInt32(ddl_State.SelectedValue);
+            intNativeplace = Convert.ToInt32(ddl_City.SelectedValue);
         }
         if (!IsPostBack)
         {
@@ -161,7 +153,7 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
  
     private void UserRights()
     {
-        ds_Checkuser = objCheckUser.checkRights(228, Convert.ToInt32(Session["userGroup_Id"]), "addPrv");
+        ds_Checkuser = objCheckUser.checkRights(332, Convert.ToInt32(Session["userGroup_Id"]), "addPrv");
         if (ds_Checkuser.Tables[0].Rows.Count == 0)
         {
             Response.Redirect("MasterLandingPage.aspx");
@@ -173,10 +165,10 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
     protected void btn_add_Click(object sender, EventArgs e)
     {
     // Contractor details
-        string ContractorID = txt_ContractorID.Text.Trim().Replace("'", "''");
-        string ContractorName = txt_ContractorName.Text.Trim().Replace("'", "''");
-        string EmailID = txt_EmailID.Text.Trim().Replace("'", "''");
-        string Mobileno = txt_Mobileno.Text.Trim().Replace("'", "''");
+        string ContractorID = txt_ContractorID.Text.Trim();
+        string ContractorName = txt_ContractorName.Text.Trim();
+        string EmailID = txt_EmailID.Text.Trim();
+        string Mobileno = txt_Mobileno.Text.Trim();
         string Address = txt_ContactorAddress.Text.Trim().Replace("'", "''");
         string street1 = txt_Street1.Text;
         string street2 = txt_Street2.Text;
@@ -194,7 +186,8 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
 
         // Contractor login credentials
         // New contractor: username falls back to code, password falls back to "welcome"
-        // Existing contractor: password only updated when a new password is typed
+        // Existing contractor: password only updated when a new password is typed; its contact person
+        // and login status (not on this page) are kept
         int ContractorMasterId = 0;
         int.TryParse(Convert.ToString(ViewState["ContractorMasterId"]), out ContractorMasterId);
         string LoginUserName = string.IsNullOrWhiteSpace(txt_UserName.Text) ? ContractorID : txt_UserName.Text.Trim();
@@ -208,8 +201,8 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
             {
                 object pwdParam = string.IsNullOrWhiteSpace(LoginPassword) ? (object)DBNull.Value : (object)ComputeSHA256(LoginPassword);
                 DbCommand loginCmd = DBELGI.GetStoredProcCommand("sp_MIRALOR_Contractor_Update",
-                    ContractorMasterId, ContractorName, string.Empty, EmailID, Mobileno,
-                    LoginUserName, pwdParam, 1, LoginUserGroupId, EmpId);
+                    ContractorMasterId, ContractorName, null, EmailID, Mobileno,
+                    LoginUserName, pwdParam, null, LoginUserGroupId, EmpId);
                 loginCmd.CommandTimeout = 0;
                 DBELGI.ExecuteNonQuery(loginCmd);
             }
@@ -231,6 +224,19 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
 
         string test = "alert('" + rm.GetString("Alert_ContractorModifysuccessfully", ci) + "');location.replace('TA_UI_Master_EmployeeContractorList.aspx');";
         Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", test, true);        
+    }
+    protected void ddl_Country_SelectedIndexChanged(object sender, EventArgs e)
+    {
+        ddl_State.Items.Clear();
+        ddl_State.Items.Add(new ListItem("-Select-", "0"));
+        fillStateddl(intCountry);
+        ddl_State_SelectedIndexChanged(sender, e);
+    }
+    protected void ddl_State_SelectedIndexChanged(object sender, EventArgs e)
+    {
+        ddl_City.Items.Clear();
+        ddl_City.Items.Add(new ListItem("-Select-", "0"));
+        fillCityddl(Convert.ToInt32(ddl_State.SelectedValue));
     }
     private void fillLookupddl()
     {

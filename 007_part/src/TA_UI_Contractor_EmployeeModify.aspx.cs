@@ -77,6 +77,10 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
             txtEmpCode.Text = Convert.ToString(dr["Employee_Code_Id"]);
             txtFirstName.Text = Convert.ToString(dr["Employee_FirstName"]);
             txtPhone.Text = Convert.ToString(dr["Phone_Number"]);
+            // The name as loaded, for the audit log; no date or job title of the employee picked before stays.
+            ViewState["OldFirstName"] = txtFirstName.Text;
+            txtDOJ.Text = string.Empty;
+            ddlDesignation.ClearSelection();
 
             if (dr["DateOfJoining"] != DBNull.Value)
                 txtDOJ.Text = Convert.ToDateTime(dr["DateOfJoining"]).ToString("dd-MM-yyyy");
@@ -121,7 +125,7 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
                 doj,
                 Convert.ToInt64(contractorId));
 
-            objContractor.SaveAuditLog(contractorId, employeeId, "MODIFY", "Employee_FirstName", string.Empty,
+            objContractor.SaveAuditLog(contractorId, employeeId, "MODIFY", "Employee_FirstName", Convert.ToString(ViewState["OldFirstName"]),
                 txtFirstName.Text.Trim(), Request.UserHostAddress);
 
             pnlSuccess.Visible = true;

@@ -1,0 +1,26 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Masters_TA_UI_Contractor_EmployeeModify" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title>Modify Employee</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <h2>Modify Employee</h2>
+        <asp:Panel ID="pnlError" runat="server" Visible="false" ForeColor="Red"><asp:Label ID="lblError" runat="server" /></asp:Panel>
+        <asp:Panel ID="pnlSuccess" runat="server" Visible="false" ForeColor="Green"><asp:Label ID="lblSuccess" runat="server" /></asp:Panel>
+        <p>Employee <asp:DropDownList ID="ddlEmployee" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlEmployee_SelectedIndexChanged" /></p>
+        <asp:Panel ID="pnlForm" runat="server" Visible="false">
+            <asp:HiddenField ID="hdnEmployeeId" runat="server" />
+            <table>
+                <tr><td>Employee code</td><td><asp:TextBox ID="txtEmpCode" runat="server" ReadOnly="true" /></td></tr>
+                <tr><td>Name</td><td><asp:TextBox ID="txtFirstName" runat="server" MaxLength="100" /></td></tr>
+                <tr><td>Designation</td><td><asp:DropDownList ID="ddlDesignation" runat="server" /></td></tr>
+                <tr><td>Date of joining (dd-MM-yyyy)</td><td><asp:TextBox ID="txtDOJ" runat="server" MaxLength="10" /></td></tr>
+                <tr><td>Phone</td><td><asp:TextBox ID="txtPhone" runat="server" MaxLength="30" /></td></tr>
+            </table>
+            <p><asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" /></p>
+        </asp:Panel>
+    </form>
+</body>
+</html>
