@@ -4,7 +4,7 @@ using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 /// <summary>
-/// Employee data: reporting persons, swipe cards.
+/// Employee data: reporting persons, swipe cards, the folders the imports read.
 /// </summary>
 public class EmployeeEventData
 {
@@ -27,5 +27,19 @@ public class EmployeeEventData
     {
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckDuplicateSwipeCard", swipeCard, Convert.ToInt32(empAutoId), type);
         return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]);
+    }
+
+    /// <summary>The folder paths in force (EmployeeFolderPath, LeaveFolderPath, OndutyFolderPath, AttendanceData).</summary>
+    public DataSet GetFolderPathDetails()
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectFolderPath");
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>Saves the folder paths of the employee master, approved on duty, approved leave and attendance data.</summary>
+    public void InsertFolderPath(string employeeFolderPath, string ondutyFolderPath, string leaveFolderPath, string attendanceData, int createdBy)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertFolderPath", employeeFolderPath, ondutyFolderPath, leaveFolderPath, attendanceData, createdBy);
+        DBCon.ExecuteNonQuery(cmd);
     }
 }

@@ -149,7 +149,7 @@ public partial class Masters_FolderConfiguration : Base.BasePage
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
 
-            if (Convert.ToString(txtempMaster.Text) != "" || Convert.ToString(txtApprovedAttendance.Text) != "" || Convert.ToString(txtApprovedAbsence.Text) != "" || Convert.ToString(txtAttendancedata.Text) != "")
+            else if (Convert.ToString(txtempMaster.Text) != "" || Convert.ToString(txtApprovedAttendance.Text) != "" || Convert.ToString(txtApprovedAbsence.Text) != "" || Convert.ToString(txtAttendancedata.Text) != "")
             {
                 objEmployee.InsertFolderPath(Convert.ToString(txtempMaster.Text), Convert.ToString(txtApprovedAttendance.Text), Convert.ToString(txtApprovedAbsence.Text), Convert.ToString(txtAttendancedata.Text), Convert.ToInt32(Session["EmpAutoID"]));
                 bindFolderData();

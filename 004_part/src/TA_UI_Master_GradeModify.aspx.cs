@@ -71,7 +71,7 @@ public partial class Masters_TA_UI_Master_GradeModify : Base.BasePage
     #region "Event Handlers.... Add Button"
     protected void btn_add_Click(object sender, EventArgs e)
     {
-        string GradeName = txt_GradeName.Text.Trim().Replace("'", "''") ;
+        string GradeName = txt_GradeName.Text.Trim();
         int GradeLevel = Convert.ToInt16(ddl_Grade.SelectedValue);
 
         int CheckGradeCount = objGeneric.CheckGradeName_Updates(GradeID, GradeName);

@@ -10,7 +10,6 @@ using System.Globalization;
 using System.Threading;
 using System.Resources;
 using System.Reflection;
-using Common;
 
 public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
 {
@@ -28,7 +27,7 @@ public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
 
     protected override void Page_Load(object sender, System.EventArgs e)
     {
-
+        base.Page_Load(sender, e);
         string strDefaultCulture = Convert.ToString(Session["Session_ActiveLanguage"]);
 
         rm = new ResourceManager(strDefaultCulture, Assembly.Load("App_GlobalResources"));
@@ -71,9 +70,8 @@ public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
     protected void btn_save_Click(object sender, System.EventArgs e)
     {
         int CountryID = Convert.ToInt32(ddl_Country.SelectedValue);
-        // Quotes are doubled before the duplicate check and the update, so "O'Hara" is passed as
-        // "O''Hara".
-        string strStateName = txt_StateName.Text.Trim().Replace("'", "''");
+        // The name goes to the duplicate check and the update as parameters, quotes as typed.
+        string strStateName = txt_StateName.Text.Trim();
 
         // A positive count means another state already has this name. The save stops and the
         // record is left unchanged.

@@ -50,7 +50,7 @@ public partial class Masters_TA_UI_Master_EmployeeTypeAdd : Base.BasePage
     {
         int catid = 0;
         catid = Convert.ToInt32(Request.QueryString["CatID"]);
-        string Type = Convert.ToString(txtType.Text.Trim().Replace("'", "''"));
+        string Type = Convert.ToString(txtType.Text.Trim());
         int MaxAllowedWorkingDays = Convert.ToInt32(txt_MaxAllowedWorkingDays.Text);
         DataSet ds = new DataSet();
         TypeEventData typeevent = new TypeEventData();
@@ -68,7 +68,7 @@ public partial class Masters_TA_UI_Master_EmployeeTypeAdd : Base.BasePage
             }
             else
             {
-                typeevent.InsertUpdate("I", txtType.Text.Trim().Replace("'", "''"), Convert.ToString(Session["EmpAutoID"]), catid, IsFlexibleYes, chkboxMyprofile.Checked == true ? 1 : 0, MaxAllowedWorkingDays);
+                typeevent.InsertUpdate("I", Type, Convert.ToString(Session["EmpAutoID"]), catid, IsFlexibleYes, chkboxMyprofile.Checked == true ? 1 : 0, MaxAllowedWorkingDays);
                 string strSetAlert = "";
                 strSetAlert += "<script language='javascript'>";
                 strSetAlert += "alert('" + rm.GetString("Alert_EmployeeTypesavedsuccessfully", ci) + "');";
