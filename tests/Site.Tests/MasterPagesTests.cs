@@ -162,6 +162,11 @@ namespace Site.Tests
             site.Get("Masters/FolderConfiguration.aspx");
             Assert.Contains("id=\"txtempMaster\"", site.Html);
             Assert.DoesNotContain("btn_Save", site.Html);
+
+            // Without a session the state page, too, sends the user to sign in.
+            Site signedOut = new Site();
+            signedOut.Get("Masters/TA_UI_Master_StateModify.aspx?ID=1");
+            Assert.EndsWith("/Index.aspx", signedOut.Address.AbsolutePath);
         }
     }
 }
