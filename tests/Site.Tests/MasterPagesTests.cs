@@ -138,6 +138,7 @@ namespace Site.Tests
             Assert.Equal(folder + "||" + folder, Site.Sql("SELECT CONCAT(EmployeeFolderPath, '|', OndutyFolderPath, '|', AttendanceData) FROM TA_FolderPath ORDER BY FolderPath_Id DESC LIMIT 1"));
 
             Assert.Contains("value=\"" + folder + "\" maxlength=\"500\" name=\"txtAttendancedata\"", site.Get("Masters/FolderConfiguration.aspx"));
+            Directory.Delete(folder);
         }
 
         [Fact]
