@@ -50,7 +50,7 @@ BEGIN
   SELECT e.Employee_Id, e.Employee_Code_Id, e.Employee_FirstName
     FROM TA_Designation d
     JOIN TA_Employee e ON e.Designation_Id = d.Reporting_Designation_Id
-   WHERE d.Designation_Id = p_DesignationId AND e.InActive_Status = 0
+   WHERE d.Designation_Id = p_DesignationId AND d.Reporting_Designation_Id <> 0 AND e.InActive_Status = 0
    ORDER BY e.Employee_FirstName;
 END //
 
