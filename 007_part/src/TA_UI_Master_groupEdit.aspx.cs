@@ -29,7 +29,7 @@ public partial class Masters_TA_UI_Master_groupEdit : Base.BasePage
         {
             LoadStrings(ci);
 
-            CheckPages(228);
+            CheckPages(21);
 
             txt_groupName.Focus();
 
@@ -157,7 +157,7 @@ public partial class Masters_TA_UI_Master_groupEdit : Base.BasePage
         }
 
         //Modify User group details
-        usrRights.insertUserGroup("U", Convert.ToInt16(Session["gid"]), Convert.ToString(txt_groupName.Text.Replace("'", "''").Trim()), 0,
+        usrRights.insertUserGroup("U", Convert.ToInt16(Session["gid"]), Convert.ToString(txt_groupName.Text.Trim()), 0,
             iGrpType, hasSpecialRights, Convert.ToString(Session["EmpAutoID"]), DateTime.Now, reportsBasedOn,AllowLeaveApprovalPastEntry);
 
         string strScript = "alert('" + rm.GetString("Alert_SavedSuccessfully", ci) + "');location.replace('TA_UI_Master_groupView.aspx');";
