@@ -28,4 +28,20 @@ public class EmployeeEventData
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckDuplicateSwipeCard", swipeCard, Convert.ToInt32(empAutoId), type);
         return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]);
     }
+
+    /// <summary>The dashboard's filters, handed to BusinessAccessLayer.Dashboard: the connection string's name,
+    /// the employee code an individual user is limited to ('' for all), the levels (a comma list), the shift
+    /// (0 all) and the date (yyyy-MM-dd).</summary>
+    public string ConnectionDB { get; set; } = "DBConnection";
+    public string LoginEmployeeId { get; set; }
+    public string LevelId { get; set; }
+    public string SelectedShift { get; set; }
+    public string From_Date { get; set; }
+
+    /// <summary>Records the sign-out time of the user of this employee code (or user name).</summary>
+    public void InsertUpdateLastLogout(string employeeId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertUpdateLastLogout", employeeId);
+        DBCon.ExecuteNonQuery(cmd);
+    }
 }

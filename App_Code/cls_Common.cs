@@ -40,4 +40,31 @@ public class cls_Common
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckPageExistsInLicense", pageId);
         return Convert.ToInt32(DBCon.ExecuteDataSet(cmd).Tables[0].Rows[0][0]) > 0 ? 1 : 0;
     }
+
+    /// <summary>The time now in a zone this many hours and minutes ahead of UTC.</summary>
+    public DateTime TimezoneGetDateTime(int hoursToBeAdded, int minToBeAdded)
+    {
+        return DateTime.UtcNow.AddHours(hoursToBeAdded).AddMinutes(minToBeAdded);
+    }
+
+    /// <summary>MandatoryChecking: 0 when the pages marked mandatory need not be set up first.</summary>
+    public DataSet GetCheckMandatory()
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_GetCheckMandatory");
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>The active attendance year: its id, dates and start and end month and year.</summary>
+    public DataSet GetYearsetting()
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_GetYearSetting");
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>The current news of the place (e.g. LeftNewsEvent): NewsEventTitle, NewsEventDescription.</summary>
+    public DataSet getNewsBanner(string newsEventType)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_GetNewsBanner", newsEventType);
+        return DBCon.ExecuteDataSet(cmd);
+    }
 }

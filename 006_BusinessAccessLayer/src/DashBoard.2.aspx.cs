@@ -12,12 +12,7 @@ using System.Text;
 using System.IO;
 using System.Web.UI.HtmlControls;
 using System.Collections;
-using ClsPunchMaster;
-using Crystal_Report;
-using SalaryMasterData;
-using ShiftMasterData;
 using System.Web.Caching;
-using ClsMachineDetails;
 using DevExpress.XtraCharts;
 using System.Drawing;
 
@@ -574,7 +569,7 @@ public partial class DashBoard : Base.BasePage
     {
         btnOndutyApproved.Enabled = isTrue;
         btnOndutyForwarded.Enabled = isTrue;
-        btnLeavePending.Enabled = isTrue;
+        btnOndutyPending.Enabled = isTrue;
     }
 
     private void EnableDisablePermissionControls(bool isTrue)

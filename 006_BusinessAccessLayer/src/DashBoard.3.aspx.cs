@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
-using DataAccessLayer.TA_Report;
 using System.Resources;
 public partial class DashBoard : Base.BasePage
 {

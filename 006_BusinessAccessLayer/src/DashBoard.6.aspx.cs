@@ -614,9 +614,8 @@ public partial class DashBoard : Base.BasePage
         }
         Javascr = Javascr + "</script>";
 
-        // A fixed key registers the script once per page, so a second call in the same request is
-        // ignored.
-        Page.RegisterStartupScript("SetAlertMessages", Javascr);
+        // A key of its own, so the alert texts' script (key SetAlertMessages) does not replace it.
+        Page.RegisterStartupScript("LoadDash", Javascr);
     }
 
     protected void lnkbtnshiftNotAllocation_Click(object sender, EventArgs e)

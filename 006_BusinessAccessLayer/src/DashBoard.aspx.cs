@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
 using System.Web;
 using System.Data.SqlClient;
 using System.Globalization;
@@ -17,22 +18,6 @@ public partial class DashBoard : Base.BasePage
     
 
     int intIndividualUser, payrollConfig;
-
-    protected System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return (System.Web.Profile.DefaultProfile)Context.Profile;
-        }
-    }
-
-    protected ASP.global_asax ApplicationInstance
-    {
-        get
-        {
-            return (ASP.global_asax)Context.ApplicationInstance;
-        }
-    }
 
 
     protected override void Page_Load(object sender, EventArgs e)
@@ -134,11 +119,11 @@ public partial class DashBoard : Base.BasePage
                 txtTo.Text = Convert.ToDateTime(System.DateTime.Now.ToShortDateString()).ToString(Session["MDateFormat"].ToString());
                 lbldisplayShiftDate.Text = txtFrom.Text;
             }
-            fillShift();
             if (Request.QueryString["Shift"] != null)
             {
                 SelectedShift = Convert.ToString(Request.QueryString["Shift"]);
             }
+            fillShift();
 
             if (Request.QueryString["From_Date"] != null)
             {
@@ -264,5 +249,172 @@ public partial class DashBoard : Base.BasePage
                 // Without an employee time zone, server local time is used in the same format.
                 Session["CurrentCountryDatetime"] = DateTime.Now.ToString(Convert.ToString(Session["MDateFormat"]) + " HH:mm:ss tt");
             }
+    }
+
+    // The figures of the attendance (DataId 1-6) and exception (10-15) boards, in the order of their count labels
+    // in LoadDashBoardDetails: grid topic, report a grid row opens, export of the row, point in the 2D and 3D chart.
+    private static readonly string[][] BoardFigures = {
+        new[] { "1", "Present", "MonthlyAttendance", "MonthlyAttendance", "Present", "Present" },
+        new[] { "2", "Absent", "Absentees", "Absentees", "Absent", "Absent" },
+        new[] { "3", "Approved Leave", "Leave", "Leave", "LeaveTaken", "Approved Leave" },
+        new[] { "4", "Approved OnDuty", "OnDuty", "OnDutyEntry", "OnDuty", "Approved OnDuty" },
+        new[] { "5", "Punctuality", "Punctuality", "Punctuality", "Punctuality", "Punctuality" },
+        new[] { "6", "Attendance Summary", "AttendanceSummary", "AttendanceSummary", "AttendanceSummary", "AttendanceSummary" },
+        new[] { "10", "Late Entry", "LateEntry", "LateEntry", "Late Entry", "Late Entry" },
+        new[] { "11", "Early Exit", "EarlyExit", "EarlyExit", "Early Exit", "Early Exit" },
+        new[] { "12", "Shift Not Allocated", "LessHoursWorked", "ShiftNotAllocated", "Shift Not Allocated", "Shift Not Allocated" },
+        new[] { "13", "Approved Over Time", "OverTime", "OverTime", "App Over Time", "Approved Over Time" },
+        new[] { "14", "Discrepancy", "Discrepancy", "Discrepancy", "Discrepancy", "Discrepancy" },
+        new[] { "15", "Non Processed Record", "Non Process", "RawData", "Non Process", "Non Processed Record" } };
+
+    /// <summary>
+    /// Loads the dashboard for the date and shift chosen: each figure is the number of rows of the report it opens
+    /// (the same query, with the same filters as its export), then the approval counts, the grids, the charts and
+    /// the news. Only the figures the group may see are loaded, and each board offers only the displays (tiles,
+    /// grid, chart) its dashboard rights allow.
+    /// </summary>
+    private void LoadDashBoardDetails()
+    {
+        DateTime day;
+        if (!DateTime.TryParseExact(txtFrom.Text.Trim(), Convert.ToString(Session["MDateFormat"]), CultureInfo.InvariantCulture, DateTimeStyles.None, out day))
+        {
+            Message(rm.GetString("Alert_EnterDate", ci));
+            return;
+        }
+        string dtFrom = day.ToString("yyyy-MM-dd");
+        string empId = objCheckUser.CheckIndividualUser(Convert.ToString(Session["UserGroupName"])) >= 1 ? Convert.ToString(Session["EmployeeCodeId"]) : "";
+        if (Session["ReportsBasedOn"] != null)
+        {
+            strEmpAutoId = Convert.ToString(Session["ReportsBasedOn"]) == "False" ? "0" : Convert.ToString(Session["EmpAutoID"]);
+        }
+        long autoId = Convert.ToInt64(strEmpAutoId);
+        int shift = Convert.ToInt32(ddlShift.SelectedValue);
+        int parentLevel = Convert.ToInt32(Session["parentLevelId"]);
+        string ugn = Convert.ToString(Session["UserGroupName"]);
+        string grade = Convert.ToString(Session["GradeLevel"]);
+        string level = rptcommon.getNodes(parentLevel, Convert.ToString(Session["LevelRights"]));
+
+        DataTable rights = objUserRight.SelectGroupDashboardRights(Convert.ToInt32(Session["userGroup_Id"])).Tables[0];
+        bool[] view = new bool[16];
+        foreach (DataRow r in rights.Rows)
+            view[Convert.ToInt32(r["DataId"])] = Convert.ToInt32(r["ViewPrev"]) == 1;
+        Func<string, string, bool> shows = (board, display) => rights.Select("BoardName='" + board + "' AND " + display + "=1").Length > 0;
+        Func<int, Func<DataSet>, string> figure = (dataId, report) => view[dataId] ? report().Tables[0].Rows.Count.ToString() : "0";
+
+        DataTable monthly = view[1] || view[6] ? rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, empId, 0, 0, ugn, grade, "", parentLevel, 0, "Both", shift, 0, autoId, 0, 0).Tables[0] : new DataTable();
+        lblCountPresent.Text = view[1] ? monthly.Select("FIRSTSESSION='Present (On Duty)' or FIRSTSESSION='Present (On Duty)  #' or FIRSTSESSION='Present' or FIRSTSESSION='Present #'").Length.ToString() : "0";
+        lblCountAbsent.Text = figure(2, () => rptEmp.SelectAbsent(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 3, autoId, 1, 0));
+        lblCountLeaveTaken.Text = figure(3, () => rptEmp.SelectLeave(dtFrom, dtFrom, empId, shift, "", level, "All", "Approved", 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId));
+        lblCountOnduty.Text = figure(4, () => rptEmp.SelectOnDutyEntryReport(empId, "", dtFrom, dtFrom, level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", (int)autoId));
+        lblCountPunctuality.Text = figure(5, () => rptEmp.SelectPunctuality(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1));
+        lblAttendanceSummary.Text = view[6] ? monthly.Rows.Count.ToString() : "0";
+        lblCountLateEntry.Text = figure(10, () => rptEmp.SelectLateInstanceReport(empId, level, dtFrom, dtFrom, "", shift, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1, ""));
+        lblCountEarlyExit.Text = figure(11, () => rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 1, "", (int)autoId));
+        lblShiftNotAllocated.Text = figure(12, () => rptEmp.SelectNotAllocationReport(dtFrom, dtFrom, "", level, empId, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 0));
+        lblCountOverTime.Text = figure(13, () => rptEmp.SelectOverTime(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", "OverTime", (int)autoId));
+        lblCountDiscrepancy.Text = figure(14, () => rptEmp.SelectDiscrepancy(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId, 1));
+        lblCountNoProcessRecord.Text = figure(15, () => rptEmp.RawData(dtFrom, dtFrom, empId, "", ugn, parentLevel, 0, 0, 0, "Both", 2, (int)autoId, ""));
+        lblBlocking240DaysCount.Text = rptEmp.SelectBlocking_240Days(dtFrom, ugn, parentLevel, empId).Tables[0].Rows.Count.ToString();
+        lbl8daysworkingCount.Text = rptEmp.SelectContinuosWokring(dtFrom, "8days", parentLevel, ugn, empId).Tables[0].Rows.Count.ToString();
+        lbl9daysworkingCount.Text = rptEmp.SelectContinuosWokring(dtFrom, "9days", parentLevel, ugn, empId).Tables[0].Rows.Count.ToString();
+        lbl10daysworkingCount.Text = rptEmp.SelectContinuosWokring(dtFrom, "10days", parentLevel, ugn, empId).Tables[0].Rows.Count.ToString();
+
+        // The approval counts of the date and the employees covered.
+        ObjEmployeeEventData.LoginEmployeeId = empId;
+        ObjEmployeeEventData.LevelId = level;
+        ObjEmployeeEventData.SelectedShift = shift.ToString();
+        ObjEmployeeEventData.From_Date = dtFrom;
+        dstAttendance = objDash.getDashboardDetails(ObjEmployeeEventData);
+        Session["TotalEmployee"] = Session["TotalEmployeePer"] = Convert.ToString(dstAttendance.Tables[1].Rows[0]["TotalEmployee"]);
+        DataTable approvals = dstAttendance.Tables[0];
+        LinkButton[] approvalCounts = { btnLeavePending, btnLeaveForwarded, btnLeaveApproved, btnOndutyPending, btnOndutyForwarded, btnOndutyApproved, btnPermissionPending, btnPermissionForwarded, btnPermissionApproved };
+        WebChartControl[] approvalCharts = { devChartLeave, devWebChartLeave, devChartOnduty, devWebChartOnduty, devChartPermission, devWebChartPermission };
+        string[] statuses = { "Pending", "Forwarded", "Approved" };
+        double[] totals = new double[3];
+        for (int i = 0; i < 3; i++)
+        {
+            bool seen = view[7 + i];
+            approvalCounts[3 * i].Parent.Visible = seen && shows("ApprovalData", "Dash");
+            double[] counts = new double[3];
+            for (int j = 0; j < 3; j++)
+            {
+                counts[j] = seen ? Convert.ToDouble(approvals.Rows[i][statuses[j]]) : 0;
+                totals[j] += counts[j];
+                approvalCounts[3 * i + j].Text = counts[j].ToString();
+            }
+            approvalCharts[2 * i].Visible = approvalCharts[2 * i + 1].Visible = seen;
+            FillChart(approvalCharts[2 * i], ViewType.Pie, statuses, counts);
+            FillChart(approvalCharts[2 * i + 1], ViewType.Pie3D, statuses, counts);
+            if (!seen)
+                approvals.Rows[i].Delete();
+        }
+        FillChart(WebChartControl1, ViewType.Pie, statuses, totals);
+        GetSanctionPageRight(view[7] ? "1" : "0", view[8] ? "1" : "0", view[9] ? "1" : "0");
+
+        // The attendance and exception figures the group sees, as grid rows and chart points.
+        Label[] countLabels = { lblCountPresent, lblCountAbsent, lblCountLeaveTaken, lblCountOnduty, lblCountPunctuality, lblAttendanceSummary, lblCountLateEntry, lblCountEarlyExit, lblShiftNotAllocated, lblCountOverTime, lblCountDiscrepancy, lblCountNoProcessRecord };
+        DataTable attendance = new DataTable(), exceptions = new DataTable();
+        foreach (DataTable t in new[] { attendance, exceptions })
+            foreach (string column in new[] { "Topic", "ReportName", "ExportName", "Count", "Chart", "Chart3D" })
+                t.Columns.Add(column);
+        for (int i = 0; i < BoardFigures.Length; i++)
+        {
+            string[] f = BoardFigures[i];
+            int dataId = Convert.ToInt32(f[0]);
+            countLabels[i].Parent.Visible = view[dataId] && shows(dataId < 10 ? "AttendanceData" : "ExceptionData", "Dash");
+            if (view[dataId])
+                (dataId < 10 ? attendance : exceptions).Rows.Add(f[1], dataId == 3 && payrollConfig == 1 ? "Leave_Angler" : f[2], f[3], countLabels[i].Text, f[4], f[5]);
+        }
+        dgrdException.DataSource = attendance;
+        dgrdException.DataBind();
+        dgdLeaveDetails.DataSource = exceptions;
+        dgdLeaveDetails.DataBind();
+        approvals.AcceptChanges();
+        gvBoardDetails.DataSource = approvals;
+        gvBoardDetails.DataBind();
+        FillChart(devPieChartAdd, ViewType.Pie, attendance, "Chart");
+        FillChart(devPieChartAssign, ViewType.Pie3D, attendance, "Chart3D");
+        FillChart(devchartException, ViewType.Pie, exceptions, "Chart");
+        FillChart(devxchartException, ViewType.Pie3D, exceptions, "Chart3D");
+
+        // Each board and the displays it offers.
+        string[] boards = { "AttendanceData", "ApprovalData", "ExceptionData" };
+        Control[] boardCaptions = { lblAttData, lblAppData, lblExcData };
+        HtmlGenericControl[] tabs = { Att_Dash, Att_Grid, Att_Chart, App_Dash, App_Grid, App_Chart, Exp_Dash, Exp_Grid, Exp_Chart };
+        HtmlGenericControl[] panes = { tab1, tab2, tab3, tab4, tab5, tab6, tab7, tab8, tab9 };
+        string[] displays = { "Dash", "Grid", "Chart" };
+        for (int b = 0; b < 3; b++)
+        {
+            boardCaptions[b].Parent.Visible = rights.Select("BoardName='" + boards[b] + "' AND ViewPrev=1").Length > 0;
+            for (int d = 0; d < 3; d++)
+                tabs[3 * b + d].Visible = panes[3 * b + d].Visible = shows(boards[b], displays[d]);
+        }
+
+        if (Convert.ToString(Session["newsClose"]) != "close")
+        {
+            LoadNews();
+        }
+    }
+
+    private static void FillChart(WebChartControl chart, ViewType view, DataTable figures, string argumentColumn)
+    {
+        string[] arguments = new string[figures.Rows.Count];
+        double[] values = new double[figures.Rows.Count];
+        for (int i = 0; i < figures.Rows.Count; i++)
+        {
+            arguments[i] = Convert.ToString(figures.Rows[i][argumentColumn]);
+            values[i] = Convert.ToDouble(figures.Rows[i]["Count"]);
+        }
+        FillChart(chart, view, arguments, values);
+    }
+
+    /// <summary>Gives the chart one pie series with a point for each argument.</summary>
+    private static void FillChart(WebChartControl chart, ViewType view, string[] arguments, double[] values)
+    {
+        Series series = new Series(chart.ID, view);
+        for (int i = 0; i < arguments.Length; i++)
+            series.Points.Add(new SeriesPoint(arguments[i], values[i]));
+        chart.Series.Clear();
+        chart.Series.Add(series);
     }
 }

@@ -1,5 +1,4 @@
 #region # using ...
-using BagDataService;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,7 +6,6 @@ using System.Resources;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.UI.WebControls;
-using TA;
 #endregion
 
 public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequiresSessionState
@@ -236,18 +234,18 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
         {
             string Employeeid = Convert.ToString(Session["EmployeeId"]);
             // The cache is keyed by the upper-cased employee id; an empty or missing entry skips
-            // both the logout record and the session clear, but the redirect still happens.
+            // the logout record, but the session is cleared and the redirect happens.
             string purpose = Convert.ToString(Cache[Convert.ToString(Session["EmployeeId"]).ToUpper()]);
 
             if (purpose != null && purpose != string.Empty)
             {
                 ObjEmployeeEventData.InsertUpdateLastLogout(Employeeid);
                 HttpContext.Current.Cache.Remove(Convert.ToString(Session["EmployeeId"]).ToUpper());
-                // Session is cleared only after the logout time is stored and the cache entry
-                // removed, so the id read from session above is still available for those two
-                // calls.
-                Session.Clear();
             }
+            // Session is cleared only after the logout time is stored and the cache entry
+            // removed, so the id read from session above is still available for those two
+            // calls.
+            Session.Clear();
         }
         // Every path ends here, whether or not the session was cleared.
         HttpContext.Current.Response.Redirect("~/Index.aspx");

@@ -8,19 +8,19 @@ namespace BusinessAccessLayer
     /// </summary>
     public class Dashboard
     {
-        public void getDashboardDetails(EmployeeEventData objEmployeeEventData)
+        public DataSet getDashboardDetails(EmployeeEventData objEmployeeEventData)
         {
              EmployeeProperty objEmployeeProperty = new EmployeeProperty();
              DashboardParameter groupMasterParameter = new DashboardParameter();
 
 
-             // These assignments fill a local property object that is discarded on return, so this
-             // method leaves no visible effect.
+             // The page's filters go to the data layer in its property object.
              objEmployeeProperty.ProConnectionString = objEmployeeEventData.ConnectionDB;
              objEmployeeProperty.LoginEmployeeId = objEmployeeEventData.LoginEmployeeId;
              objEmployeeProperty.LevelId = objEmployeeEventData.LevelId;
              objEmployeeProperty.SelectedShift = objEmployeeEventData.SelectedShift;
              objEmployeeProperty.From_Date = objEmployeeEventData.From_Date;
+             return groupMasterParameter.getDashboardDetails(objEmployeeProperty);
         }
 
         public DataSet getDashboardUsedShift(int strEmpId)
