@@ -11,7 +11,7 @@
         .tabs { display: inline; padding: 0; } .tabs li { display: inline; margin-right: 8px; }
         .tile { display: inline-block; vertical-align: top; width: 170px; min-height: 80px; margin: 4px; padding: 6px; background: #f4f4f4; border-left: 4px solid #3c8dbc; }
         .count { display: block; font-size: 22px; font-weight: bold; } .exploded { font-weight: bold; }
-        .chart { display: inline-block; vertical-align: top; margin: 4px 16px 4px 0; }
+        .chart { display: inline-block; vertical-align: top; margin: 4px 16px 4px 0; } .tile a li { display: inline; }
         #News { border: 1px solid #e99; padding: 4px; margin: 8px; }
     </style>
     <script type="text/javascript">
