@@ -163,6 +163,11 @@ namespace Site.Tests
             site.PostBack(new Dictionary<string, string> { { "txtFrom", day }, { "ddlShift", "0" } }, "Timer1");
             AssertFigures(site.Html, "lblCountPresent", "2");
             Assert.NotEqual("", Text(site.Html, "TimeOfPrice"));
+
+            // Opened again with the date and shift in the address, as the sanction pages link back.
+            site.Get("DashBoard.aspx?Shift=" + shift + "&From_Date=" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+            AssertFigures(site.Html, "lblCountPresent", "1");
+            Assert.Contains("<option selected=\"selected\" value=\"" + shift + "\"", site.Html);
         }
 
         [Fact]
