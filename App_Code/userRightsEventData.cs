@@ -4,7 +4,7 @@ using System.Data.Common;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 /// <summary>
-/// User groups and their rights: the group's settings and what its dashboard shows.
+/// User groups and their rights: the group's settings, its organisation levels and what its dashboard shows.
 /// </summary>
 public class userRightsEventData
 {
@@ -46,5 +46,23 @@ public class userRightsEventData
     {
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertDashboardRightDetails", groupName, dataId, dash, grid, chart, empAutoId, viewPrev);
         DBCon.ExecuteNonQuery(cmd);
+        DBCon.ExecuteNonQuery(cmd);
+    }
+
+    /// <summary>The group's level rights (LevelId: a comma list of level ids; no row: every level).</summary>
+    public DataSet SelectLevelRights(int userGroupId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectLevelRights", userGroupId);
+        return DBCon.ExecuteDataSet(cmd);
+    }
+
+    /// <summary>
+    /// Each dashboard figure (DataId, BoardName, BoardChildName) with the group's rights on it: ViewPrev (sees
+    /// it) and Dash, Grid, Chart (the displays its board offers), 1 or 0.
+    /// </summary>
+    public DataSet SelectGroupDashboardRights(int userGroupId)
+    {
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectGroupDashboardRights", userGroupId);
+        return DBCon.ExecuteDataSet(cmd);
     }
 }
