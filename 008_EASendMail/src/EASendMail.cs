@@ -143,8 +143,8 @@ namespace EASendMail
 
 				// Children are scanned in order and the first match wins. A signature part gives
 				// multipart/signed, and a part with a Content-ID gives multipart/related. A
-				// text/plain or text/html part followed later by a matching part gives
-				// multipart/alternative.
+				// text/plain or text/html body part (an attachment is none) followed later by a
+				// matching part gives multipart/alternative.
 				for(i = 0; i < j; i++)
 				{
 					IMimePartPtr part = MimeParts[i];
@@ -161,7 +161,7 @@ namespace EASendMail
                         ContentType = "multipart/related";
                         break;
                     }
-                    else if (strContentType.IndexOf("text/plain") != -1 && (i < j - 1))
+                    else if (strContentType.IndexOf("text/plain") != -1 && part.IsBodyText && (i < j - 1))
                     {
                         for (int k = i + 1; k < j; k++)
                         {
@@ -178,7 +178,7 @@ namespace EASendMail
                             }
                         }
                     }
-                    else if (strContentType.IndexOf("text/html") != -1 && (i < j - 1))
+                    else if (strContentType.IndexOf("text/html") != -1 && part.IsBodyText && (i < j - 1))
                     {
                         for (int k = i + 1; k < j; k++)
                         {

@@ -94,7 +94,7 @@ namespace EASendMail
             {
                 if (value == null)
                 {
-                    throw new ArgumentNullException("Name");
+                    throw new ArgumentNullException("Additional");
                 }
                 else
                 {

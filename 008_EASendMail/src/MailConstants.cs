@@ -429,7 +429,7 @@ namespace EASendMail
             return baseDir.TrimEnd('/', '\\') + separator + name.TrimStart('/', '\\');
         }
 
-        /// <summary>Reads a text file, or an http(s) URL, in the encoding given.</summary>
+        /// <summary>Reads a text file (a path, or an ms-appx / ms-appdata URI), or an http(s) URL, in the encoding given.</summary>
         internal static async Task<string> LoadFileContent(string path, Encoding encoding)
         {
             if (path.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -437,7 +437,8 @@ namespace EASendMail
                 using (WebClient client = new WebClient())
                     return encoding.GetString(await client.DownloadDataTaskAsync(path));
             }
-            StorageFile file = await StorageFile.GetFileFromPathAsync(path);
+            StorageFile file = path.StartsWith("ms-", StringComparison.OrdinalIgnoreCase)
+                ? await StorageFile.GetFileFromApplicationUriAsync(new Uri(path)) : await StorageFile.GetFileFromPathAsync(path);
             IBuffer buffer = await FileIO.ReadBufferAsync(file);
             byte[] bytes = new byte[buffer.Length];
             DataReader.FromBuffer(buffer).ReadBytes(bytes);

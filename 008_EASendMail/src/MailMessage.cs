@@ -397,7 +397,7 @@ namespace EASendMail
                 }
 
                 found = cursor.IndexOfString(" \t\n");
-                if (found != null && found.Current != 'n')
+                if (found != null && found.Current != '\n')
                     cursor = found.Clone();
 
                 found = cursor.IndexOfByte((byte)'\n');
@@ -953,7 +953,7 @@ namespace EASendMail
                         {
                             MailPurifyPart(item.MimeParts);
                             if (item.MimeParts.Count == 0)
-                                children.RemoveAt(0);
+                                children.RemoveAt(i);
                             break;
                         }
                     }
@@ -2795,7 +2795,7 @@ namespace EASendMail
             set
             {
                 if (value == null)
-                    throw new System.ArgumentNullException("From");
+                    throw new System.ArgumentNullException("ReturnPath");
 
                 _ReturnPath = value;
             }

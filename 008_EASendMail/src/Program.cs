@@ -186,6 +186,8 @@ namespace EASendMail
 
 					moveRequest.Method = "PROPPATCH";
 					moveRequest.ContentType = "text/xml";
+					// Mono sends the body of a PROPPATCH without a length unless it is given.
+					moveRequest.ContentLength = bodyBytes.Length;
 
 					// Create http request stream and write data
 					stream.Dispose();

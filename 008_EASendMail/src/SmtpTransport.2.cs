@@ -68,7 +68,7 @@ namespace EASendMail
             if (mail.Headers.GetValueOfKey("X-Rcpt-To").Trim().Length == 0)
             {
                 recipientLine = "X-Rcpt-To:";
-                recipientLine += mail.Recipients.ToEncodedString(mail.HeaderEncoding, mail.Charset);
+                recipientLine += mail.Recipients.ToEncodedString(mail.HeaderEncoding, mail.Charset).Replace(",\r\n", ",\r\n\t");
                 recipientLine += "\r\n";
                 recipientHeader = Encoding.GetEncoding(mail.Charset).GetBytes(recipientLine);
             }
@@ -126,7 +126,7 @@ namespace EASendMail
         {
             StringBuilder header = new StringBuilder();
             header.Append("<s:Header><t:RequestServerVersion Version=\"Exchange2007_SP1\"/>");
-            user = server.EWSImpersonatedUser;
+            user = server.EWSImpersonatedUser ?? "";
             // With OAuth and no explicit impersonation, the login user is impersonated only when
             // the token carries neither a upn nor a unique_name claim.
             if (user.Length == 0 && server.AuthType == AuthType.XOAUTH2)

@@ -147,9 +147,9 @@ namespace EASendMail
                     HttpWebResponse response = (HttpWebResponse)ex.Response;
 
                     Stream stream = response.GetResponseStream();
-                    if (stream != null && stream.Length > 0)
+                    String responseText = stream == null ? "" : new StreamReader(stream, Encoding.UTF8).ReadToEnd();
+                    if (responseText.Length > 0)
                     {
-                        String responseText = new StreamReader(stream, Encoding.UTF8).ReadToEnd();
                         stream.Dispose();
 
                         // We need work with Http StatusCode from http com server side
@@ -333,8 +333,8 @@ namespace EASendMail
             conversation.Append("Prepare PostData\r\n");
             await AppendLogFileAsync("Prepare PostData\r\n");
 
-            // An empty anchor mailbox is passed so that no X-AnchorMailbox header is sent.
-            await LoginAsync(serverName, currentServer.User, currentServer.Password, server.AuthType, data, "");
+            // The message goes up as message/rfc822 with the access token (the password) as the bearer token.
+            await GetMailResponse(serverName, currentServer.Password, data);
 
             // The disconnecting event fires only after the request returns successfully. A failed
             // post throws before it is raised.
