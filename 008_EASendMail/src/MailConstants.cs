@@ -20,7 +20,8 @@ namespace EASendMail
         internal const string TAB = "\t";
         internal const string CRLFTAB = "\r\n\t";
 
-        private static readonly Random random = new Random();
+        /// <summary>Drawn once, so ids made in one process from the same time and sequence agree.</summary>
+        private static readonly uint processPart = (uint)new Random().Next();
 
         internal static string GetDefaultCharset()
         {
@@ -374,19 +375,16 @@ namespace EASendMail
         }
 
         /// <summary>
-        /// A message id "&lt;...@domain&gt;" made from the time, a sequence number and a random part;
-        /// the boundaries are made from it too. The Outlook styles lay it out as they do.
+        /// A message id "&lt;...@domain&gt;" made from the time, a sequence number and a part drawn
+        /// once per process; the same arguments give the same id, so MessageID stays what the
+        /// headers carry until ResetMessageID. The boundaries are made from it too. The Outlook
+        /// styles lay it out as they do.
         /// </summary>
         internal static string getMimeBoundary(string domain, QuoteStyle style, long ticks, int sequence)
         {
             domain = domain.Substring(domain.LastIndexOf('@') + 1);
             uint time = (uint)(ticks / 10000);
-            uint part1, part2;
-            lock (random)
-            {
-                part1 = (uint)random.Next() ^ (uint)(ticks >> 32);
-                part2 = (uint)random.Next();
-            }
+            uint part1 = processPart ^ (uint)(ticks >> 32), part2 = (uint)ticks;
             if (style == QuoteStyle.EASendMailStyle)
                 return string.Format("<{0:x8}.{1:x8}.{2:x4}{3:x8}$@{4}>", time, part1, sequence & 0xffff, part2, domain);
             return string.Format("<{0:x4}{1:x8}${2:x8}${3:x8}@{4}>", sequence & 0xffff, time, part1, part2, domain);
