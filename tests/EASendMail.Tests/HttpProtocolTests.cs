@@ -92,12 +92,15 @@ namespace EASendMail.Tests
             using (var server = new HttpMailServer())
             {
                 var smtp = new ServerProfile("smtp.example.com", 587) { User = "relay", Password = "pw" };
-                await new SmtpTransport().PostToRemoteQueueAsync(smtp, NewMessage(), "main", "http://" + server.Address + "/queue", "alice", "secret");
+                MailMessage mail = NewMessage();
+                mail.DeliveryNotification = DeliveryNotify.OnSuccess | DeliveryNotify.OnFailure;
+                await new SmtpTransport().PostToRemoteQueueAsync(smtp, mail, "main", "http://" + server.Address + "/queue", "alice", "secret");
 
                 SentMail queued = server.Sent.Single();
                 Assert.Equal("sender@example.com", queued.Mailbox);
                 Assert.Equal(new[] { "to@example.com", "two@example.com", "cc@example.com", "bcc@example.com" }, queued.Recipients);
                 Assert.Equal("main smtp.example.com:587", queued.Detail);
+                Assert.Contains("\r\nX-DeliveryNotification:6\r\n", queued.Mime);
             }
         }
     }

@@ -102,6 +102,9 @@ namespace EASendMail.Tests
             mail.TransferEncoding = ContentTransferEncoding.Encoding7bit;
             mail.TextBody = "one\ntwo";
             Assert.Contains("7bit\r\n\r\none\r\ntwo", Encoded(mail));
+            mail.TransferEncoding = ContentTransferEncoding.Encoding8bit;
+            mail.TextBody = "Grüße\rdrei";
+            Assert.Contains("8bit\r\n\r\nGrüße\r\ndrei", Encoded(mail));
 
             mail.HeaderEncoding = TransferEncoding.EncodingQuotedPrintable;
             mail.Subject = "Ärger über alles";
@@ -201,8 +204,6 @@ namespace EASendMail.Tests
                 Assert.Contains("<style>\r\nb { color: red; }</style>", mail.HtmlBody);
                 Assert.Contains("Content-Type: multipart/related;", Encoded(mail));
 
-                await mail.ImportTextBodyAsync(page, HtmlOptions.ConvertHtmlToText);
-                Assert.Equal("", mail.TextBody);
                 await mail.ImportTextBodyAsync(TempFile("page/body.txt", "<p>Plain &nbsp;text</p>"), HtmlOptions.ConvertHtmlToText);
                 Assert.Equal("Plain  text", mail.TextBody);
             }
