@@ -20,7 +20,8 @@ namespace EASendMail
         internal const string TAB = "\t";
         internal const string CRLFTAB = "\r\n\t";
 
-        private static readonly Random random = new Random();
+        /// <summary>Drawn once, so ids made in one process from the same time and sequence agree.</summary>
+        private static readonly uint processPart = (uint)new Random().Next();
 
         internal static string GetDefaultCharset()
         {
@@ -374,19 +375,16 @@ namespace EASendMail
         }
 
         /// <summary>
-        /// A message id "&lt;...@domain&gt;" made from the time, a sequence number and a random part;
-        /// the boundaries are made from it too. The Outlook styles lay it out as they do.
+        /// A message id "&lt;...@domain&gt;" made from the time, a sequence number and a part drawn
+        /// once per process; the same arguments give the same id, so MessageID stays what the
+        /// headers carry until ResetMessageID. The boundaries are made from it too. The Outlook
+        /// styles lay it out as they do.
         /// </summary>
         internal static string getMimeBoundary(string domain, QuoteStyle style, long ticks, int sequence)
         {
             domain = domain.Substring(domain.LastIndexOf('@') + 1);
             uint time = (uint)(ticks / 10000);
-            uint part1, part2;
-            lock (random)
-            {
-                part1 = (uint)random.Next() ^ (uint)(ticks >> 32);
-                part2 = (uint)random.Next();
-            }
+            uint part1 = processPart ^ (uint)(ticks >> 32), part2 = (uint)ticks;
             if (style == QuoteStyle.EASendMailStyle)
                 return string.Format("<{0:x8}.{1:x8}.{2:x4}{3:x8}$@{4}>", time, part1, sequence & 0xffff, part2, domain);
             return string.Format("<{0:x4}{1:x8}${2:x8}${3:x8}@{4}>", sequence & 0xffff, time, part1, part2, domain);
@@ -429,7 +427,7 @@ namespace EASendMail
             return baseDir.TrimEnd('/', '\\') + separator + name.TrimStart('/', '\\');
         }
 
-        /// <summary>Reads a text file, or an http(s) URL, in the encoding given.</summary>
+        /// <summary>Reads a text file (a path, or an ms-appx / ms-appdata URI), or an http(s) URL, in the encoding given.</summary>
         internal static async Task<string> LoadFileContent(string path, Encoding encoding)
         {
             if (path.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -437,7 +435,8 @@ namespace EASendMail
                 using (WebClient client = new WebClient())
                     return encoding.GetString(await client.DownloadDataTaskAsync(path));
             }
-            StorageFile file = await StorageFile.GetFileFromPathAsync(path);
+            StorageFile file = path.StartsWith("ms-", StringComparison.OrdinalIgnoreCase)
+                ? await StorageFile.GetFileFromApplicationUriAsync(new Uri(path)) : await StorageFile.GetFileFromPathAsync(path);
             IBuffer buffer = await FileIO.ReadBufferAsync(file);
             byte[] bytes = new byte[buffer.Length];
             DataReader.FromBuffer(buffer).ReadBytes(bytes);
