@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 /// <summary>
@@ -124,5 +125,94 @@ public class GetReports
     public DataSet SelectContinuosWokring(string date, string period, int parentLevelId, string userGroupName, string empId)
     {
         return Run("Proc_TA_RptContinuousWorking", date, period, parentLevelId, userGroupName, empId);
+    }
+    /// <summary>The header a level's reports print: the level's name in the first column (no row for level 0).</summary>
+    public DataTable getHeader(int levelId)
+    {
+        return Run("Proc_TA_GetReportHeader", levelId).Tables[0];
+    }
+
+    /// <summary>A scheduled report run again with its saved filters: the values of its procedure's parameters in
+    /// order, separated by |. The report type only picks the layout.</summary>
+    public DataSet SelectReportData(string filters, string reportName, string reportType)
+    {
+        string procedure;
+        switch (reportName)
+        {
+            case "ShiftNotAllocated": procedure = "Proc_TA_RptShiftNotAllocated"; break;
+            case "Absentees": procedure = "Proc_TA_RptAbsent"; break;
+            case "LessHoursWorked": procedure = "Proc_TA_RptLessHoursWorked"; break;
+            case "CountfactorWorkingdays": procedure = "Proc_TA_RptCountFactorWorkingDays"; break;
+            case "AllSwipes": procedure = "Proc_TA_RptInOut"; break;
+            case "WeeklyWorkHours": procedure = "Proc_TA_RptWeeklyWorkHours"; break;
+            default: procedure = "Proc_TA_RptRawData"; break;
+        }
+        return Run(procedure, filters.Split('|'));
+    }
+
+    /// <summary>Days with both swipes worked shorter than the day's shift: each day ("D"), else a total an employee
+    /// (TOTALLESSHRSCOUNTDAYS, LESS_MINUTES).</summary>
+    public DataSet SelectLessHoursWorkedReport(string empId, string fromDate, string toDate, string empName, int shift, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, string summaryOrDetail, long empAutoId)
+    {
+        return Run("Proc_TA_RptLessHoursWorked", fromDate, toDate, empId, empName, shift, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId, summaryOrDetail);
+    }
+
+    /// <summary>The days each employee worked in the range, a half day counting a half.</summary>
+    public DataSet SelectCountfactorWorkingdays(string empName, string empId, string fromDate, string toDate, string level, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId)
+    {
+        return Run("Proc_TA_RptCountFactorWorkingDays", fromDate, toDate, empId, empName, level, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId);
+    }
+
+    /// <summary>The employees' daily results in the range, day by day.</summary>
+    public DataSet SelectEmployeeHistory(string fromDate, string toDate, string empId, int shift, string empName, string level, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId)
+    {
+        return SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", empName, fromDate, toDate, "", level, empId, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, shift, 0, empAutoId, 0, 0);
+    }
+
+    /// <summary>SelectEmployeeHistory for the Arabic pages (the data has no names in Arabic).</summary>
+    public DataSet SelectEmployeeHistory_Arabic(string fromDate, string toDate, string empId, int shift, string empName, string level, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId)
+    {
+        return SelectEmployeeHistory(fromDate, toDate, empId, shift, empName, level, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId);
+    }
+
+    /// <summary>The in and out swipes in the range.</summary>
+    public DataSet EmployeeInOutDetails(string empId, string fromDate, string toDate, string empName, int shift, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId)
+    {
+        return Run("Proc_TA_RptInOut", fromDate, toDate, empId, empName, shift, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId);
+    }
+
+    /// <summary>Active employees who are on no leave policy.</summary>
+    public DataSet LeavePolicyNotAllocationReport(string fromDate, string toDate, string empName, string level, string empId, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId)
+    {
+        return Run("Proc_TA_RptLeavePolicyNotAllocated", fromDate, toDate, empId, empName, level, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId);
+    }
+
+    /// <summary>The minutes worked each day ("Table") and each week ("Table1").</summary>
+    public DataSet SelectWeeklyWorkHours(string empId, string level, string fromDate, string toDate, string empName, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int shift, int designation, string gender, int empAutoId)
+    {
+        return Run("Proc_TA_RptWeeklyWorkHours", fromDate, toDate, empId, empName, shift, level, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId);
+    }
+
+    /// <summary>The daily results whose attendance is the status ('All' or '': any).</summary>
+    public DataSet TimeSheetReport(string fromDate, string toDate, string empName, string level, string empId, int category, int type, string userGroupName, string gradeLevel, string swipeCard, int parentLevelId, int designation, string gender, int empAutoId, int shift, string status)
+    {
+        return Run("Proc_TA_RptTimeSheet", fromDate, toDate, empId, empName, shift, level, category, type, userGroupName, gradeLevel, swipeCard, parentLevelId, designation, gender, empAutoId, status);
+    }
+
+    /// <summary>The range's dates (yyyy-MM-dd) as a report prints them (e.g. 05-Mar-2025), in one row.</summary>
+    public DataTable GetDateMonth(string fromDate, string toDate)
+    {
+        DataTable dates = new DataTable();
+        dates.Columns.Add("FromDate");
+        dates.Columns.Add("ToDate");
+        dates.Rows.Add(DateTime.Parse(fromDate, CultureInfo.InvariantCulture).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture),
+            DateTime.Parse(toDate, CultureInfo.InvariantCulture).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture));
+        return dates;
+    }
+
+    /// <summary>Every swipe in the date range, processed or not.</summary>
+    public DataSet RawDataDashBoard(string fromDate, string toDate, string empId, string empName, string userGroupName, int parentLevelId, int category, int type, int designation, string gender, int empAutoId)
+    {
+        return RawData(fromDate, toDate, empId, empName, userGroupName, parentLevelId, category, type, designation, gender, 0, empAutoId, "");
     }
 }

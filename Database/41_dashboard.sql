@@ -184,13 +184,15 @@ END //
 
 DELIMITER ;
 
--- A daily result with the employee, level and shift names the reports show.
+-- A daily result with the employee, level and shift names the reports show; the ids come last, as the Excel
+-- export shows only the first columns of some reports (e.g. six of Punctuality).
 CREATE VIEW TA_VW_Attendance AS
-SELECT a.Employee_Id AS EMPLOYEE_AUTO_ID, a.Shift_Id AS SHIFT_ID, e.Employee_Code_Id AS EMPLOYEE_ID, e.Employee_FirstName AS EMPLOYEE_NAME,
+SELECT e.Employee_Code_Id AS EMPLOYEE_ID, e.Employee_FirstName AS EMPLOYEE_NAME,
        IFNULL(l.Level_Name, '') AS LEVEL_NAME, IFNULL(s.Shift_Name, '') AS SHIFT_NAME,
        a.Attendance_Date AS ATTENDANCE_DATE, a.InTime AS IN_TIME, a.OutTime AS OUT_TIME,
        a.WorkedMinutes AS WORKED_MINUTES, a.LateMinutes AS LATE_MINUTES, a.EarlyExitMinutes AS EARLY_EXIT_MINUTES,
-       a.OverTimeMinutes AS OVERTIME_MINUTES, a.FirstSession AS FIRSTSESSION, a.SecondSession AS SECONDSESSION
+       a.OverTimeMinutes AS OVERTIME_MINUTES, a.FirstSession AS FIRSTSESSION, a.SecondSession AS SECONDSESSION,
+       a.Employee_Id AS EMPLOYEE_AUTO_ID, a.Shift_Id AS SHIFT_ID
   FROM TA_Attendance a
   JOIN TA_Employee e ON e.Employee_Id = a.Employee_Id
   LEFT JOIN TA_Level l ON l.Level_Id = e.Level_Id

@@ -15,7 +15,6 @@ using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.Shared;
 using NPOI.SS.UserModel; 
 using NPOI.XSSF.UserModel;
-using BusinessAccess;
 
 public partial class Reports_Excel_Export : Base.BasePage
 {
@@ -52,10 +51,12 @@ public partial class Reports_Excel_Export : Base.BasePage
         }
         if (Session["Export_ExcelData"] != null)
         {
+            // Cleared before the export, which ends the response.
+            DataSet dsExport = (DataSet)Session["Export_ExcelData"];
+            Session["Export_ExcelData"] = null;
             try
             {
-                ExportToExcel((DataSet)Session["Export_ExcelData"], ReportName, frmDate, toDate);
-                Session["Export_ExcelData"] = null;
+                ExportToExcel(dsExport, ReportName, frmDate, toDate);
             }
             catch (Exception ex)
             {
@@ -861,7 +862,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                 Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + s + "</td>");
                             }
                             string n = GetCellStyleClass(dtOT.Columns[j].ColumnName, column[j].ToString());
-                            Response.Write(@"<td class='" + n + @"'>" + column[j] + "</td>");
+                            Response.Write(@"<td class='" + n + @"'>" + HttpUtility.HtmlEncode(Convert.ToString(column[j])) + "</td>");
                         }
                     }
                 }

@@ -13,6 +13,7 @@ using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
 using NPOI.HSSF.Util;
 using NPOI.POIFS.FileSystem; 
+using BorderStyle = NPOI.SS.UserModel.BorderStyle;
 
 #endregion
 
@@ -65,9 +66,28 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         js = js + "SetAlertMessages('" + rm.GetString("Alert_EnterDate", ci) + "');"; //alert
         js += "</script>";
         Page.RegisterStartupScript("SetAlertMessages", js);
+        // The individual-user check is cached in ViewState so the group lookup runs once per page
+        // instance. A value of 1 or more limits queries to the signed-in employee.
+        if (ViewState["vs_intIndividualUser"] != null)
+        {
+            intIndividualUser = Convert.ToInt16(ViewState["vs_intIndividualUser"]);
+        }
+        else
+        {
+            intIndividualUser = objCheckUser.CheckIndividualUser(Convert.ToString(Session["UserGroupName"]));
+            ViewState["vs_intIndividualUser"] = intIndividualUser;
+        }
+
+        // Self-service users get no employee filter fields, so they cannot pick another employee.
+        if (intIndividualUser >= 1)
+        {
+            PlaceHolderCWD.Controls.Clear();
+            divEmployeeDetails.Visible = false;
+        }
+
         if (!IsPostBack)
         {
-            CheckPages(0);
+            CheckPages(337);
             objCommon.menu("Continuos Reports", "337");
             Hidden1.Value = Convert.ToString(Session["IDateFormat"]);
             txtDate.Text =
@@ -90,8 +110,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
                 Session["parentLevelId"] = null;
             }
 
-            // Both query parameters must be present. The report then loads straight away, before
-            // intIndividualUser has been read for this request, so it is still 0 here.
+            // Both query parameters must be present. The report then loads straight away.
             if (Request.QueryString["dtDate"] != null && 
                 Request.QueryString["reportTypes"] != null)
             {
@@ -100,25 +119,6 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
                 gstrDateFormat = Convert.ToString(Session["MDateFormat"]);
                 LoadAndBindReport();
             }
-        }
-
-        // The individual-user check is cached in ViewState so the group lookup runs once per page
-        // instance. A value of 1 or more limits queries to the signed-in employee.
-        if (ViewState["vs_intIndividualUser"] != null)
-        {
-            intIndividualUser = Convert.ToInt16(ViewState["vs_intIndividualUser"]);
-        }
-        else
-        {
-            intIndividualUser = objCheckUser.CheckIndividualUser(Convert.ToString(Session["UserGroupName"]));
-            ViewState["vs_intIndividualUser"] = intIndividualUser;
-        }
-
-        // Self-service users get no employee filter fields, so they cannot pick another employee.
-        if (intIndividualUser >= 1)
-        {
-            PlaceHolderCWD.Controls.Clear();
-            divEmployeeDetails.Visible = false;
         }
 
         if (Session["MDateFormat"] != null)
@@ -160,7 +160,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
             GetSelectedType(),
             Convert.ToInt32(Session["parentLevelId"]),
             Convert.ToString(Session["UserGroupName"]),
-            intIndividualUser >= 1 ? Convert.ToString(Session["EmpAutoID"]) : empId);
+            intIndividualUser >= 1 ? Convert.ToString(Session["EmployeeCodeId"]) : empId);
     }
 
     protected void btn_View_Click(object sender, EventArgs e)
@@ -459,9 +459,8 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
             // Clearing after the headers are set keeps them, because Clear removes only buffered
             // content, and it drops any page markup already written.
             Response.Clear();
-            // GetBuffer returns the whole internal buffer, which can be longer than the bytes
-            // written. Response.End stops the page here, so no HTML is added to the file.
-            Response.BinaryWrite(memoryStream.GetBuffer());
+            // Response.End stops the page here, so no HTML is added to the file.
+            Response.BinaryWrite(memoryStream.ToArray());
             Response.End();
         }
     }

@@ -69,13 +69,14 @@ public partial class Reports_ReportViewer : Base.BasePage
         // Reading "Normal" throws when it is absent from the query string, so this report needs it
         // on every request, scheduled or not.
         Normal = Request.QueryString["Normal"].ToString();
-        // The query string level replaces any ParentLevelid set before this call, so the header
-        // lookup below follows the URL.
-        ParentLevelid = Convert.ToInt32(Request.QueryString["Level"]);
+        // The query string's parent level replaces any ParentLevelid set before this call, so the
+        // header lookup below follows the URL.
+        ParentLevelid = Convert.ToInt32(Request.QueryString["ParentLevelId"]);
         UserGroupName = Convert.ToString(Session["UserGroupName"]);
         empId = Request.QueryString["empid"];
 
-        DataSet ds = rptEmp.SelectContinuosWokring(dtFrom, Normal, ParentLevelid, UserGroupName, empId);
+        // The period (8days, 9days, 10days, All) comes in reportTypes when Normal says "True".
+        DataSet ds = rptEmp.SelectContinuosWokring(dtFrom, Request.QueryString["reportTypes"] ?? Normal, ParentLevelid, UserGroupName, empId);
 
         if (ds.Tables["Table"] != null && ds.Tables["Table"].Rows.Count > 0)
         {
@@ -127,7 +128,7 @@ public partial class Reports_ReportViewer : Base.BasePage
     public void LoadBlocking240DaysReport(string dtFromdates)
     {
         Normal = Request.QueryString["Normal"].ToString();
-        ParentLevelid = Convert.ToInt32(Request.QueryString["Level"]);
+        ParentLevelid = Convert.ToInt32(Request.QueryString["ParentLevelId"]);
         UserGroupName = Convert.ToString(Session["UserGroupName"]);
         empId = Request.QueryString["empid"];
 

@@ -223,15 +223,15 @@ public partial class DashBoard : Base.BasePage
                 break;
 
             // The 8, 9 and 10 day and "all days" keys all open the ContinuosWorking report. Only
-            // Normal differs between them (8Days, 9Days, 10Days, AllDays), so the key spellings
-            // must match what callers pass in.
-            case "8DaysWokring":
+            // Normal differs between them (8Days, 9Days, 10Days, AllDays); the keys are the
+            // export buttons' names, which GetDataCountValue passes in.
+            case "8DaysWorking":
                 sJvascript += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + fromDate + "&dtTo=" + fromDate + "&empid=" + sEmpId + "&shft=" + shiftId + "&EmpName=&Level=" + selectedFilter + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]).ToString() + "&UserGroupName=" + Convert.ToString(Session["UserGroupName"]) + "&GradeLevel=" + Convert.ToString(Session["GradeLevel"]) + "&Normal=8Days&SwipeCard=&Designation=0&Gender=Both" + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                 break;
-            case "9DaysWokring":
+            case "9DaysWorking":
                 sJvascript += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + fromDate + "&dtTo=" + fromDate + "&empid=" + sEmpId + "&shft=" + shiftId + "&EmpName=&Level=" + selectedFilter + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]).ToString() + "&UserGroupName=" + Convert.ToString(Session["UserGroupName"]) + "&GradeLevel=" + Convert.ToString(Session["GradeLevel"]) + "&Normal=9Days&SwipeCard=&Designation=0&Gender=Both" + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                 break;
-            case "10DaysWokring":
+            case "10DaysWorking":
                 sJvascript += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + fromDate + "&dtTo=" + fromDate + "&empid=" + sEmpId + "&shft=" + shiftId + "&EmpName=&Level=" + selectedFilter + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]).ToString() + "&UserGroupName=" + Convert.ToString(Session["UserGroupName"]) + "&GradeLevel=" + Convert.ToString(Session["GradeLevel"]) + "&Normal=10Days&SwipeCard=&Designation=0&Gender=Both" + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                 break;
             case "ContinuosDaysWokring":

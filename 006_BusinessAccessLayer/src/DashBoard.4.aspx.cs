@@ -144,7 +144,7 @@ public partial class DashBoard : Base.BasePage
             }
             else if (reportname == "LessHoursWorked")
             {
-                strscript += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=LessHoursWorked" + "&dtFrom=" + day + "&dtTo=" + day + "&empid=" + EmployeeCodeId + "&shft=" + shft + "&EmpName=" + "" + "&Level=" + Level + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]).ToString() + "&UserGroupName=" + Convert.ToString(Session["UserGroupName"]) + "&GradeLevel=" + Convert.ToString(Session["GradeLevel"]) + "&SwipeCard=&Designation=0&LessHoursWorked_SummaryOrDetail=D&Gender=Both" + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                strscript += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ShiftNotAllocated" + "&dtFrom=" + day + "&dtTo=" + day + "&empid=" + EmployeeCodeId + "&shft=" + shft + "&EmpName=" + "" + "&Level=" + Level + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]).ToString() + "&UserGroupName=" + Convert.ToString(Session["UserGroupName"]) + "&GradeLevel=" + Convert.ToString(Session["GradeLevel"]) + "&SwipeCard=&Designation=0&LessHoursWorked_SummaryOrDetail=D&Gender=Both" + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
             }
             else if (reportname == "OverTime")
             {

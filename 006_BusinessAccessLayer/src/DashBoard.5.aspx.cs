@@ -123,10 +123,7 @@ public partial class DashBoard : Base.BasePage
                     else
                     {
                         
-                        // This call passes the session EmpAutoID through Convert.ToInt32 rather
-                        // than strEmpAutoId. It is not affected by the ReportsBasedOn flag, and it
-                        // throws if the session value is missing or too large for an int.
-                        DataSet newds = rptEmp.SelectLeave(dtFrom, dtFrom, strEmpId, intShift, "", level, "All", "Approved", 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(Session["EmpAutoID"]));
+                        DataSet newds = rptEmp.SelectLeave(dtFrom, dtFrom, strEmpId, intShift, "", level, "All", "Approved", 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(strEmpAutoId));
                         // Renamed so the Excel output for both leave variants uses the name
                         // "Leave".
                         if (ReportName == "Leave_Angler")
@@ -234,9 +231,7 @@ public partial class DashBoard : Base.BasePage
                     else
                     {
 
-                        // strEmpId is passed twice, both as the first argument and in the slot the
-                        // other reports fill with an empty string.
-                        DataSet newds = rptEmp.SelectLateInstanceReport(strEmpId, level, dtFrom, dtFrom, "", Convert.ToInt32(intShift), 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), strEmpId, Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt64(strEmpAutoId), 1, "");
+                        DataSet newds = rptEmp.SelectLateInstanceReport(strEmpId, level, dtFrom, dtFrom, "", Convert.ToInt32(intShift), 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt64(strEmpAutoId), 1, "");
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -262,7 +257,7 @@ public partial class DashBoard : Base.BasePage
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, strEmpId, Convert.ToInt32(intShift), "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), strEmpId, Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), 1, "", Convert.ToInt32(Session["EmpAutoID"]));
+                        DataSet newds = rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, strEmpId, Convert.ToInt32(intShift), "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), 1, "", Convert.ToInt32(strEmpAutoId));
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -270,15 +265,13 @@ public partial class DashBoard : Base.BasePage
                 case "OnDuty":
                     if (ExportType == "PDF")
                     {
-                        // Both on-duty names open OnDutyEntry with an empty empid, so individual
-                        // users are not narrowed to their own code in this report. The Excel call
-                        // below also passes "" for the employee.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OnDutyEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        // Both on-duty names open OnDutyEntry.
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OnDutyEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectOnDutyEntryReport("", "", dtFrom, dtFrom, level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(Session["EmpAutoID"]));
+                        DataSet newds = rptEmp.SelectOnDutyEntryReport(strEmpId, "", dtFrom, dtFrom, level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(strEmpAutoId));
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -336,7 +329,7 @@ public partial class DashBoard : Base.BasePage
                     {
 
                         // The 2 passed here corresponds to ProcessType=2 in the PDF URL.
-                        DataSet newds = rptEmp.RawData(dtFrom, dtFrom, strEmpId, "", Convert.ToString(Session["UserGroupName"]), Convert.ToInt32(Session["parentLevelId"]), 0, 0, 0, "Both", 2, Convert.ToInt32(Session["EmpAutoID"]), "");
+                        DataSet newds = rptEmp.RawData(dtFrom, dtFrom, strEmpId, "", Convert.ToString(Session["UserGroupName"]), Convert.ToInt32(Session["parentLevelId"]), 0, 0, 0, "Both", 2, Convert.ToInt32(strEmpAutoId), "");
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;

@@ -1,0 +1,4 @@
+public partial class Reports_ReportViewer
+{
+    protected global::CrystalDecisions.Web.CrystalReportViewer rptViewer;
+}
