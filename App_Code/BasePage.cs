@@ -52,6 +52,16 @@ namespace Base
             }
         }
 
+        /// <summary>
+        /// Renders the page's markup, unless the page wrote a file or data of another content type in its place and
+        /// ended the response: Mono's Response.End does not always stop the page, and the markup would follow.
+        /// </summary>
+        protected override void Render(HtmlTextWriter writer)
+        {
+            if (Response.ContentType == "text/html")
+                base.Render(writer);
+        }
+
         private void RegisterAlert(string script)
         {
             // Mono's ScriptManager registers nothing on a page that has none, so such a page registers its own.

@@ -218,8 +218,9 @@ namespace Site.Tests
             int contractor = Insert("INSERT INTO TA_Contractor (Contractor_Code, Contractor_Name) VALUES (@p0, 'Labour Co')", Unique("C"));
             Site site = SignInAnd(() =>
             {
-                // The approval counts open the sanction pages for groups with the right to view leave sanction.
-                Site.Sql("INSERT INTO TA_PageRights (groupId, Page_Id, viewPrv) VALUES (@p0, 248, 1)", group);
+                // The approval counts open the sanction pages for groups with the right to view leave sanction; the
+                // continuous working days page needs its own right.
+                Site.Sql("INSERT INTO TA_PageRights (groupId, Page_Id, viewPrv) VALUES (@p0, 248, 1), (@p0, 337, 1)", group);
                 int e1 = Employee();
                 Request("TA_LeaveRequest", e1, "Pending");
                 Request("TA_OnDutyRequest", e1, "Approved");
