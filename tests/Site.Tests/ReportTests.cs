@@ -126,6 +126,8 @@ namespace Site.Tests
         {
             Site site = SignIn();
             Rows();
+            // With a level under the group's level, the dashboard sends the viewer both levels.
+            Insert("INSERT INTO TA_Level (Level_Name, Parent_Level_Id) VALUES ('Line', @p0)", level);
             int contractor = Insert("INSERT INTO TA_Contractor (Contractor_Code, Contractor_Name) VALUES (@p0, 'Labour Co')", Unique("C"));
             Run(Employee(contractor: contractor), 8);
             Run(Employee(contractor: contractor), 12);
