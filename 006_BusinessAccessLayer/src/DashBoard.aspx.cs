@@ -174,6 +174,13 @@ public partial class DashBoard : Base.BasePage
 
             LoadDashBoardDetails();
         }
+        else if (ViewState["BoardApprovals"] != null)
+        {
+            // The approval grid's extra header row (OnDataBound) is not rebuilt from view state, which then lands
+            // on the wrong rows: the grid is bound again from the counts it showed before its links' clicks run.
+            gvBoardDetails.DataSource = ViewState["BoardApprovals"];
+            gvBoardDetails.DataBind();
+        }
 
         // An empty ViewState entry means first load, so the individual-user check reaches the data
         // layer once per page and is reused on postbacks.
@@ -370,6 +377,7 @@ public partial class DashBoard : Base.BasePage
         dgdLeaveDetails.DataSource = exceptions;
         dgdLeaveDetails.DataBind();
         approvals.AcceptChanges();
+        ViewState["BoardApprovals"] = approvals;
         gvBoardDetails.DataSource = approvals;
         gvBoardDetails.DataBind();
         FillChart(devPieChartAdd, ViewType.Pie, attendance, "Chart");

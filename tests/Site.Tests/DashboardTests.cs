@@ -236,6 +236,8 @@ namespace Site.Tests
             };
 
             Assert.Equal("/Transactions/TA_UI_Transactions_LeaveSanctionView.aspx?LevelId=0&Status=Pending&" + query, follow("btnLeavePending"));
+            // The same count in the approval grid (its first row is Leave).
+            Assert.Equal("/Transactions/TA_UI_Transactions_LeaveSanctionView.aspx?LevelId=0&Status=Pending&" + query, follow("gvBoardDetails$ctl02$lnkPending"));
             Assert.Equal("/Transactions/TA_UI_Transactions_OnDutySanctionView.aspx?EmpId=&EmpName=&EmpCategory=0&EmpType=0&FromDate=" + Today + "&ToDate=" + Today + "&Status=Approved&SwipeCard=&Shift=", follow("btnOndutyApproved"));
             Assert.Equal("/Transactions/TA_UI_Transactions_PermissionBulkSanction.aspx?LevelId=0&Status=Forwarded&" + query, follow("btnPermissionForwarded"));
             Assert.Equal("/Transactions/TA_UI_Transaction_ShiftAllocationAdd.aspx", follow("lnkbtnshiftNotAllocation"));
