@@ -6,7 +6,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
 RUN=$ROOT/.run
-# Settings: the site's port, the FastCGI port behind it, and the database port (also in Web/web.config).
+# Settings: the site's port, the FastCGI port behind it, and the database port (read from Web/web.config).
 WEB_PORT=${WEB_PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9000}
 DB_PORT=$(sed -n 's/.*Server=127\.0\.0\.1;Port=\([0-9]*\);.*/\1/p' Web/web.config)
@@ -81,29 +81,24 @@ EOF
 }
 
 case "${1:-}" in
-    start)
-        build
-        stop_all
-        trap stop_all EXIT
-        start_db
-        start_web
-        echo "The site is at ${SITE_URL}Index.aspx (sign in as admin / admin123). Ctrl-C stops it."
-        while true; do sleep 3600; done
-        ;;
-    test)
-        build
-        stop_all
-        trap stop_all EXIT
-        start_db
-        start_web
-        status=0
-        for project in tests/*/*.csproj; do
-            dotnet test "$project" -nologo || status=1
-        done
-        exit $status
-        ;;
+    start|test) ;;
     *)
         echo "usage: $0 start|test" >&2
         exit 2
         ;;
 esac
+
+build
+stop_all
+trap stop_all EXIT
+start_db
+start_web
+if [ "$1" = start ]; then
+    echo "The site is at ${SITE_URL}Index.aspx (sign in as admin / admin123). Ctrl-C stops it."
+    while true; do sleep 3600; done
+fi
+status=0
+for project in tests/*/*.csproj; do
+    dotnet test "$project" -nologo || status=1
+done
+exit $status

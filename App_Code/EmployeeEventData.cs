@@ -32,7 +32,7 @@ public class EmployeeEventData
     /// <summary>The countries (ID, Title).</summary>
     public DataSet SelectCountries()
     {
-        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectCountries");
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectCountry", "");
         return DBCon.ExecuteDataSet(cmd);
     }
 
@@ -49,6 +49,7 @@ public class EmployeeEventData
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_SelectCities", stateId);
         return DBCon.ExecuteDataSet(cmd);
     }
+
     /// <summary>The folder paths in force (EmployeeFolderPath, LeaveFolderPath, OndutyFolderPath, AttendanceData).</summary>
     public DataSet GetFolderPathDetails()
     {

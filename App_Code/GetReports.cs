@@ -126,6 +126,7 @@ public class GetReports
     {
         return Run("Proc_TA_RptContinuousWorking", date, period, parentLevelId, userGroupName, empId);
     }
+
     /// <summary>The header a level's reports print: the level's name in the first column (no row for level 0).</summary>
     public DataTable getHeader(int levelId)
     {

@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using System.Data.Common;
-using System.Security.Cryptography;
-using System.Text;
 using System.Web;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
@@ -16,7 +14,8 @@ public partial class Index : System.Web.UI.Page
 
     protected void btnLogin_Click(object sender, EventArgs e)
     {
-        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckLogin", txtUserName.Text.Trim(), ComputeSHA256(txtPassword.Text));
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_CheckLogin", txtUserName.Text.Trim(),
+            Masters_TA_UI_Master_ContractorAdd.ComputeSHA256(txtPassword.Text));
         DataSet ds = DBCon.ExecuteDataSet(cmd);
         if (ds.Tables[0].Rows.Count == 0)
         {
@@ -56,18 +55,5 @@ public partial class Index : System.Web.UI.Page
             System.Web.Caching.Cache.NoAbsoluteExpiration, TimeSpan.FromMinutes(Session.Timeout));
 
         Response.Redirect("DashBoard.aspx", false);
-    }
-
-    /// <summary>The SHA-256 of the password's UTF-8 bytes as lower-case hex, as the users table keeps it.</summary>
-    private static string ComputeSHA256(string password)
-    {
-        using (SHA256 sha = SHA256.Create())
-        {
-            byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(password));
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in hash)
-                sb.Append(b.ToString("x2"));
-            return sb.ToString();
-        }
     }
 }

@@ -27,6 +27,7 @@ public class TypeEventData
             cityId, stateId, countryId, district, gstNumber, postalCode, contractorId);
         DBCon.ExecuteNonQuery(cmd);
     }
+
     /// <summary>The employee types of the category that bear the name (a row when it is taken).</summary>
     public DataSet CheckDuplicate(string mode, string typeName, int categoryId)
     {

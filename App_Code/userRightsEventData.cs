@@ -26,8 +26,8 @@ public class userRightsEventData
     public void insertUserGroup(string mode, int groupId, string groupName, int reserved, int individualUsers, int hasSpecialRights,
         string empAutoId, DateTime modifiedDate, int reportsBasedOn, int allowLeaveApprovalPastEntry)
     {
-        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertUserGroup", mode, groupId, groupName, reserved, individualUsers,
-            hasSpecialRights, empAutoId, modifiedDate, reportsBasedOn, allowLeaveApprovalPastEntry);
+        DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertUserGroup", mode, groupId, groupName, individualUsers, hasSpecialRights,
+            empAutoId, modifiedDate, reportsBasedOn, allowLeaveApprovalPastEntry);
         DBCon.ExecuteNonQuery(cmd);
     }
 
@@ -45,7 +45,6 @@ public class userRightsEventData
     public void InsertDashboardRightDetails(string groupName, int dataId, int dash, int grid, int chart, int empAutoId, int viewPrev)
     {
         DbCommand cmd = DBCon.GetStoredProcCommand("Proc_TA_InsertDashboardRightDetails", groupName, dataId, dash, grid, chart, empAutoId, viewPrev);
-        DBCon.ExecuteNonQuery(cmd);
         DBCon.ExecuteNonQuery(cmd);
     }
 

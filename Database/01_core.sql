@@ -79,7 +79,6 @@ CREATE TABLE TA_User (
   Employee_Id    INT NULL,
   Contractor_Id  INT NULL,
   Status         INT NOT NULL DEFAULT 1,
-  LastLoginTime  DATETIME NULL,
   LastLogoutTime DATETIME NULL
 );
 
@@ -88,7 +87,7 @@ INSERT INTO TA_Settings (Setting_Key, Setting_Value) VALUES
   ('SiteMapProvider', 'SiteMap'), ('GridCSS', ''), ('IsDashboardEnable', 'Yes'), ('packageID', '');
 
 INSERT INTO TA_UserGroup (groupId, groupName, IndividualUsers) VALUES
-  (1, 'Administrator', 0), (2, 'Contractor', 0), (3, 'Employee', 1);
+  (1, 'Administrator', 0), (2, 'Contractor', 0);
 
 INSERT INTO TA_Page (Page_Id, Page_Name, Menu_Group, Page_Url) VALUES
   (15,  'Entrance',                   'Device',            'Masters/TA_UI_Master_Entrance.aspx'),

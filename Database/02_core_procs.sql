@@ -10,8 +10,6 @@ BEGIN
     JOIN TA_UserGroup g ON g.groupId = u.UserGroup_Id
     LEFT JOIN TA_Employee e ON e.Employee_Id = u.Employee_Id
    WHERE u.UserName = p_UserName AND u.Password = p_Password AND u.Status = 1;
-  UPDATE TA_User SET LastLoginTime = NOW()
-   WHERE UserName = p_UserName AND Password = p_Password AND Status = 1;
   SELECT Setting_Key, Setting_Value FROM TA_Settings;
 END //
 

@@ -11,7 +11,6 @@ CREATE TABLE TA_State (
   ID         INT AUTO_INCREMENT PRIMARY KEY,
   Title      VARCHAR(100) NOT NULL,
   Country_Id INT NOT NULL,
-  CreatedBy  INT NULL,
   ModifiedBy INT NULL,
   ModifiedDate DATETIME NULL
 );

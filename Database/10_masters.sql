@@ -6,7 +6,6 @@ CREATE TABLE TA_Grade (
   Grade_Id     INT AUTO_INCREMENT PRIMARY KEY,
   Grade_Name   VARCHAR(100) NOT NULL,
   Grade_Level  INT NOT NULL DEFAULT 1,
-  CreatedBy    INT NULL,
   ModifiedBy   INT NULL,
   ModifiedDate DATETIME NULL
 );
@@ -85,7 +84,7 @@ END //
 
 CREATE PROCEDURE Proc_TA_SelectCountry(IN p_Type VARCHAR(20))
 BEGIN
-  SELECT ID, Title AS country FROM TA_Country ORDER BY Title;
+  SELECT ID, Title, Title AS country FROM TA_Country ORDER BY Title;
 END //
 
 -- How many other states (kind 2) of the country bear the name: all of them on insert ('I'), all but

@@ -8,8 +8,6 @@ CREATE TABLE TA_Entrance (
   Entrance_Name VARCHAR(100) NOT NULL,
   Entrance_Desc VARCHAR(200) NULL,
   IsDeleted     BOOLEAN NOT NULL DEFAULT 0,
-  CreatedBy     INT NULL,
-  CreatedDate   DATETIME NULL,
   ModifiedBy    INT NULL,
   ModifiedDate  DATETIME NULL
 );
@@ -17,7 +15,6 @@ CREATE TABLE TA_Entrance (
 -- The devices (swipe readers) and the entrance each stands at.
 CREATE TABLE TA_Device (
   Device_Id   INT AUTO_INCREMENT PRIMARY KEY,
-  Device_Name VARCHAR(100) NOT NULL,
   Entrance_Id INT NOT NULL
 );
 
@@ -36,18 +33,15 @@ BEGIN
   SELECT groupName FROM TA_UserGroup WHERE groupId = p_GroupId;
 END //
 
--- p_Reserved: the fourth value the edit page passes (0); nothing is kept from it.
 CREATE PROCEDURE Proc_TA_InsertUserGroup(IN p_Mode CHAR(1), IN p_GroupId INT, IN p_GroupName VARCHAR(100),
-  IN p_Reserved INT, IN p_IndividualUsers INT, IN p_HasSpecialRights INT, IN p_ModifiedBy VARCHAR(20),
+  IN p_IndividualUsers INT, IN p_HasSpecialRights INT, IN p_ModifiedBy VARCHAR(20),
   IN p_ModifiedDate DATETIME, IN p_ReportsBasedOn INT, IN p_AllowLeaveApprovalPastEntry INT)
 BEGIN
-  IF p_Mode = 'U' THEN
-    UPDATE TA_UserGroup
-       SET groupName = p_GroupName, IndividualUsers = p_IndividualUsers, HasSpecialRights = p_HasSpecialRights,
-           ReportsBasedOn = p_ReportsBasedOn, AllowLeaveApprovalPastEntry = p_AllowLeaveApprovalPastEntry,
-           ModifiedBy = NULLIF(p_ModifiedBy, ''), ModifiedDate = p_ModifiedDate
-     WHERE groupId = p_GroupId;
-  END IF;
+  UPDATE TA_UserGroup
+     SET groupName = p_GroupName, IndividualUsers = p_IndividualUsers, HasSpecialRights = p_HasSpecialRights,
+         ReportsBasedOn = p_ReportsBasedOn, AllowLeaveApprovalPastEntry = p_AllowLeaveApprovalPastEntry,
+         ModifiedBy = NULLIF(p_ModifiedBy, ''), ModifiedDate = p_ModifiedDate
+   WHERE groupId = p_GroupId;
 END //
 
 -- Five results: the attendance, approval and exception figures with the group's ViewPrev (0 when it has

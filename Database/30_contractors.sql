@@ -110,11 +110,6 @@ BEGIN
    WHERE Contractor_Id = p_ContractorId;
 END //
 
-CREATE PROCEDURE Proc_TA_SelectCountries()
-BEGIN
-  SELECT ID, Title FROM TA_Country ORDER BY Title;
-END //
-
 CREATE PROCEDURE Proc_TA_SelectStates(IN p_CountryId INT)
 BEGIN
   SELECT ID, Title FROM TA_State WHERE Country_Id = p_CountryId ORDER BY Title;

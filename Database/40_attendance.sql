@@ -55,8 +55,7 @@ CREATE TABLE TA_Attendance (
 
 CREATE TABLE TA_LeaveType (
   LeaveType_Id    INT AUTO_INCREMENT PRIMARY KEY,
-  LeaveType_Name  VARCHAR(100) NOT NULL,
-  LeaveType_Short VARCHAR(10)  NOT NULL UNIQUE
+  LeaveType_Name  VARCHAR(100) NOT NULL
 );
 
 -- Requests move from Pending to Forwarded (by the reporting person) to Approved, or end Rejected or Cancelled.
@@ -67,8 +66,7 @@ CREATE TABLE TA_LeaveRequest (
   From_Date       DATE NOT NULL,
   To_Date         DATE NOT NULL,
   Status          VARCHAR(20) NOT NULL DEFAULT 'Pending',
-  Reason          VARCHAR(500) NULL,
-  Applied_Date    DATETIME NULL
+  Reason          VARCHAR(500) NULL
 );
 
 CREATE TABLE TA_OnDutyRequest (
@@ -79,8 +77,7 @@ CREATE TABLE TA_OnDutyRequest (
   From_Time        TIME NULL,
   To_Time          TIME NULL,
   Status           VARCHAR(20) NOT NULL DEFAULT 'Pending',
-  Reason           VARCHAR(500) NULL,
-  Applied_Date     DATETIME NULL
+  Reason           VARCHAR(500) NULL
 );
 
 CREATE TABLE TA_PermissionRequest (
@@ -90,8 +87,7 @@ CREATE TABLE TA_PermissionRequest (
   From_Time            TIME NOT NULL,
   To_Time              TIME NOT NULL,
   Status               VARCHAR(20) NOT NULL DEFAULT 'Pending',
-  Reason               VARCHAR(500) NULL,
-  Applied_Date         DATETIME NULL
+  Reason               VARCHAR(500) NULL
 );
 
 -- Over time worked on a day and put up for sanction; Sanction_Type is OverTime (or another kind of extra hours).

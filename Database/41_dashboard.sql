@@ -49,8 +49,6 @@ INSERT INTO TA_LevelTimeZone (Level_Id, TimezoneId) VALUES (1, 1);
 INSERT INTO TA_YearSettings (FromDate, ToDate, IsActive)
   SELECT d, DATE_SUB(DATE_ADD(d, INTERVAL 1 YEAR), INTERVAL 1 DAY), 1
     FROM (SELECT DATE_ADD(MAKEDATE(YEAR(CURDATE()) - (MONTH(CURDATE()) < 4), 1), INTERVAL 3 MONTH) AS d) y;
--- 1: the pages marked mandatory must be set up before the others are used; 0: no such check.
-INSERT INTO TA_Settings (Setting_Key, Setting_Value) VALUES ('MandatoryChecking', '1');
 
 DELIMITER //
 

@@ -1,12 +1,11 @@
--- Reports: the header of a level's reports, the leave policy each employee is on, and the reports the report
+-- Reports: the header of a level's reports, the employees a leave policy is allocated to, and the reports the report
 -- viewer offers beside those behind the dashboard's figures (41_dashboard.sql), over the attendance data of
 -- 40_attendance.sql and the employees Proc_TA_ReportScope picks.
 SET NAMES utf8mb4;
 
--- The leave policy an employee is on.
+-- The employees a leave policy is allocated to.
 CREATE TABLE TA_EmployeeLeavePolicy (
-  Employee_Id    INT NOT NULL PRIMARY KEY,
-  LeavePolicy_Id INT NOT NULL
+  Employee_Id INT NOT NULL PRIMARY KEY
 );
 
 DELIMITER //

@@ -16,9 +16,9 @@
     </style>
     <script type="text/javascript">
         var alertMessages = {};
-        function MaxLengthh(maxLength) { alertMessages.maxLength = maxLength; }
-        function SetAlertMessages(enterDate, enterToDate, selectShiftDate) { alertMessages.enterDate = enterDate; alertMessages.selectShiftDate = selectShiftDate; }
-        function SetAlertCheckDate(validMonthDate) { alertMessages.invalidDate = validMonthDate; }
+        function MaxLengthh() { }
+        function SetAlertMessages(enterDate) { alertMessages.enterDate = enterDate; }
+        function SetAlertCheckDate() { }
         // The date box must not be empty before the figures are searched.
         function CheckSearch() {
             if (document.getElementById('txtFrom').value.replace(/\s/g, '') == '') { alert(alertMessages.enterDate); return false; }

@@ -47,7 +47,7 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
         ContractorID = Convert.ToInt32(Request.QueryString["Id"]);
         if (IsPostBack)
         {
-            // The places picked in the lists (the session keeps only those loaded at the first request).
+            // The places picked in the lists.
             intCountry = Convert.ToInt32(ddl_Country.SelectedValue);
             intState = Convert.ToInt32(ddl_State.SelectedValue);
             intNativeplace = Convert.ToInt32(ddl_City.SelectedValue);
@@ -73,7 +73,6 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
                     if (Country != "0")
                     {
                         intCountry = Convert.ToInt32(ddl_Country.SelectedValue);
-                        Session["country"] = ddl_Country.SelectedValue;
                         fillStateddl(intCountry);
                         if (ds.Tables[0].Rows[0]["StateID"] != DBNull.Value && Convert.ToString(ds.Tables[0].Rows[0]["StateID"]) != "")
                         {
@@ -82,7 +81,6 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
                             if (State != "0")
                             {
                                 intState = Convert.ToInt32(ddl_State.SelectedValue);
-                                Session["state"] = ddl_State.SelectedValue;
                                 fillCityddl(intState);
                                 if (ds.Tables[0].Rows[0]["CityID"] != DBNull.Value && Convert.ToString(ds.Tables[0].Rows[0]["CityID"]) != "")
                                 {
@@ -91,7 +89,6 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
                                     if (City != "0")
                                     {
                                         intNativeplace = Convert.ToInt32(ddl_City.SelectedValue);
-                                        Session["city"] = ddl_City.SelectedValue;
                                     }
                                 }
                             }

@@ -179,7 +179,7 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
         lblError.Text = message;
     }
 
-    private string ComputeSHA256(string input)
+    internal static string ComputeSHA256(string input)
     {
         using (SHA256 sha256 = SHA256.Create())
         {

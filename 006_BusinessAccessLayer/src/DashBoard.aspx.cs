@@ -393,7 +393,7 @@ public partial class DashBoard : Base.BasePage
         string[] displays = { "Dash", "Grid", "Chart" };
         for (int b = 0; b < 3; b++)
         {
-            boardCaptions[b].Parent.Visible = rights.Select("BoardName='" + boards[b] + "' AND ViewPrev=1").Length > 0;
+            boardCaptions[b].Parent.Visible = shows(boards[b], "ViewPrev");
             for (int d = 0; d < 3; d++)
                 tabs[3 * b + d].Visible = panes[3 * b + d].Visible = shows(boards[b], displays[d]);
         }

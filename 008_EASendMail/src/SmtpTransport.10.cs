@@ -90,15 +90,15 @@ namespace EASendMail
             }
         }
 
-        /// <summary>
-        /// Writes one buffer with the same timeout and cancellation rules as reads. An empty or
-        /// null buffer sends nothing.
-        /// </summary>
         Task SendStringAsync(string command)
         {
             return SendPayloadAsync(Encoding.UTF8.GetBytes(command));
         }
 
+        /// <summary>
+        /// Writes one buffer with the same timeout and cancellation rules as reads. An empty or
+        /// null buffer sends nothing.
+        /// </summary>
         async Task SendPayloadAsync(byte[] buffer)
         {
             if (buffer == null || buffer.Length == 0)

@@ -6,8 +6,7 @@
     <title>Entrance</title>
     <script type="text/javascript">
         // The messages of the restore button (which the page always hides).
-        var restoreMessages;
-        function RestoreAlert() { restoreMessages = arguments; }
+        function RestoreAlert() { }
         // Puts the ids of the ticked rows into hdnSelectRow for the delete, restore and permanent-delete buttons.
         function SelectRows() {
             var ids = [], boxes = document.getElementsByTagName('input');
@@ -19,7 +18,6 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:SiteMapPath ID="site" runat="server" />
         <h2><asp:Label ID="lbl_EntranceMaster" runat="server" /></h2>
         <p><asp:LinkButton ID="btn_add" runat="server" OnClick="btn_add_Click" />

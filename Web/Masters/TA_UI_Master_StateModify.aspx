@@ -7,7 +7,6 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <asp:SiteMapPath ID="site" runat="server" />
         <h2><asp:Label ID="lbl_HeaderState" runat="server" /></h2>
         <p><asp:Label ID="lbl_CountryName" runat="server" AssociatedControlID="ddl_Country" /> *

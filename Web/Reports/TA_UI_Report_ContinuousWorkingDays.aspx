@@ -5,8 +5,7 @@
 <head runat="server">
     <title>Continuous Working Days</title>
     <script>
-        var enterDateMessage = '';
-        function SetAlertMessages(enterDate) { enterDateMessage = enterDate; }
+        function SetAlertMessages() { }
     </script>
 </head>
 <body>

@@ -13,8 +13,6 @@ namespace CrystalDecisions.Web
 {
     public class CrystalReportViewer : WebControl
     {
-        private ReportDocument bound;
-
         public CrystalReportViewer() : base(HtmlTextWriterTag.Div)
         {
         }
@@ -22,17 +20,12 @@ namespace CrystalDecisions.Web
         /// <summary>The report document to show.</summary>
         public object ReportSource { get; set; }
 
-        public override void DataBind()
-        {
-            base.DataBind();
-            bound = ReportSource as ReportDocument;
-        }
-
         protected override void RenderContents(HtmlTextWriter writer)
         {
-            if (bound == null)
+            ReportDocument report = ReportSource as ReportDocument;
+            if (report == null)
                 return;
-            foreach (KeyValuePair<string, CrystalDecisions.CrystalReports.Engine.Table> t in bound.Database.Tables.All)
+            foreach (KeyValuePair<string, CrystalDecisions.CrystalReports.Engine.Table> t in report.Database.Tables.All)
             {
                 DataTable data = t.Value.Data;
                 if (data == null || data.Rows.Count == 0)

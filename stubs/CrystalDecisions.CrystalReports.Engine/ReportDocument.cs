@@ -1,7 +1,7 @@
 // Stand-in for Crystal Reports' report document (CrystalDecisions.CrystalReports.Engine.ReportDocument), which
 // can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load records the layout's path,
-// the data tables and parameter values the page hands over are kept, and an export writes those tables' rows
-// in the plainest form of the asked format (a PDF of text lines).
+// the data tables the page hands over are kept (parameter values are not: they have no use without a layout),
+// and an export writes those tables' rows in the plainest form of the asked format (a PDF of text lines).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -23,7 +23,6 @@ namespace CrystalDecisions.CrystalReports.Engine
     public class ReportDocument
     {
         private readonly Database database = new Database();
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 
         /// <summary>The layout file last loaded.</summary>
         public string FileName { get; private set; }
@@ -35,9 +34,9 @@ namespace CrystalDecisions.CrystalReports.Engine
             FileName = fileName;
         }
 
+        /// <summary>Does nothing: the layout's parameters have no use without a layout.</summary>
         public void SetParameterValue(string name, object value)
         {
-            parameters[name] = value;
         }
 
         /// <summary>Writes the report to the response as a download (a PDF: one line a row, columns separated by " | ").</summary>

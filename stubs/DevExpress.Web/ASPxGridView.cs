@@ -63,13 +63,12 @@ namespace DevExpress.Web
         public GridViewDataItemTemplateContainer(object dataItem, int visibleIndex)
         {
             DataItem = dataItem;
-            VisibleIndex = visibleIndex;
+            DataItemIndex = visibleIndex;
         }
 
         public object DataItem { get; private set; }
-        public int VisibleIndex { get; private set; }
-        public int DataItemIndex { get { return VisibleIndex; } }
-        public int DisplayIndex { get { return VisibleIndex; } }
+        public int DataItemIndex { get; private set; }
+        public int DisplayIndex { get { return DataItemIndex; } }
     }
 
     public class ASPxGridView : CompositeDataBoundControl
@@ -85,15 +84,13 @@ namespace DevExpress.Web
 
         public GridViewStyles Styles { get { return styles; } }
 
-        /// <summary>The control of the given ID in a template of the row (in the column's cell, or in any cell when no column is given).</summary>
+        /// <summary>The control of the given ID in a template of the row, searched in every cell (the column is not looked at).</summary>
         public Control FindRowCellTemplateControl(int visibleIndex, GridViewDataColumn column, string id)
         {
             if (visibleIndex < 0 || visibleIndex >= rows.Count)
                 return null;
             for (int c = 0; c < columns.Count; c++)
             {
-                if (column != null && columns[c] != column)
-                    continue;
                 Control found = rows[visibleIndex][c].FindControl(id);
                 if (found != null)
                     return found;

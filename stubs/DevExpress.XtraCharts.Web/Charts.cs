@@ -7,9 +7,9 @@ using System.Drawing;
 namespace DevExpress.XtraCharts
 {
     public enum ViewType { Pie, Pie3D }
-    public enum FillMode { Empty, Solid, Gradient }
-    public enum FillMode3D { Empty, Solid, Gradient }
-    public enum PieSeriesLabelPosition { Outside, Inside }
+    public enum FillMode { Solid }
+    public enum FillMode3D { Solid, Gradient }
+    public enum PieSeriesLabelPosition { Inside }
 
     /// <summary>A point of a series: its argument (the slice's name) and its values.</summary>
     public class SeriesPoint
@@ -29,10 +29,6 @@ namespace DevExpress.XtraCharts
         public PieSeriesLabelPosition Position { get; set; }
     }
 
-    public abstract class SeriesViewBase
-    {
-    }
-
     /// <summary>The points of a pie that are drawn pulled out of it.</summary>
     public class ExplodedSeriesPointCollection : List<SeriesPoint>
     {
@@ -44,18 +40,10 @@ namespace DevExpress.XtraCharts
         }
     }
 
-    public abstract class PieSeriesViewBase : SeriesViewBase
+    public class PieSeriesViewBase
     {
         private readonly ExplodedSeriesPointCollection explodedPoints = new ExplodedSeriesPointCollection();
         public ExplodedSeriesPointCollection ExplodedPoints { get { return explodedPoints; } }
-    }
-
-    public class PieSeriesView : PieSeriesViewBase
-    {
-    }
-
-    public class Pie3DSeriesView : PieSeriesViewBase
-    {
     }
 
     /// <summary>A named series of points, drawn as a 2D or a 3D pie.</summary>
@@ -68,12 +56,12 @@ namespace DevExpress.XtraCharts
         {
             Name = name;
             ViewType = viewType;
-            View = viewType == ViewType.Pie3D ? (SeriesViewBase)new Pie3DSeriesView() : new PieSeriesView();
+            View = new PieSeriesViewBase();
         }
 
         public string Name { get; private set; }
         public ViewType ViewType { get; private set; }
-        public SeriesViewBase View { get; private set; }
+        public PieSeriesViewBase View { get; private set; }
         public List<SeriesPoint> Points { get { return points; } }
         public SeriesLabel Label { get { return label; } }
     }

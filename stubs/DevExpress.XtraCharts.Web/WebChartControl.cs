@@ -9,7 +9,6 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using DevExpress.XtraCharts;
 
 namespace DevExpress.XtraCharts.Web
 {
@@ -48,7 +47,7 @@ namespace DevExpress.XtraCharts.Web
         {
             for (int i = 0; i < series.Count; i++)
             {
-                PieSeriesViewBase view = (PieSeriesViewBase)series[i].View;
+                PieSeriesViewBase view = series[i].View;
                 writer.Write("<ul title=\"" + HttpUtility.HtmlAttributeEncode(series[i].Name) + "\">");
                 for (int j = 0; j < series[i].Points.Count; j++)
                 {
@@ -82,7 +81,7 @@ namespace DevExpress.XtraCharts.Web
             List<object> state = new List<object>();
             foreach (Series s in series)
             {
-                PieSeriesViewBase view = (PieSeriesViewBase)s.View;
+                PieSeriesViewBase view = s.View;
                 List<object> points = new List<object>();
                 foreach (SeriesPoint point in s.Points)
                     points.Add(new object[] { Convert.ToString(point.Argument), point.Values, view.ExplodedPoints.Contains(point) });
@@ -104,7 +103,7 @@ namespace DevExpress.XtraCharts.Web
                     SeriesPoint point = new SeriesPoint(p[0], (double[])p[1]);
                     s.Points.Add(point);
                     if ((bool)p[2])
-                        ((PieSeriesViewBase)s.View).ExplodedPoints.Add(point);
+                        s.View.ExplodedPoints.Add(point);
                 }
                 series.Add(s);
             }

@@ -22,7 +22,7 @@ namespace HttpMailServers
     /// <summary>A message a service accepted: the mailbox that sent it, its recipients and the message.</summary>
     public sealed class SentMail
     {
-        public string Service, Mailbox, Mime, Detail = "";
+        public string Mailbox, Mime, Detail = "";
         public List<string> Recipients = new List<string>();
         public bool SavedCopy;
     }
@@ -44,21 +44,21 @@ namespace HttpMailServers
         private readonly HttpListener listener = new HttpListener();
         private readonly HashSet<string> sessions = new HashSet<string>();
         private readonly Dictionary<string, SentMail> drafts = new Dictionary<string, SentMail>();
+        private readonly int port;
 
         public HttpMailServer()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
-            Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
             Task.Run(ServeAsync);
         }
 
-        public int Port { get; private set; }
         /// <summary>"127.0.0.1:port", the way a server name is written.</summary>
-        public string Address { get { return "127.0.0.1:" + Port; } }
+        public string Address { get { return "127.0.0.1:" + port; } }
 
         public void Dispose() { listener.Close(); }
 
@@ -140,7 +140,7 @@ namespace HttpMailServers
             string mime = Encoding.UTF8.GetString(Convert.FromBase64String(content.InnerText));
             var mail = new SentMail
             {
-                Service = "EWS", Mailbox = mailbox, Mime = mime, Recipients = Recipients(mime, "To", "Cc", "Bcc"),
+                Mailbox = mailbox, Mime = mime, Recipients = Recipients(mime, "To", "Cc", "Bcc"),
                 SavedCopy = create.GetAttribute("MessageDisposition") == "SendAndSaveCopy", Detail = request.Headers["X-AnchorMailbox"] ?? ""
             };
             if (mail.Recipients.Count == 0)
@@ -224,7 +224,7 @@ namespace HttpMailServers
             {
                 // The Bcc header of the message is not read: the Bcc property carries those recipients.
                 string mime = Encoding.UTF8.GetString(body);
-                drafts[path] = new SentMail { Service = "WebDAV", Mailbox = User, Mime = mime, Recipients = Recipients(mime, "To", "Cc") };
+                drafts[path] = new SentMail { Mailbox = User, Mime = mime, Recipients = Recipients(mime, "To", "Cc") };
                 Reply(context, 201, "text/plain", "Created");
             }
             else if (request.HttpMethod == "PROPPATCH" && draft != null && IsType(request, "text/xml"))
@@ -266,7 +266,7 @@ namespace HttpMailServers
                 return;
             }
             string mime = Encoding.UTF8.GetString(body);
-            var mail = new SentMail { Service = "MailApi", Mailbox = User, Mime = mime, Recipients = Recipients(mime, "To", "Cc", "Bcc") };
+            var mail = new SentMail { Mailbox = User, Mime = mime, Recipients = Recipients(mime, "To", "Cc", "Bcc") };
             if (request.QueryString["uploadType"] != "media" || !IsType(request, "message/rfc822") || mail.Recipients.Count == 0)
             {
                 Reply(context, 400, "application/json", "{\"error\":{\"code\":400,\"message\":\"A message/rfc822 upload with a recipient is required.\",\"status\":\"INVALID_ARGUMENT\"}}");
@@ -296,7 +296,7 @@ namespace HttpMailServers
             Match server = Regex.Match(Header(mime, "X-Delivery-Server"), "host=\"([^\"]*)\";\\s*port=\"([^\"]*)\"");
             var mail = new SentMail
             {
-                Service = "Queue", Mime = mime, Mailbox = Addresses(Header(mime, "X-Sender")).FirstOrDefault() ?? "", Recipients = Recipients(mime, "X-Rcpt-To"),
+                Mime = mime, Mailbox = Addresses(Header(mime, "X-Sender")).FirstOrDefault() ?? "", Recipients = Recipients(mime, "X-Rcpt-To"),
                 Detail = (instance == null ? "" : instance.InnerText) + " " + server.Groups[1].Value + ":" + server.Groups[2].Value
             };
             if (!server.Success || mail.Mailbox.Length == 0 || mail.Recipients.Count == 0)

@@ -47,17 +47,8 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
                 MySqlCommandBuilder.DeriveParameters(command);
                 command.Connection = null;
             }
-            int index = 0;
-            foreach (MySqlParameter parameter in command.Parameters)
-            {
-                if (parameter.Direction == ParameterDirection.ReturnValue)
-                    continue;
-                if (index == parameterValues.Length)
-                    throw new InvalidOperationException("The procedure " + storedProcedureName + " takes more parameters than the " + parameterValues.Length + " values given.");
-                parameter.Value = parameterValues[index++] ?? DBNull.Value;
-            }
-            if (index != parameterValues.Length)
-                throw new InvalidOperationException("The procedure " + storedProcedureName + " takes " + index + " parameters, not " + parameterValues.Length + ".");
+            for (int i = 0; i < parameterValues.Length; i++)
+                command.Parameters[i].Value = parameterValues[i] ?? DBNull.Value;
             return command;
         }
 

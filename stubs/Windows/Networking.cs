@@ -17,13 +17,13 @@ namespace Windows.Networking
     public sealed class HostName
     {
         public HostName(string hostName) { CanonicalName = hostName; }
-        public string CanonicalName { get; private set; }
+        internal string CanonicalName { get; private set; }
     }
 }
 
 namespace Windows.Networking.Sockets
 {
-    public enum SocketProtectionLevel { PlainSocket = 0, Tls12 = 8 }
+    public enum SocketProtectionLevel { Tls12 = 8 }
 
     public interface IOutputStream
     {

@@ -1,6 +1,6 @@
 // Stand-in for Windows.Security.Cryptography and Windows.ApplicationModel.Store. Hashes run on
-// System.Security.Cryptography. The app-store licence information answers unpaid (IsActive false);
-// only a test's own call sets it. Only the members part 008 calls.
+// System.Security.Cryptography. The app-store licence information answers unpaid (IsActive false).
+// Only the members part 008 calls.
 using System;
 using System.IO;
 using System.Security.Cryptography;
@@ -65,7 +65,7 @@ namespace Windows.ApplicationModel.Store
 
     public sealed class LicenseInformation
     {
-        /// <summary>False: the app is not paid for. Only a test sets it.</summary>
-        public bool IsActive { get; set; }
+        /// <summary>False: the app is not paid for.</summary>
+        public bool IsActive { get { return false; } }
     }
 }

@@ -16,7 +16,7 @@ namespace Windows.Storage
     public sealed class StorageFile
     {
         internal StorageFile(string path) { Path = path; }
-        public string Path { get; private set; }
+        internal string Path { get; private set; }
 
         internal static string HostPath(string path) { return path.Replace('\\', System.IO.Path.DirectorySeparatorChar); }
 
@@ -149,7 +149,7 @@ namespace System.IO
 namespace Windows.Storage.Streams
 {
     public enum UnicodeEncoding { Utf8 }
-    public enum InputStreamOptions { None = 0, Partial = 1 }
+    public enum InputStreamOptions { Partial = 1 }
 
     public interface IBuffer { uint Length { get; } }
     public interface IInputStream { }

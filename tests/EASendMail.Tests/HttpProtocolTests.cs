@@ -14,7 +14,7 @@ namespace EASendMail.Tests
             return SmtpTransportTests.NewMessage("to@example.com, two@example.com", "cc@example.com", "bcc@example.com");
         }
 
-        private static string Base64Url(string json)
+        internal static string Base64Url(string json)
         {
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(json)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }

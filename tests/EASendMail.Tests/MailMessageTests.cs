@@ -13,7 +13,7 @@ namespace EASendMail.Tests
     public class MailMessageTests
     {
         /// <summary>The folder that ms-appdata:///temp/ names point to.</summary>
-        private static readonly string Temp = Path.Combine(Path.GetTempPath(), "ApplicationData", "TempState");
+        internal static readonly string Temp = Path.Combine(Path.GetTempPath(), "ApplicationData", "TempState");
 
         private static MailMessage NewMessage()
         {
@@ -258,7 +258,7 @@ namespace EASendMail.Tests
             Assert.Equal("\"x@example.com\"", JsonParser.GetJsonValue(json, "inner:upn"));
             Assert.Equal(new[] { "\"a\"", "{\"b\": 1}", "[2, 3]" }, JsonParser.ParseArray(JsonParser.GetJsonValue(json, "tags")));
 
-            string payload = Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"upn\":\"bob@example.com\"}")).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            string payload = HttpProtocolTests.Base64Url("{\"upn\":\"bob@example.com\"}");
             Assert.Equal("{\"upn\":\"bob@example.com\"}", JsonParser.DecodeJwtPlayload("eyJhbGciOiJub25lIn0." + payload + ".sig"));
         }
     }

@@ -13,7 +13,7 @@ using System.Threading.Tasks;
 namespace EASendMail.Tests
 {
     /// <summary>
-    /// A small SMTP server on 127.0.0.1 for the tests: EHLO/HELO, STARTTLS or direct TLS, AUTH
+    /// A small SMTP server on 127.0.0.1 for the tests: EHLO, STARTTLS or direct TLS, AUTH
     /// LOGIN/PLAIN/CRAM-MD5, DSN, MAIL/RCPT/DATA/RSET/QUIT. It records what the client sent.
     /// </summary>
     internal sealed class SmtpTestServer : IDisposable
@@ -120,7 +120,7 @@ namespace EASendMail.Tests
                     string arg = line.Length > verb.Length ? line.Substring(verb.Length + 1) : "";
                     if (verb == "EHLO")
                         await reply("250-127.0.0.1\r\n250-AUTH LOGIN PLAIN CRAM-MD5\r\n" + (StartTls && !secure ? "250-STARTTLS\r\n" : "") + (Dsn ? "250-DSN\r\n" : "") + "250 HELP");
-                    else if (verb == "HELO" || verb == "RSET" || verb == "NOOP")
+                    else if (verb == "RSET")
                     {
                         mail = new Mail();
                         await reply("250 OK");

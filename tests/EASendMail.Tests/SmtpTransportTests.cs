@@ -54,7 +54,7 @@ namespace EASendMail.Tests
         public void Licence_CodeThatIsNoProductKeyIsRefused()
         {
             Assert.Throws<Exception>(() => new MailMessage("not-a-product-key"));
-            Assert.False(MailConstants.IsLicenseValid(new string('D', 54), typeof(MailMessage)));
+            Assert.Throws<Exception>(() => new MailMessage(new string('D', 54)));
         }
 
         [Fact]
@@ -80,7 +80,7 @@ namespace EASendMail.Tests
         [Fact]
         public async Task Send_StartTlsWithPlain_RaisesEventsAndLogsTheDialogue()
         {
-            string log = Path.Combine(Path.GetTempPath(), "ApplicationData", "TempState", "smtp-test.log");
+            string log = Path.Combine(MailMessageTests.Temp, "smtp-test.log");
             File.Delete(log);
             var events = new List<string>();
             using (var server = new SmtpTestServer())

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
@@ -11,16 +12,6 @@ namespace Site.Tests
     public class ContractorPagesTests
     {
         private const string Welcome = "280d44ab1e9f79b5cce2dd4f58f5fe91f0fbacdac9f7447dffc318ceb79f2d02";
-
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + DateTime.Now.Ticks % 10000000000;
-        }
 
         /// <summary>A contractor whose login (user name = code) has the password; answers its id.</summary>
         private static int Contractor(string code, string password)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
@@ -11,20 +12,10 @@ namespace Site.Tests
     /// </summary>
     public class DashboardTests
     {
-        private static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy");
+        internal static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy");
         private int level;
         private string user;
         private int group;
-
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
 
         /// <summary>Signs in as a new user whose group sees this test's level, with every figure but the hidden
         /// ones and the displays (tiles, grid, chart) given.</summary>
@@ -56,7 +47,7 @@ namespace Site.Tests
         }
 
         /// <summary>Days worked by a contract labourer: a run of the given length ending the given days ago.</summary>
-        private static void Run(int employee, int days, int endsDaysAgo)
+        internal static void Run(int employee, int days, int endsDaysAgo = 0)
         {
             Site.Sql("INSERT INTO TA_Attendance (Employee_Id, Attendance_Date, InTime, OutTime, FirstSession, SecondSession) " +
                 "SELECT @p0, CURDATE() - INTERVAL (@p2 + seq) DAY, NOW(), NOW(), 'Present', 'Present' FROM seq_0_to_1000 WHERE seq < @p1", employee, days, endsDaysAgo);
@@ -73,7 +64,7 @@ namespace Site.Tests
         }
 
         /// <summary>The text of the element with this id (a label, a link).</summary>
-        private static string Text(string html, string id)
+        internal static string Text(string html, string id)
         {
             Match m = Regex.Match(html, "id=\"" + id + "\"[^>]*>([^<]*)<");
             Assert.True(m.Success, id + " is not on the page");
@@ -89,7 +80,7 @@ namespace Site.Tests
         [Fact]
         public void OpeningShowsTheFiguresOfTodayForTheGroupsLevels()
         {
-            Site.Sql("INSERT IGNORE INTO TA_LeaveType (LeaveType_Id, LeaveType_Name, LeaveType_Short) VALUES (1, 'Casual Leave', 'CL')");
+            Site.Sql("INSERT IGNORE INTO TA_LeaveType (LeaveType_Id, LeaveType_Name) VALUES (1, 'Casual Leave')");
             Site site = SignInAnd(() =>
             {
                 int child = Insert("INSERT INTO TA_Level (Level_Name, Parent_Level_Id) VALUES ('Line', @p0)", level);

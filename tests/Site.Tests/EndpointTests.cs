@@ -1,16 +1,12 @@
 using System;
 using Xunit;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
     /// <summary>The request endpoints of Masters/ that client scripts call.</summary>
     public class EndpointTests
     {
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
         [Fact]
         public void GetLevelListsTheLevelsUnderALevel()
         {

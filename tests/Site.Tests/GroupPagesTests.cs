@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
@@ -10,16 +11,6 @@ namespace Site.Tests
     {
         private const string AdminHash = "240be518fabd2724ddb6f04eeb1da5967448d7e831c08c8fa822809f74c720a9";
 
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + " " + Guid.NewGuid().ToString("N").Substring(0, 10);
-        }
-
         /// <summary>Signs in a new user of the group (made when missing), which gets the given rights on the page.</summary>
         private static Site SignInAs(string groupName, int pageId, int add, int view, int modify, int delete)
         {
@@ -27,7 +18,7 @@ namespace Site.Tests
             object group = Site.Sql("SELECT groupId FROM TA_UserGroup WHERE groupName = @p0", groupName);
             Site.Sql("REPLACE INTO TA_PageRights (groupId, Page_Id, addPrv, viewPrv, modifyPrv, deletePrv) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
                 group, pageId, add, view, modify, delete);
-            string user = Unique("u").Replace(" ", "");
+            string user = Unique("u");
             Site.Sql("INSERT INTO TA_User (UserName, Password, UserGroup_Id) VALUES (@p0, @p1, @p2)", user, AdminHash, group);
             return Site.SignIn(user);
         }
@@ -116,7 +107,7 @@ namespace Site.Tests
         {
             string used = Unique("Gate"), free = Unique("Gate"), gone = Unique("Gate");
             int usedId = Insert("INSERT INTO TA_Entrance (Entrance_Name, Entrance_Desc) VALUES (@p0, 'Loading bay')", used);
-            Insert("INSERT INTO TA_Device (Device_Name, Entrance_Id) VALUES ('Reader', @p0)", usedId);
+            Insert("INSERT INTO TA_Device (Entrance_Id) VALUES (@p0)", usedId);
             int freeId = Insert("INSERT INTO TA_Entrance (Entrance_Name) VALUES (@p0)", free);
             int goneId = Insert("INSERT INTO TA_Entrance (Entrance_Name, IsDeleted) VALUES (@p0, 1)", gone);
             Site site = Site.SignIn();

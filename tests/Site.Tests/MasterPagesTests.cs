@@ -2,22 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
     /// <summary>The masters pages: state, grade, employee type, conveyance allowance, folder configuration.</summary>
     public class MasterPagesTests
     {
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
-        private static string Unique(string name)
-        {
-            return name + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
         [Fact]
         public void StateModifyChangesNameAndCountryRefusingADuplicateAndGoesBack()
         {
@@ -116,7 +107,7 @@ namespace Site.Tests
         [Fact]
         public void FolderConfigurationSavesOnlyFoldersThatExist()
         {
-            string folder = Path.Combine(Path.GetTempPath(), Unique("import").Replace(' ', '-'));
+            string folder = Path.Combine(Path.GetTempPath(), Unique("import"));
             Directory.CreateDirectory(folder);
             Site site = Site.SignIn();
             site.Get("Masters/FolderConfiguration.aspx");
@@ -144,7 +135,7 @@ namespace Site.Tests
         [Fact]
         public void PagesKeepToTheRightsOfTheUsersGroup()
         {
-            string user = Unique("viewer").Replace(' ', '_');
+            string user = Unique("viewer");
             int group = Insert("INSERT INTO TA_UserGroup (groupName) VALUES (@p0)", user);
             // View alone on the grade, state, employee type and folder pages; modify alone on the conveyance view.
             Site.Sql("INSERT INTO TA_PageRights (groupId, Page_Id, viewPrv, modifyPrv) VALUES (@p0, 228, 1, 0), (@p0, 226, 1, 0), (@p0, 95, 1, 0), (@p0, 243, 1, 0), (@p0, 26, 0, 1)", group);

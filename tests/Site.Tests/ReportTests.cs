@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Site.Tests.DashboardTests;
+using static Site.Tests.Site;
 
 namespace Site.Tests
 {
@@ -12,20 +14,9 @@ namespace Site.Tests
     /// </summary>
     public class ReportTests
     {
-        private static readonly string Today = DateTime.Today.ToString("dd/MM/yyyy");
         private int level;
         private int me;
         private string myCode;
-
-        private static int Insert(string sql, params object[] values)
-        {
-            return Convert.ToInt32(Site.Sql(sql + "; SELECT LAST_INSERT_ID();", values));
-        }
-
-        private static string Unique(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
 
         /// <summary>Signs in as a new user (of a self-service group when individual) whose group sees every figure of
         /// this test's level and may open the continuous working days page.</summary>
@@ -61,17 +52,10 @@ namespace Site.Tests
                 employee, inTime, outTime, late, early, session);
         }
 
-        /// <summary>Days worked by a contract labourer: a run of the given length up to today.</summary>
-        private static void Run(int employee, int days)
-        {
-            Site.Sql("INSERT INTO TA_Attendance (Employee_Id, Attendance_Date, InTime, OutTime, FirstSession, SecondSession) " +
-                "SELECT @p0, CURDATE() - INTERVAL seq DAY, NOW(), NOW(), 'Present', 'Present' FROM seq_0_to_1000 WHERE seq < @p1", employee, days);
-        }
-
         /// <summary>One employee of each of the dashboard's figures (of today), and one of another level.</summary>
         private void Rows()
         {
-            Site.Sql("INSERT IGNORE INTO TA_LeaveType (LeaveType_Id, LeaveType_Name, LeaveType_Short) VALUES (1, 'Casual Leave', 'CL')");
+            Site.Sql("INSERT IGNORE INTO TA_LeaveType (LeaveType_Id, LeaveType_Name) VALUES (1, 'Casual Leave')");
             int late = Employee(), early = Employee(name: "Smith <&> Sons"), absent = Employee(), stranger = Employee(1);
             Site.Sql("INSERT INTO TA_ShiftAllocation (Employee_Id, Shift_Date, Shift_Id) VALUES (@p0, CURDATE(), 2), (@p1, CURDATE(), 2), (@p2, CURDATE(), 2)", late, early, me);
             Attendance(late, "Present", "09:10", "18:00", late: 10);
@@ -83,13 +67,6 @@ namespace Site.Tests
             Site.Sql("INSERT INTO TA_OnDutyRequest (Employee_Id, From_Date, To_Date, Status) VALUES (@p0, CURDATE(), CURDATE(), 'Approved'), (@p1, CURDATE(), CURDATE(), 'Approved')", absent, me);
             Site.Sql("INSERT INTO TA_OverTimeSanction (Employee_Id, OverTime_Date, OverTime_Minutes, Status) VALUES (@p0, CURDATE(), 60, 'Approved')", late);
             Site.Sql("INSERT INTO TA_Swipe (Employee_Id, Swipe_Time, Processed) VALUES (@p0, NOW(), 0), (@p1, NOW(), 0)", early, stranger);
-        }
-
-        private static string Text(string html, string id)
-        {
-            Match m = Regex.Match(html, "id=\"" + id + "\"[^>]*>([^<]*)<");
-            Assert.True(m.Success, id + " is not on the page");
-            return m.Groups[1].Value;
         }
 
         /// <summary>Clicks the dashboard's link (an image button when imageButton is given) for today and all shifts.</summary>

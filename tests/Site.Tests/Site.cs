@@ -76,5 +76,17 @@ namespace Site.Tests
                 return command.ExecuteScalar();
             }
         }
+
+        /// <summary>Runs an INSERT (values as @p0, @p1 ...) and returns the id it gave the row.</summary>
+        public static int Insert(string sql, params object[] values)
+        {
+            return Convert.ToInt32(Sql(sql + "; SELECT LAST_INSERT_ID();", values));
+        }
+
+        /// <summary>The prefix and 12 hex digits of a new Guid.</summary>
+        public static string Unique(string prefix)
+        {
+            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
+        }
     }
 }
