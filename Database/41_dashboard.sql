@@ -400,7 +400,7 @@ CREATE PROCEDURE Proc_TA_RptBlocking240Days(IN p_Date DATE, IN p_UserGroupName V
   IN p_EmpId VARCHAR(4000))
 BEGIN
   CALL Proc_TA_ReportScope(p_EmpId, '', '', 0, 0, p_UserGroupName, '', '', p_ParentLevelId, 0, 'Both', 0);
-  SELECT e.Employee_Code_Id AS EMPLOYEE_ID, e.Employee_FirstName AS EMPLOYEE_NAME, IFNULL(l.Level_Name, '') AS LEVEL_NAME,
+  SELECT e.Employee_Code_Id AS EMPLOYEE_CODE_ID, e.Employee_FirstName AS EMPLOYEE_NAME, IFNULL(l.Level_Name, '') AS LEVEL_NAME,
          c.Contractor_Name AS CONTRACTOR_NAME, w.DaysWorked AS DAYS_WORKED, w.Day240 AS DATE_240TH_COMPLETED
     FROM (SELECT Employee_Id, COUNT(*) AS DaysWorked, MAX(CASE WHEN n = 240 THEN Attendance_Date END) AS Day240
             FROM (SELECT a.Employee_Id, a.Attendance_Date,

@@ -161,7 +161,7 @@
                                 <asp:Label ID="lbl_Per_Approved" runat="server" /> <asp:LinkButton ID="btnPermissionApproved" runat="server" Text="0" CommandArgument="Approved" OnClick="btnPermissionApproved_Click" /></div>
                         </div>
                         <div id="tab5" runat="server">
-                            <asp:GridView ID="gvBoardDetails" runat="server" AutoGenerateColumns="false" ShowHeader="true" OnRowDataBound="gvBoardDetails_RowDataBound" OnDataBound="OnDataBound">
+                            <asp:GridView ID="gvBoardDetails" runat="server" AutoGenerateColumns="false" ShowHeader="true" ShowHeaderWhenEmpty="true" OnRowDataBound="gvBoardDetails_RowDataBound" OnDataBound="OnDataBound">
                                 <Columns>
                                     <asp:TemplateField>
                                         <HeaderTemplate><asp:Label ID="lblHeaderNameBoard" runat="server" /></HeaderTemplate>

@@ -275,6 +275,14 @@ public partial class DashBoard : Base.BasePage
         new[] { "15", "Non Processed Record", "Non Process", "RawData", "Non Process", "Non Processed Record" } };
 
     /// <summary>
+    /// Whether the group's dashboard rights tick the display (Dash, Grid, Chart or ViewPrev) of the board.
+    /// </summary>
+    private static bool ShowsDisplay(DataTable rights, string board, string display)
+    {
+        return rights.Select("BoardName='" + board + "' AND " + display + "=1").Length > 0;
+    }
+
+    /// <summary>
     /// Loads the dashboard for the date and shift chosen: each figure is the number of rows of the report it opens
     /// (the same query, with the same filters as its export), then the approval counts, the grids, the charts and
     /// the news. Only the figures the group may see are loaded, and each board offers only the displays (tiles,
@@ -305,22 +313,20 @@ public partial class DashBoard : Base.BasePage
         bool[] view = new bool[16];
         foreach (DataRow r in rights.Rows)
             view[Convert.ToInt32(r["DataId"])] = Convert.ToInt32(r["ViewPrev"]) == 1;
-        Func<string, string, bool> shows = (board, display) => rights.Select("BoardName='" + board + "' AND " + display + "=1").Length > 0;
-        Func<int, Func<DataSet>, string> figure = (dataId, report) => view[dataId] ? report().Tables[0].Rows.Count.ToString() : "0";
 
         DataTable monthly = view[1] || view[6] ? rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, empId, 0, 0, ugn, grade, "", parentLevel, 0, "Both", shift, 0, autoId, 0, 0).Tables[0] : new DataTable();
         lblCountPresent.Text = view[1] ? monthly.Select("FIRSTSESSION='Present (On Duty)' or FIRSTSESSION='Present (On Duty)  #' or FIRSTSESSION='Present' or FIRSTSESSION='Present #'").Length.ToString() : "0";
-        lblCountAbsent.Text = figure(2, () => rptEmp.SelectAbsent(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 3, autoId, 1, 0));
-        lblCountLeaveTaken.Text = figure(3, () => rptEmp.SelectLeave(dtFrom, dtFrom, empId, shift, "", level, "All", "Approved", 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId));
-        lblCountOnduty.Text = figure(4, () => rptEmp.SelectOnDutyEntryReport(empId, "", dtFrom, dtFrom, level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", (int)autoId));
-        lblCountPunctuality.Text = figure(5, () => rptEmp.SelectPunctuality(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1));
+        lblCountAbsent.Text = view[2] ? rptEmp.SelectAbsent(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 3, autoId, 1, 0).Tables[0].Rows.Count.ToString() : "0";
+        lblCountLeaveTaken.Text = view[3] ? rptEmp.SelectLeave(dtFrom, dtFrom, empId, shift, "", level, "All", "Approved", 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId).Tables[0].Rows.Count.ToString() : "0";
+        lblCountOnduty.Text = view[4] ? rptEmp.SelectOnDutyEntryReport(empId, "", dtFrom, dtFrom, level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", (int)autoId).Tables[0].Rows.Count.ToString() : "0";
+        lblCountPunctuality.Text = view[5] ? rptEmp.SelectPunctuality(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1).Tables[0].Rows.Count.ToString() : "0";
         lblAttendanceSummary.Text = view[6] ? monthly.Rows.Count.ToString() : "0";
-        lblCountLateEntry.Text = figure(10, () => rptEmp.SelectLateInstanceReport(empId, level, dtFrom, dtFrom, "", shift, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1, ""));
-        lblCountEarlyExit.Text = figure(11, () => rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 1, "", (int)autoId));
-        lblShiftNotAllocated.Text = figure(12, () => rptEmp.SelectNotAllocationReport(dtFrom, dtFrom, "", level, empId, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 0));
-        lblCountOverTime.Text = figure(13, () => rptEmp.SelectOverTime(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", "OverTime", (int)autoId));
-        lblCountDiscrepancy.Text = figure(14, () => rptEmp.SelectDiscrepancy(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId, 1));
-        lblCountNoProcessRecord.Text = figure(15, () => rptEmp.RawData(dtFrom, dtFrom, empId, "", ugn, parentLevel, 0, 0, 0, "Both", 2, (int)autoId, ""));
+        lblCountLateEntry.Text = view[10] ? rptEmp.SelectLateInstanceReport(empId, level, dtFrom, dtFrom, "", shift, 0, 0, ugn, grade, "", parentLevel, 0, "Both", autoId, 1, "").Tables[0].Rows.Count.ToString() : "0";
+        lblCountEarlyExit.Text = view[11] ? rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 1, "", (int)autoId).Tables[0].Rows.Count.ToString() : "0";
+        lblShiftNotAllocated.Text = view[12] ? rptEmp.SelectNotAllocationReport(dtFrom, dtFrom, "", level, empId, 0, 0, ugn, grade, "", parentLevel, 0, "Both", 0).Tables[0].Rows.Count.ToString() : "0";
+        lblCountOverTime.Text = view[13] ? rptEmp.SelectOverTime(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "Approved", "", parentLevel, 0, "Both", "OverTime", (int)autoId).Tables[0].Rows.Count.ToString() : "0";
+        lblCountDiscrepancy.Text = view[14] ? rptEmp.SelectDiscrepancy(dtFrom, dtFrom, empId, shift, "", level, 0, 0, ugn, grade, "", parentLevel, 0, "Both", (int)autoId, 1).Tables[0].Rows.Count.ToString() : "0";
+        lblCountNoProcessRecord.Text = view[15] ? rptEmp.RawData(dtFrom, dtFrom, empId, "", ugn, parentLevel, 0, 0, 0, "Both", 2, (int)autoId, "").Tables[0].Rows.Count.ToString() : "0";
         lblBlocking240DaysCount.Text = rptEmp.SelectBlocking_240Days(dtFrom, ugn, parentLevel, empId).Tables[0].Rows.Count.ToString();
         lbl8daysworkingCount.Text = rptEmp.SelectContinuosWokring(dtFrom, "8days", parentLevel, ugn, empId).Tables[0].Rows.Count.ToString();
         lbl9daysworkingCount.Text = rptEmp.SelectContinuosWokring(dtFrom, "9days", parentLevel, ugn, empId).Tables[0].Rows.Count.ToString();
@@ -341,7 +347,7 @@ public partial class DashBoard : Base.BasePage
         for (int i = 0; i < 3; i++)
         {
             bool seen = view[7 + i];
-            approvalCounts[3 * i].Parent.Visible = seen && shows("ApprovalData", "Dash");
+            approvalCounts[3 * i].Parent.Visible = seen && ShowsDisplay(rights, "ApprovalData", "Dash");
             double[] counts = new double[3];
             for (int j = 0; j < 3; j++)
             {
@@ -368,7 +374,7 @@ public partial class DashBoard : Base.BasePage
         {
             string[] f = BoardFigures[i];
             int dataId = Convert.ToInt32(f[0]);
-            countLabels[i].Parent.Visible = view[dataId] && shows(dataId < 10 ? "AttendanceData" : "ExceptionData", "Dash");
+            countLabels[i].Parent.Visible = view[dataId] && ShowsDisplay(rights, dataId < 10 ? "AttendanceData" : "ExceptionData", "Dash");
             if (view[dataId])
                 (dataId < 10 ? attendance : exceptions).Rows.Add(f[1], dataId == 3 && payrollConfig == 1 ? "Leave_Angler" : f[2], f[3], countLabels[i].Text, f[4], f[5]);
         }
@@ -393,9 +399,9 @@ public partial class DashBoard : Base.BasePage
         string[] displays = { "Dash", "Grid", "Chart" };
         for (int b = 0; b < 3; b++)
         {
-            boardCaptions[b].Parent.Visible = shows(boards[b], "ViewPrev");
+            boardCaptions[b].Parent.Visible = ShowsDisplay(rights, boards[b], "ViewPrev");
             for (int d = 0; d < 3; d++)
-                tabs[3 * b + d].Visible = panes[3 * b + d].Visible = shows(boards[b], displays[d]);
+                tabs[3 * b + d].Visible = panes[3 * b + d].Visible = ShowsDisplay(rights, boards[b], displays[d]);
         }
 
         if (Convert.ToString(Session["newsClose"]) != "close")

@@ -1,6 +1,6 @@
 // Stand-in for Crystal Reports' report document (CrystalDecisions.CrystalReports.Engine.ReportDocument), which
-// can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load records the layout's path,
-// the data tables the page hands over are kept (parameter values are not: they have no use without a layout),
+// can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load and SetParameterValue do
+// nothing (parameter values have no use without a layout), the data tables the page hands over are kept,
 // and an export writes those tables' rows in the plainest form of the asked format (a PDF of text lines).
 using System;
 using System.Collections.Generic;
@@ -24,14 +24,11 @@ namespace CrystalDecisions.CrystalReports.Engine
     {
         private readonly Database database = new Database();
 
-        /// <summary>The layout file last loaded.</summary>
-        public string FileName { get; private set; }
-
         public Database Database { get { return database; } }
 
+        /// <summary>Does nothing: no layout is read.</summary>
         public void Load(string fileName)
         {
-            FileName = fileName;
         }
 
         /// <summary>Does nothing: the layout's parameters have no use without a layout.</summary>

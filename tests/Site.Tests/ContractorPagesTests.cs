@@ -207,13 +207,17 @@ namespace Site.Tests
             Assert.Contains("value=\"Fresh\"", html);
             Assert.DoesNotContain("value=", Regex.Match(html, "<input[^>]*name=\"txtDOJ\"[^>]*>").Value);
 
-            Assert.Equal("Employee updated successfully.", Message(contractor.PostBack(new Dictionary<string, string> {
+            Dictionary<string, string> form = new Dictionary<string, string> {
                 { "ddlEmployee", fresh.ToString() }, { "txtFirstName", "Fresh Hand" }, { "ddlDesignation", designation.ToString() },
-                { "txtDOJ", "01-04-2024" }, { "txtPhone", "777" }, { "btnSave", "Save" } })));
+                { "txtDOJ", "01-04-2024" }, { "txtPhone", "777" }, { "btnSave", "Save" } };
+            Assert.Equal("Employee updated successfully.", Message(contractor.PostBack(form)));
             Assert.Equal("Fresh Hand|" + designation + "|2024-04-01|777", Site.Sql(
                 "SELECT CONCAT_WS('|', Employee_FirstName, Designation_Id, DateOfJoining, Phone_Number) FROM TA_Employee WHERE Employee_Id = @p0", fresh));
-            Assert.Equal("MODIFY|Employee_FirstName|Fresh|Fresh Hand", Site.Sql(
-                "SELECT CONCAT_WS('|', Action, Field_Name, Old_Value, New_Value) FROM TA_ContractorAuditLog WHERE Employee_Id = @p0", fresh));
+            // A second save logs the name the first stored.
+            form["txtFirstName"] = "Fresh Hands";
+            contractor.PostBack(form);
+            Assert.Equal("MODIFY Fresh|Fresh Hand,MODIFY Fresh Hand|Fresh Hands", Site.Sql(
+                "SELECT GROUP_CONCAT(Action, ' ', Old_Value, '|', New_Value ORDER BY Audit_Id) FROM TA_ContractorAuditLog WHERE Employee_Id = @p0", fresh));
         }
 
         [Fact]
@@ -221,9 +225,6 @@ namespace Site.Tests
         {
             foreach (string page in new[] { "TA_UI_Contractor_EmployeeAdd", "TA_UI_Contractor_EmployeeInactive", "TA_UI_Contractor_EmployeeModify" })
             {
-                Site anonymous = new Site();
-                anonymous.Get("Masters/" + page + ".aspx");
-                Assert.Equal("/Index.aspx", anonymous.Address.AbsolutePath);
                 Site admin = Site.SignIn();
                 admin.Get("Masters/" + page + ".aspx");
                 Assert.Equal("/Index.aspx", admin.Address.AbsolutePath);

@@ -137,6 +137,11 @@ namespace Site.Tests
             Assert.DoesNotContain("id=\"Att_Grid\"", html);
             Assert.DoesNotContain("id=\"devPieChartAssign\"", html);
             Assert.Contains("id=\"Att_Dash\"", html);
+
+            // A group that sees no approval figure: no approval board.
+            html = SignInAnd(() => { }, hiddenFigures: "7,8,9").Html;
+            Text(html, "lblCountPresent");
+            Assert.DoesNotContain("id=\"lblAppData\"", html);
         }
 
         [Fact]
@@ -156,8 +161,9 @@ namespace Site.Tests
             Assert.NotEqual("", Text(site.Html, "TimeOfPrice"));
 
             // Opened again with the date and shift in the address, as the sanction pages link back.
-            site.Get("DashBoard.aspx?Shift=" + shift + "&From_Date=" + DateTime.Today.AddDays(-3).ToString("yyyy-MM-dd"));
+            site.Get("DashBoard.aspx?Shift=" + shift + "&From_Date=" + day);
             AssertFigures(site.Html, "lblCountPresent", "1");
+            Assert.Contains("value=\"" + day + "\" maxlength=\"10\" name=\"txtFrom\"", site.Html);
             Assert.Contains("<option selected=\"selected\" value=\"" + shift + "\"", site.Html);
         }
 
@@ -260,6 +266,9 @@ namespace Site.Tests
 
             site.Get("DashBoard.aspx");
             AssertFigures(site.Html, "lbl8daysworkingCount", "1", "lbl9daysworkingCount", "1", "lbl10daysworkingCount", "3", "lblBlocking240DaysCount", "1");
+
+            // The 240-day export lists the codes.
+            Assert.Matches("(?s)>  CL Code</td>.*>E[0-9a-f]{12}</td>", site.PostBack(new Dictionary<string, string> { { "ddlShift", "0" }, { "ImageCLemployee.x", "1" }, { "ImageCLemployee.y", "1" } }));
         }
 
         [Fact]

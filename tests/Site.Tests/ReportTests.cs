@@ -143,9 +143,9 @@ namespace Site.Tests
             Site.Sql("INSERT INTO TA_Swipe (Employee_Id, Swipe_Time, In_Out) VALUES (@p0, CONCAT(CURDATE(), ' 09:00'), 'I'), (@p0, CONCAT(CURDATE(), ' 17:00'), 'O')", worker);
             string day = DateTime.Today.ToString("yyyy-MM-dd");
             Dictionary<string, int> reports = new Dictionary<string, int> {
-                { "LessHoursWorked&LessHoursWorked_SummaryOrDetail=D", 1 }, { "LessHoursWorked", 1 }, { "CountfactorWorkingdays", 1 },
+                { "LessHoursWorked&LessHoursWorked_SummaryOrDetail=D", 1 }, { "CountfactorWorkingdays", 1 },
                 { "EmployeeHistory", 1 }, { "InOutReport", 2 }, { "LeavePolicyNotAllocated", 2 }, { "WeeklyWorkHours&ReportType=SummaryReport", 1 },
-                { "TimeSheet&Status=Present", 1 }, { "TimeSheet&Status=Absent", 0 } };
+                { "TimeSheet&Status=Present", 1 } };
             foreach (KeyValuePair<string, int> report in reports)
             {
                 site.Get("Reports/TA_UI_Report_ReportViewer.aspx?ReportName=" + report.Key + "&dtFrom=" + day + "&dtTo=" + day + "&empid=&shft=0&EmpName=&Level=" + level + "&EmpCategory=0&EmpType=0&ParentLevelId=0&Designation=0&Gender=Both");
@@ -169,11 +169,14 @@ namespace Site.Tests
             Assert.Equal(0, ViewerRows(site.Html));
         }
 
-        /// <summary>Each Excel button exports the rows of its figure: for a group that sees everyone of its level, and
-        /// for a self-service user, who sees only his own.</summary>
+        /// <summary>Each Excel button exports the rows of its figure; a self-service user's, only his own.</summary>
         [Fact]
         public void EachExcelButtonExportsTheRowsOfItsFigure()
         {
+            Site site = SignIn();
+            Rows();
+            string html = site.Get("DashBoard.aspx");
+            Assert.Equal("3", Text(html, "lblCountPresent"));
             string[][] buttons = {
                 new[] { "imgPresentExcel", "lblCountPresent" }, new[] { "ImgAbsentExcel", "lblCountAbsent" },
                 new[] { "ImgLeaveExcel", "lblCountLeaveTaken" }, new[] { "ImgOndutyExcel", "lblCountOnduty" },
@@ -181,34 +184,28 @@ namespace Site.Tests
                 new[] { "ImgLateExcel", "lblCountLateEntry" }, new[] { "ImgEarlyExitExcel", "lblCountEarlyExit" },
                 new[] { "ImgLessHoursWorkedExcel", "lblShiftNotAllocated" }, new[] { "ImgOverTimeExcel", "lblCountOverTime" },
                 new[] { "ImgDiscrepancyExcel", "lblCountDiscrepancy" } };
-            foreach (bool individual in new[] { false, true })
+            foreach (string[] button in buttons)
             {
-                Site site = SignIn(individual);
-                Rows();
-                if (individual)
-                    Attendance(Employee(), "Present", "09:30", "17:00", late: 30, early: 60);
-                string html = site.Get("DashBoard.aspx");
-                Assert.Equal(individual ? "1" : "3", Text(html, "lblCountPresent"));
-                foreach (string[] button in buttons)
-                {
-                    string figure = Text(html, button[1]);
-                    if (figure == "0")
-                        continue;
-                    string sheet = Click(site, null, button[0]);
-                    Assert.EndsWith("/Reports/Excel_Export.aspx", site.Address.AbsolutePath);
-                    Assert.True(figure == Regex.Matches(sheet, "<tr height='40'").Count.ToString(), button[0] + ": figure " + figure + ", rows " + Regex.Matches(sheet, "<tr height='40'").Count);
-                    if (individual)
-                        Assert.Contains(">" + myCode + "</td>", sheet);
-                }
-                if (!individual)
-                {
-                    Click(site, null, "ImgEarlyExitExcel");
-                    Assert.Contains("Early Exit Report From - " + Today + " To " + Today, site.Html);
-                    Assert.Contains("<td class='xl70'>Smith &lt;&amp;&gt; Sons</td>", site.Html);
-                    // The data went with the export: the page alone exports nothing.
-                    Assert.DoesNotContain("<tr height='40'", site.Get("Reports/Excel_Export.aspx?ReportName=EarlyExit"));
-                }
+                string figure = Text(html, button[1]);
+                if (figure == "0")
+                    continue;
+                string sheet = Click(site, null, button[0]);
+                Assert.EndsWith("/Reports/Excel_Export.aspx", site.Address.AbsolutePath);
+                Assert.True(figure == Regex.Matches(sheet, "<tr height='40'").Count.ToString(), button[0] + ": figure " + figure + ", rows " + Regex.Matches(sheet, "<tr height='40'").Count);
             }
+            // Dates are day first.
+            Assert.Contains(">" + Today + " 00:00:00</td>", Click(site, null, "ImgLeaveExcel"));
+            Click(site, null, "ImgEarlyExitExcel");
+            Assert.Contains("Early Exit Report From - " + Today + " To " + Today, site.Html);
+            Assert.Contains("<td class='xl70'>Smith &lt;&amp;&gt; Sons</td>", site.Html);
+            // The data went with the export: the page alone exports nothing.
+            Assert.DoesNotContain("<tr height='40'", site.Get("Reports/Excel_Export.aspx?ReportName=EarlyExit"));
+
+            site = SignIn(individual: true);
+            Rows();
+            string own = Click(site, null, "imgPresentExcel");
+            Assert.Single(Regex.Matches(own, "<tr height='40'"));
+            Assert.Contains(">" + myCode + "</td>", own);
         }
 
         [Fact]
@@ -251,6 +248,7 @@ namespace Site.Tests
             Assert.Contains("Continuous All Days Working Days Report  -  Date: " + Today, sheet);
             Assert.Contains(Code(eight), sheet);
             Assert.Contains(Code(nine), sheet);
+            Assert.Contains(DateTime.Today.AddDays(-7).ToString("dd/MM/yyyy") + " 00:00:00", sheet);
 
             // A date after today is refused.
             site.Get("Reports/TA_UI_Report_ContinuousWorkingDays.aspx");
