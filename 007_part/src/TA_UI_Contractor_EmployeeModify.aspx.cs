@@ -77,7 +77,7 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
             txtEmpCode.Text = Convert.ToString(dr["Employee_Code_Id"]);
             txtFirstName.Text = Convert.ToString(dr["Employee_FirstName"]);
             txtPhone.Text = Convert.ToString(dr["Phone_Number"]);
-            // The name as stored, for the audit log (each save keeps the new one); no date or job title of the employee picked before stays.
+            // The name as stored, for the audit log; no date or job title of the employee picked before stays.
             ViewState["OldFirstName"] = txtFirstName.Text;
             txtDOJ.Text = string.Empty;
             ddlDesignation.ClearSelection();
