@@ -69,7 +69,7 @@ BEGIN
 END //
 
 -- Saves a contractor and its login: a NULL password, contact person or status keeps the one on file.
--- A contractor without a login gets one (password "welcome" unless one is given).
+-- A contractor without a login gets one when a password is given.
 CREATE PROCEDURE sp_MIRALOR_Contractor_Update(IN p_ContractorId INT, IN p_ContractorName VARCHAR(100),
   IN p_ContactPerson VARCHAR(100), IN p_EmailId VARCHAR(100), IN p_PhoneNumber VARCHAR(30),
   IN p_UserName VARCHAR(50), IN p_Password CHAR(64), IN p_Status INT, IN p_UserGroupId INT, IN p_ModifiedBy INT)
@@ -84,9 +84,9 @@ BEGIN
     UPDATE TA_User SET UserName = p_UserName, Password = IFNULL(p_Password, Password),
            Status = IFNULL(p_Status, Status), UserGroup_Id = p_UserGroupId
      WHERE Contractor_Id = p_ContractorId;
-  ELSE
+  ELSEIF p_Password IS NOT NULL THEN
     INSERT INTO TA_User (UserName, Password, UserGroup_Id, Contractor_Id, Status)
-      VALUES (p_UserName, IFNULL(p_Password, SHA2('welcome', 256)), p_UserGroupId, p_ContractorId, IFNULL(p_Status, 1));
+      VALUES (p_UserName, p_Password, p_UserGroupId, p_ContractorId, IFNULL(p_Status, 1));
   END IF;
 END //
 

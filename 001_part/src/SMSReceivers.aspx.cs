@@ -203,7 +203,10 @@ public partial class Masters_SMSReceivers : Base.BasePage
             }
         }
 
-        dsTemp.Tables[0].AcceptChanges();
+        if (dsTemp.Tables.Count > 0)
+        {
+            dsTemp.Tables[0].AcceptChanges();
+        }
         Session["ExistingTemplate"] = dsTemp;
         Session["strUsergrpName"] = groupName;
         return group;

@@ -182,7 +182,7 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
         objempType.UpdateContractor(ContractorName, ContractorID, EmailID, Mobileno, street1, street2, intNativeplace, intState, intCountry, District, GSTNumber, postalCode, this.ContractorID);
 
         // Contractor login credentials
-        // New contractor: username falls back to code, password falls back to "welcome"
+        // New contractor: username falls back to code, and a password must be typed
         // Existing contractor: password only updated when a new password is typed; its contact person
         // and login status (not on this page) are kept
         int ContractorMasterId = 0;
@@ -205,7 +205,12 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
             }
             else
             {
-                string passwordHash = string.IsNullOrWhiteSpace(LoginPassword) ? ComputeSHA256("welcome") : ComputeSHA256(LoginPassword);
+                if (string.IsNullOrWhiteSpace(LoginPassword))
+                {
+                    Message("Contractor updated but login credentials failed: Enter the password.");
+                    return;
+                }
+                string passwordHash = ComputeSHA256(LoginPassword);
                 DbCommand loginCmd = DBELGI.GetStoredProcCommand("sp_MIRALOR_Contractor_Insert",
                     ContractorID, ContractorName, string.Empty, EmailID, Mobileno,
                     LoginUserName, passwordHash, 1, LoginUserGroupId, EmpId);

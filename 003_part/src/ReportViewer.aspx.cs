@@ -373,6 +373,8 @@ public partial class Reports_ReportViewer : Base.BasePage
         byte[] imgbata = (byte[])dtOrg.Rows[0]["logo"];
         MemoryStream ms = new MemoryStream(imgbata);
         Image image = Image.FromStream(ms);
+        image.Dispose();
+        ms.Dispose();
         dtRow["logo"] = imgbata;
         dtRow["name"] = System.Convert.ToString(dtOrg.Rows[0]["name"]);
         dtRow["city"] = System.Convert.ToString(dtOrg.Rows[0]["city"]);

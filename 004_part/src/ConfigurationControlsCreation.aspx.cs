@@ -71,7 +71,7 @@ public partial class Masters_ConfigurationControlsCreation : Base.BasePage
          "<input type='text' name='txt_RoundedAs" + controlID + "'" +
          "  ID='txt_RoundedAs" + controlID + "'" +
          " Class='textbox_short' onpaste='return false' ondrop='return false' oncut='return false' EnableViewState='true' runat='server' MaxLength='5'" +
-         ");\"/>" + "</td>";
+         "/>" + "</td>";
         // The delete button passes controlID to removeRowOT, and the alert text tells the user to
         // delete rows one by one starting from the last.
         strVal += "<td class='td pull-left-button'>" + "<input Class=\"but\" id=\"Del_Button" + controlID + "\" " + "type=\"button\" value=\"" + rm.GetString("btn_Delete", ci) + "\" runat=\"server\" OnClick=\"javascript:return removeRowOT("+controlID+",this,'"+rm.GetString("Alert_Deleteonebyonefromlastdata", ci)+"');\"/>" + "</td></tr>";

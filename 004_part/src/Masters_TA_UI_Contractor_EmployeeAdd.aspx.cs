@@ -30,7 +30,10 @@ public partial class Masters_TA_UI_Contractor_EmployeeAdd : System.Web.UI.Page
             cmd.CommandTimeout = 0;
             ds = DBCon.ExecuteDataSet(cmd);
         }
-        catch { }
+        catch (Exception ex)
+        {
+            ShowError("Failed to load designations: " + ex.Message);
+        }
 
         ddlDesignation.Items.Clear();
         ddlDesignation.Items.Add(new System.Web.UI.WebControls.ListItem("-Select-", "0"));

@@ -70,7 +70,7 @@ public partial class Masters_TA_UI_Contractor_EmployeeInactive : System.Web.UI.P
                     Request.UserHostAddress);
 
                 pnlSuccess.Visible = true;
-                lblSuccess.Text = "Employee [" + empName + "] has been deactivated.";
+                lblSuccess.Text = "Employee [" + HttpUtility.HtmlEncode(empName) + "] has been deactivated.";
 
                 // Refresh grid
                 LoadEmployeeList();

@@ -127,7 +127,10 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
             {
                 // INSERT
                 if (string.IsNullOrWhiteSpace(rawPassword))
-                    rawPassword = ComputeSHA256("welcome"); // default password
+                {
+                    ShowError("Enter the password.");
+                    return;
+                }
 
                 cmd = DBCon.GetStoredProcCommand(
                     "sp_MIRALOR_Contractor_Insert",

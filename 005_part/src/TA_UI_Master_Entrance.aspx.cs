@@ -111,6 +111,17 @@ public partial class Masters_TA_UI_Master_Entrance : Base.BasePage
     {
         if (hdnSelectRow.Value != string.Empty && hdnSelectRow.Value != null)
         {
+            string[] strSelectLId = objLeave.commaStringToArray(hdnSelectRow.Value);
+            for (int i = 0; i < strSelectLId.Length; i++)
+            {
+                if (objEntrance.CheckEntrance_Delete(Convert.ToInt32(strSelectLId[i])) > 0)
+                {
+                    Message(rm.GetString("Masters_Entrance_Cannot_Delete", ci));
+                    hdnSelectRow.Value = "";
+                    return;
+                }
+            }
+
             objEntrance.deleteEntrances("PermanentDelete", hdnSelectRow.Value, EmployeeID);
             MessageWithRedirect(rm.GetString("Alert_Entrancedeletedsuccessfully", ci), "TA_UI_Master_Entrance.aspx");
         }

@@ -151,7 +151,7 @@ public partial class DashBoard : Base.BasePage
         }
         if (SelectedShift != string.Empty)
         {
-            ddlShift.SelectedItem.Value = SelectedShift;
+            ddlShift.SelectedValue = SelectedShift;
         }
 
         if (!Page.IsPostBack)
@@ -249,12 +249,12 @@ public partial class DashBoard : Base.BasePage
                 int minToBeAdded = Convert.ToInt32(dsEmpLevel.Tables[0].Rows[0]["MinToBeAdded"]);
 
                 currentCountryDatetime = objCommon.TimezoneGetDateTime(hoursToBeAdded, minToBeAdded);
-                Session["CurrentCountryDatetime"] = currentCountryDatetime.ToString(Convert.ToString(Session["MDateFormat"]) + " HH:mm:ss tt");              
+                Session["CurrentCountryDatetime"] = currentCountryDatetime.ToString(Convert.ToString(Session["MDateFormat"]) + " hh:mm:ss tt");              
             }
             else
             {
                 // Without an employee time zone, server local time is used in the same format.
-                Session["CurrentCountryDatetime"] = DateTime.Now.ToString(Convert.ToString(Session["MDateFormat"]) + " HH:mm:ss tt");
+                Session["CurrentCountryDatetime"] = DateTime.Now.ToString(Convert.ToString(Session["MDateFormat"]) + " hh:mm:ss tt");
             }
     }
 

@@ -587,13 +587,11 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
     {
         try
         {
-            // Any failure here, including a non-numeric label, is swallowed without a message,
-            // unlike the other report clicks.
             getReport("NonProcessedData", Convert.ToInt32(lblCountNoProcessRecord.Text));
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-
+            Message(ex.ToString());
         }
     }
     protected void LoadLeave(string status, int Counts)

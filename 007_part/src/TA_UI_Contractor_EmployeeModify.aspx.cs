@@ -147,7 +147,10 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
             dbCmd.CommandTimeout = 0;
             dsDesig = DBCon.ExecuteDataSet(dbCmd);
         }
-        catch { }
+        catch (Exception ex)
+        {
+            ShowError("Failed to load designations: " + ex.Message);
+        }
 
         ddlDesignation.Items.Clear();
         if (dsDesig != null && dsDesig.Tables.Count > 0)

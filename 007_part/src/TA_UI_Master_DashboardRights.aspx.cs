@@ -30,6 +30,11 @@ public partial class Masters_TA_UI_Master_DashboardRights : Base.BasePage
         if (!Page.IsPostBack)
         {
             objCommon.menu("Previlege", "21");
+            // As on the group's edit page, only a group with the modify right on user groups stays.
+            if (new Cls_CheckUser().checkRights(21, Convert.ToInt32(Session["userGroup_Id"]), "modifyPrv").Tables[0].Rows.Count == 0)
+            {
+                Response.Redirect("TA_UI_Master_groupView.aspx");
+            }
             LoadStrings(ci);
 
             string strScript = "";

@@ -21,7 +21,7 @@
             <tr><td>User name</td><td><asp:TextBox ID="txtUserName" runat="server" MaxLength="50" /></td></tr>
             <tr><td>Password</td><td><asp:TextBox ID="txtPassword" runat="server" TextMode="Password" />
                 <asp:RequiredFieldValidator ID="rfvPassword" runat="server" ControlToValidate="txtPassword" ErrorMessage="Enter the password." />
-                <span id="pwdNote" runat="server" visible="false">Left blank, the password is "welcome".</span></td></tr>
+                <span id="pwdNote" runat="server" visible="false">A new contractor needs a password.</span></td></tr>
             <tr><td>User group</td><td><asp:DropDownList ID="ddlUserGroup" runat="server" /></td></tr>
             <tr><td>Status</td><td><asp:DropDownList ID="ddlStatus" runat="server">
                 <asp:ListItem Value="1" Text="Active" />

@@ -11,8 +11,6 @@ namespace Site.Tests
     /// </summary>
     public class ContractorPagesTests
     {
-        private const string Welcome = "280d44ab1e9f79b5cce2dd4f58f5fe91f0fbacdac9f7447dffc318ceb79f2d02";
-
         /// <summary>A contractor whose login (user name = code) has the password; answers its id.</summary>
         private static int Contractor(string code, string password)
         {
@@ -41,21 +39,25 @@ namespace Site.Tests
         }
 
         [Fact]
-        public void ContractorAddSavesTheContractorWithALoginThatSignsInWithTheDefaultPassword()
+        public void ContractorAddSavesTheContractorWithALoginThatSignsIn()
         {
             string code = Unique("CA");
             Site admin = Site.SignIn();
             admin.Get("Masters/TA_UI_Master_ContractorAdd.aspx");
-            admin.PostBack(ContractorForm(code, "Build Crew", code.ToLower(), ""));
+            // A new contractor without a password is refused.
+            Assert.Equal("Enter the password.", Message(admin.PostBack(ContractorForm(code, "Build Crew", code.ToLower(), ""))));
+            Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM TA_Contractor WHERE Contractor_Code = @p0", code));
+
+            admin.PostBack(ContractorForm(code, "Build Crew", code.ToLower(), "f1rst"));
 
             Assert.Equal("/Masters/TA_UI_Master_ContractorList.aspx", admin.Address.AbsolutePath);
             Assert.Contains("msg=Contractor+added+successfully.", admin.Address.Query);
             Assert.Equal("Build Crew|Ravi|crew@example.com|98450|1", Site.Sql(
                 "SELECT CONCAT_WS('|', Contractor_Name, ContactPerson, EmailId, Phone_Number, CreatedBy) FROM TA_Contractor WHERE Contractor_Code = @p0", code));
-            Assert.Equal(Welcome + "|2|1", Site.Sql(
-                "SELECT CONCAT_WS('|', u.Password, u.UserGroup_Id, u.Status) FROM TA_User u JOIN TA_Contractor c ON c.Contractor_Id = u.Contractor_Id WHERE c.Contractor_Code = @p0", code));
+            Assert.Equal("1|2|1", Site.Sql(
+                "SELECT CONCAT_WS('|', u.Password = SHA2('f1rst', 256), u.UserGroup_Id, u.Status) FROM TA_User u JOIN TA_Contractor c ON c.Contractor_Id = u.Contractor_Id WHERE c.Contractor_Code = @p0", code));
 
-            Site contractor = Site.SignIn(code.ToLower(), "welcome");
+            Site contractor = Site.SignIn(code.ToLower(), "f1rst");
             contractor.Get("Masters/TA_UI_Contractor_EmployeeAdd.aspx");
             Assert.Equal("/Masters/TA_UI_Contractor_EmployeeAdd.aspx", contractor.Address.AbsolutePath);
         }
@@ -76,8 +78,8 @@ namespace Site.Tests
             Assert.Equal(1L, Site.Sql("SELECT COUNT(*) FROM TA_User WHERE Contractor_Id = @p0 AND Password = SHA2('n3w', 256)", id));
 
             admin.Get("Masters/TA_UI_Master_ContractorAdd.aspx");
-            Assert.StartsWith("Duplicate contractor code", Message(admin.PostBack(ContractorForm(code, "Copy", Unique("u"), ""))));
-            Assert.StartsWith("Duplicate user name", Message(admin.PostBack(ContractorForm(Unique("CN"), "Copy", code, ""))));
+            Assert.StartsWith("Duplicate contractor code", Message(admin.PostBack(ContractorForm(code, "Copy", Unique("u"), "pw"))));
+            Assert.StartsWith("Duplicate user name", Message(admin.PostBack(ContractorForm(Unique("CN"), "Copy", code, "pw"))));
             Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM TA_Contractor WHERE Contractor_Name = 'Copy'"));
         }
 
@@ -108,12 +110,16 @@ namespace Site.Tests
             Assert.Contains("alert('Enter valid email.');", admin.PostBack(form, "btn_add"));
             Assert.Equal("Old Name", Site.Sql("SELECT Contractor_Name FROM TA_Contractor WHERE Contractor_Id = @p0", id));
 
+            // The details are saved, but a new login needs a password.
             form["txt_EmailID"] = "dsouza@x.in";
+            Assert.Contains("alert('Contractor updated but login credentials failed: Enter the password.');", admin.PostBack(form, "btn_add"));
+            Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM TA_User WHERE Contractor_Id = @p0", id));
+            form["txt_Password"] = "f1rst";
             Assert.Contains("location.replace('TA_UI_Master_EmployeeContractorList.aspx')", admin.PostBack(form, "btn_add"));
             Assert.Equal("D'Souza Works|Anu|dsouza@x.in|4840|1 Main Rd|Ernakulam|682001|32ABCDE1234F1Z5|" + country + "|" + state + "|" + city, Site.Sql(
                 "SELECT CONCAT_WS('|', Contractor_Name, ContactPerson, EmailId, Phone_Number, Street1, District, Pincode, GSTNumber, CountryID, StateID, CityID) FROM TA_Contractor WHERE Contractor_Id = @p0", id));
-            Assert.Equal(code + "|" + Welcome + "|2|1", Site.Sql(
-                "SELECT CONCAT_WS('|', UserName, Password, UserGroup_Id, Status) FROM TA_User WHERE Contractor_Id = @p0", id));
+            Assert.Equal(code + "|1|2|1", Site.Sql(
+                "SELECT CONCAT_WS('|', UserName, Password = SHA2('f1rst', 256), UserGroup_Id, Status) FROM TA_User WHERE Contractor_Id = @p0", id));
 
             // The login now exists: it is updated, and the contact person and a disabled login stay as they were.
             Site.Sql("UPDATE TA_User SET Status = 0 WHERE Contractor_Id = @p0", id);
@@ -171,21 +177,21 @@ namespace Site.Tests
         {
             string code = Unique("CI");
             int contractorId = Contractor(code, "pw");
-            int worker = Employee(contractorId, Unique("W"), "Worker", null);
+            int worker = Employee(contractorId, Unique("W"), "Worker <Jr>", null);
             Employee(contractorId, Unique("L"), "Leaver", null);
             Site.Sql("UPDATE TA_Employee SET InActive_Status = 1 WHERE Employee_FirstName = 'Leaver' AND Contractor_Id = @p0", contractorId);
             Employee(Contractor(Unique("CO"), "pw"), Unique("O"), "Outsider", null);
 
             Site contractor = Site.SignIn(code, "pw");
             string html = contractor.Get("Masters/TA_UI_Contractor_EmployeeInactive.aspx");
-            Assert.Contains("<td>Worker</td>", html);
+            Assert.Contains("<td>Worker &lt;Jr&gt;</td>", html);
             Assert.DoesNotContain("Leaver", html);
             Assert.DoesNotContain("Outsider", html);
 
-            string button = Regex.Match(html, "<td>Worker</td>.*?__doPostBack\\(&#39;([^&]+)&#39;", RegexOptions.Singleline).Groups[1].Value;
+            string button = Regex.Match(html, "<td>Worker &lt;Jr&gt;</td>.*?__doPostBack\\(&#39;([^&]+)&#39;", RegexOptions.Singleline).Groups[1].Value;
             html = contractor.PostBack(new Dictionary<string, string>(), button);
-            Assert.Equal("Employee [Worker] has been deactivated.", Message(html));
-            Assert.DoesNotContain("<td>Worker</td>", html);
+            Assert.Equal("Employee [Worker &lt;Jr&gt;] has been deactivated.", Message(html));
+            Assert.DoesNotContain("<td>Worker &lt;Jr&gt;</td>", html);
             Assert.Equal("1|INACTIVE|0|1", Site.Sql(
                 "SELECT CONCAT_WS('|', e.InActive_Status, a.Action, a.Old_Value, a.New_Value) FROM TA_Employee e JOIN TA_ContractorAuditLog a ON a.Employee_Id = e.Employee_Id WHERE e.Employee_Id = @p0", worker));
         }

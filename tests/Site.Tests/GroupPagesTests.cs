@@ -100,6 +100,11 @@ namespace Site.Tests
             site.PostBack(new Dictionary<string, string> { { "chklstAttendance$0", "1" } }, "btn_save");
             Assert.Contains("alert('Select any one display option');", site.Html);
             Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM TA_DashboardRights WHERE groupId = @p0", group));
+
+            // A group that may only view user groups is sent back to their list.
+            Site viewer = SignInAs(Unique("Viewers"), 21, 0, 1, 0, 0);
+            viewer.Get("Masters/TA_UI_Master_DashboardRights.aspx?gId=" + group);
+            Assert.EndsWith("/Masters/TA_UI_Master_groupView.aspx", viewer.Address.AbsolutePath);
         }
 
         [Fact]
@@ -156,6 +161,13 @@ namespace Site.Tests
 
             super.PostBack(new Dictionary<string, string> { { "hdnSelectRow", "" } }, "btn_PermanentDelete");
             Assert.Contains("alert('Select a record to delete')", super.Html);
+            // An entrance that a device uses keeps the whole selection from being deleted.
+            int deviceAt = Insert("INSERT INTO TA_Device (Entrance_Id) VALUES (@p0)", secondId);
+            super.PostBack(new Dictionary<string, string> { { "hdnSelectRow", firstId + "," + secondId } }, "btn_PermanentDelete");
+            Assert.Contains("alert('The entrance cannot be deleted: it is in use');", super.Html);
+            Assert.Equal(2L, Site.Sql("SELECT COUNT(*) FROM TA_Entrance WHERE Entrance_Id IN (@p0, @p1)", firstId, secondId));
+            Site.Sql("DELETE FROM TA_Device WHERE Device_Id = @p0", deviceAt);
+            super.Get("Masters/TA_UI_Master_Entrance.aspx");
             super.PostBack(new Dictionary<string, string> { { "hdnSelectRow", firstId + "," + secondId } }, "btn_PermanentDelete");
             Assert.Contains("alert('Entrance deleted successfully');", super.Html);
             Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM TA_Entrance WHERE Entrance_Id IN (@p0, @p1)", firstId, secondId));
