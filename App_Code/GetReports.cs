@@ -121,10 +121,10 @@ public class GetReports
     }
 
     /// <summary>Contract labour whose run of days worked reaches the date: period 8days, 9days, 10days (10 or more)
-    /// or AllDays (8 or more).</summary>
-    public DataSet SelectContinuosWokring(string date, string period, int parentLevelId, string userGroupName, string empId)
+    /// or AllDays (8 or more); empName '' for every name.</summary>
+    public DataSet SelectContinuosWokring(string date, string period, int parentLevelId, string userGroupName, string empId, string empName = "")
     {
-        return Run("Proc_TA_RptContinuousWorking", date, period, parentLevelId, userGroupName, empId);
+        return Run("Proc_TA_RptContinuousWorking", date, period, parentLevelId, userGroupName, empId, empName);
     }
 
     /// <summary>The header a level's reports print: the level's name in the first column (no row for level 0).</summary>

@@ -418,9 +418,9 @@ END //
 -- Contract labour whose run of days worked reaches the date: 8days exactly 8, 9days exactly 9, 10days 10 or
 -- more, AllDays (any other value) 8 or more.
 CREATE PROCEDURE Proc_TA_RptContinuousWorking(IN p_Date DATE, IN p_Period VARCHAR(20), IN p_ParentLevelId INT,
-  IN p_UserGroupName VARCHAR(100), IN p_EmpId VARCHAR(4000))
+  IN p_UserGroupName VARCHAR(100), IN p_EmpId VARCHAR(4000), IN p_EmpName VARCHAR(100))
 BEGIN
-  CALL Proc_TA_ReportScope(p_EmpId, '', '', 0, 0, p_UserGroupName, '', '', p_ParentLevelId, 0, 'Both', 0);
+  CALL Proc_TA_ReportScope(p_EmpId, p_EmpName, '', 0, 0, p_UserGroupName, '', '', p_ParentLevelId, 0, 'Both', 0);
   SELECT e.Employee_Code_Id AS EMPLOYEE_ID, e.Employee_FirstName AS EMPLOYEE_NAME, IFNULL(l.Level_Name, '') AS LEVEL_NAME,
          c.Contractor_Name AS CONTRACTOR_NAME, r.FromDate AS FROM_DATE, r.ToDate AS TO_DATE, r.Days AS DAYS_WORKED
     FROM (SELECT Employee_Id, MIN(Attendance_Date) AS FromDate, MAX(Attendance_Date) AS ToDate, COUNT(*) AS Days

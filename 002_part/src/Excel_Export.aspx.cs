@@ -679,23 +679,23 @@ public partial class Reports_Excel_Export : Base.BasePage
                         break;
                     }
 
-                    if ((rptName == "CL-BlockedDateil") && (j > 7))
+                    if ((rptName == "CL Blocked Details- 240 Day") && (j > 7))
                     {
                         break;
                     }
-                    if ((rptName == "8DaysWokring") && (j > 7))
+                    if ((rptName == "Continuous Working 8 Days") && (j > 7))
                     {
                         break;
                     }
-                    if ((rptName == "9DaysWokring") && (j > 7))
+                    if ((rptName == "Continuous Working 9 Days") && (j > 7))
                     {
                         break;
                     }
-                    if ((rptName == "10DaysWokring") && (j > 7))
+                    if ((rptName == "Continuous Working 10 Days") && (j > 7))
                     {
                         break;
                     }
-                    if ((rptName == "ContinuosWorking") && (j > 7))
+                    if ((rptName == "Continuous Working All Days") && (j > 7))
                     {
                         break;
                     }
@@ -717,6 +717,10 @@ public partial class Reports_Excel_Export : Base.BasePage
                     }
                     if (rptName == "OverTimeSanction")
                     {
+                        if (j == 0)
+                        {
+                            Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + s + "</td>");
+                        }
                         if (dt1 != null && dt1.Rows.Count > 0)
                         {
                             switch (j)
@@ -860,6 +864,10 @@ public partial class Reports_Excel_Export : Base.BasePage
                             if (j == 0)
                             {
                                 Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + s + "</td>");
+                            }
+                            if ((rptName == "Daily Wages Penalty Summary" || rptName == "Daily Wages Penalty Detail") && (dtOT.Columns[j].ColumnName.ToUpper() == "MONTHNO"))
+                            {
+                                continue;
                             }
                             string n = GetCellStyleClass(dtOT.Columns[j].ColumnName, column[j].ToString());
                             Response.Write(@"<td class='" + n + @"'>" + HttpUtility.HtmlEncode(Convert.ToString(column[j])) + "</td>");
@@ -2115,7 +2123,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                     name = "Total Hours Allocated"; break;
                 case "TOTALLESSHRSCOUNTDAYS":
                     name = "Less Hours - Days"; break;
-                case "WorkingDays": name = "Working Days"; break;
+                case "WORKINGDAYS": name = "Working Days"; break;
                 // Added for Over Time Sanction
                 case "ACTHRSOT":
                     name = Convert.ToString(ACTHRSOT.Text); ; break;

@@ -160,7 +160,8 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
             GetSelectedType(),
             Convert.ToInt32(Session["parentLevelId"]),
             Convert.ToString(Session["UserGroupName"]),
-            intIndividualUser >= 1 ? Convert.ToString(Session["EmployeeCodeId"]) : empId);
+            intIndividualUser >= 1 ? Convert.ToString(Session["EmployeeCodeId"]) : empId,
+            employeeName);
     }
 
     protected void btn_View_Click(object sender, EventArgs e)
@@ -308,7 +309,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         }
 
         // Commas become "~", so "12, 15" is sent as "12~ 15". The query side reads that as a list
-        // separator.
+        // separator in the codes, and matches the name as a part of the employee's name.
         empId = txtEmployeeId.Text.Trim().Replace(",", "~");
         employeeName = txtEmployeeName.Text.Trim().Replace(",", "~");
     }

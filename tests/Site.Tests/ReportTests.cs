@@ -227,7 +227,7 @@ namespace Site.Tests
         {
             Site site = SignIn();
             int contractor = Insert("INSERT INTO TA_Contractor (Contractor_Code, Contractor_Name) VALUES (@p0, 'Labour Co')", Unique("C"));
-            int eight = Employee(contractor: contractor), nine = Employee(contractor: contractor);
+            int eight = Employee(contractor: contractor), nine = Employee(contractor: contractor, name: "Nina");
             Run(eight, 8);
             Run(nine, 9);
 
@@ -249,6 +249,12 @@ namespace Site.Tests
             Assert.Contains(Code(eight), sheet);
             Assert.Contains(Code(nine), sheet);
             Assert.Contains(DateTime.Today.AddDays(-7).ToString("dd/MM/yyyy") + " 00:00:00", sheet);
+
+            // A name keeps the list to the employees whose name holds it.
+            site.Get("Reports/TA_UI_Report_ContinuousWorkingDays.aspx");
+            site.PostBack(new Dictionary<string, string> { { "txtDate", Today }, { "Days", "rbAllDays" }, { "txtEmployeeName", "Nina" } }, "btn_View");
+            Assert.Equal(1, ViewerRows(site.Html));
+            Assert.Contains("<td>" + Code(nine) + "</td>", site.Html);
 
             // A date after today is refused.
             site.Get("Reports/TA_UI_Report_ContinuousWorkingDays.aspx");
