@@ -375,13 +375,15 @@ namespace EASendMail
         {
             m_isLoaded = false;
             WebRequest webRequest = WebRequest.Create(fileName);
-            WebResponse webResponse = await webRequest.GetResponseAsync().ConfigureAwait(continueOnCapturedContext:false);
-            Stream srmReader = webResponse.GetResponseStream();
+            using (WebResponse webResponse = await webRequest.GetResponseAsync().ConfigureAwait(continueOnCapturedContext:false))
+            {
+                Stream srmReader = webResponse.GetResponseStream();
 
-            m_DecodeBytes = await ReadStreamAsync(srmReader, 0).ConfigureAwait(continueOnCapturedContext: false);
-            encodedBytes = null;
+                m_DecodeBytes = await ReadStreamAsync(srmReader, 0).ConfigureAwait(continueOnCapturedContext: false);
+                encodedBytes = null;
 
-            srmReader.Dispose();
+                srmReader.Dispose();
+            }
 
             Name = fileName;
             m_strPath = fileName;

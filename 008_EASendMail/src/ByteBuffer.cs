@@ -184,12 +184,11 @@ namespace EASendMail
         }
 
         /// <summary>
-        /// Leaves length 1 with a 2-byte array, so Length afterwards reports one zero byte rather
-        /// than empty.
+        /// Leaves length 0 with a 2-byte array, so the buffer is empty afterwards.
         /// </summary>
         public void Release() // delete
         {
-            length = 1;
+            length = 0;
             buffer = null;
             buffer = new byte[2];
         }

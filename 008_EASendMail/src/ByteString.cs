@@ -318,23 +318,23 @@ namespace EASendMail
 
 		public ByteString Trim()
 			{
-			return this.TrimCore(1);
+			return this.TrimCore(2);
 			}
 		
 		public ByteString Trim( ByteString trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(1);
+				return this.TrimCore(2);
 				}
-			return this.TrimCore(trimBytes.ToByteArray(), 1);
+			return this.TrimCore(trimBytes.ToByteArray(), 2);
 			}
 			
 		public ByteString Trim( byte[] trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(1);
+				return this.TrimCore(2);
 				}
-			return this.TrimCore(trimBytes, 1);
+			return this.TrimCore(trimBytes, 2);
 			}
 			
 
@@ -356,12 +356,12 @@ namespace EASendMail
 			
 		public ByteString TrimRight()
 			{
-			return this.TrimCore(2);
+			return this.TrimCore(1);
 			}
 		public ByteString TrimRight( ByteString trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(2);
+				return this.TrimCore(1);
 				}
 			return this.TrimCore(trimBytes.ToByteArray(), 1);
 			}
@@ -369,9 +369,9 @@ namespace EASendMail
 		public ByteString TrimRight( byte[] trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(2);
+				return this.TrimCore(1);
 				}
-			return this.TrimCore(trimBytes, 2);
+			return this.TrimCore(trimBytes, 1);
 			}
 
 		static public bool IsNullOrEmpty( ByteString value )

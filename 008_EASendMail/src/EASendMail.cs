@@ -319,11 +319,12 @@ namespace EASendMail
             // With bOverwrite false, an existing file makes CreateFileAsync fail rather than being
             // replaced.
             var item = await folder.CreateFileAsync(itemName, bOverwrite ? Windows.Storage.CreationCollisionOption.ReplaceExisting : Windows.Storage.CreationCollisionOption.FailIfExists);
-            var stream = await item.OpenStreamForWriteAsync();
-            // The decoded body is written, not the encoded transfer form.
-            byte[] body = this.UnencodeContent;
-            stream.Write(body, 0, body.Length);
-            stream.Dispose();
+            using (var stream = await item.OpenStreamForWriteAsync())
+            {
+                // The decoded body is written, not the encoded transfer form.
+                byte[] body = this.UnencodeContent;
+                stream.Write(body, 0, body.Length);
+            }
         }
 
         /// <summary>
@@ -426,11 +427,13 @@ namespace EASendMail
                 }
 
                 string strEncoding = MailConstants.MapTransferEncoding(value);
-                // The header and the field are kept in step. Setting this does not clear
-                // rawContent, so an encoding already cached is still returned until the body is
-                // set again.
+                // The header and the field are kept in step. An encoding already cached is dropped
+                // when there is a decoded body to encode again; raw bytes read from a message that
+                // are not decoded yet are kept.
                 Headers.ReplaceHeader(new HeaderItem2("Content-Transfer-Encoding", strEncoding));
                 this.transferEncoding = value;
+                if (bodyContent.Length > 0)
+                    this.rawContent = null;
             }
         }
 

@@ -630,12 +630,12 @@ namespace EASendMail
                 }
                 else if (ByteCursor.ComparePrefixStringIgnoreCase(pos, "CDT", "CDT".Length) == 0)
                 {
-                    dt = dt.AddHours(-5);
+                    dt = dt.AddHours(5);
                     zone = -300;
                 }
                 else if (ByteCursor.ComparePrefixStringIgnoreCase(pos, "CST", "CST".Length) == 0)
                 {
-                    dt = dt.AddHours(-6);
+                    dt = dt.AddHours(6);
                     zone = -360;
                 }
                 else

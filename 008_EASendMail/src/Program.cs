@@ -102,8 +102,10 @@ namespace EASendMail
 						}
 						else
 						{
-							CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancelSource.Token);
-							await stream.WriteAsync(body, offset, chunkLength, linkedSource.Token);
+							using (CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancelSource.Token))
+							{
+								await stream.WriteAsync(body, offset, chunkLength, linkedSource.Token);
+							}
 						}
 					}
 					catch (TaskCanceledException)
@@ -127,6 +129,7 @@ namespace EASendMail
 						// skips the loop and raises no progress event.
 						progressHandler(this, new ProgressEventArgs { Sent = offset, Total = body.Length });
 					}
+					cancelSource.Dispose();
 					cancelSource = null;
 				}
 
@@ -218,8 +221,10 @@ namespace EASendMail
 							}
 							else
 							{
-								CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancelSource.Token);
-								await stream.WriteAsync(bodyBytes, offset, chunkLength, linkedSource.Token);
+								using (CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cancelSource.Token))
+								{
+									await stream.WriteAsync(bodyBytes, offset, chunkLength, linkedSource.Token);
+								}
 							}
 						}
 						catch (TaskCanceledException)
@@ -233,6 +238,7 @@ namespace EASendMail
 
 						offset += chunkLength;
 						remaining -= chunkLength;
+						cancelSource.Dispose();
 						cancelSource = null;
 					}
 
@@ -276,8 +282,10 @@ namespace EASendMail
 				conversation.Append("End to Move\r\n");
 				await AppendLogFileAsync("End to Move\r\n");
 
+				stream.Dispose();
 				stream = response.GetResponseStream();
 				readBuff = await GetResponseDataAsync(stream, 0);
+				stream.Dispose();
 				responseText = Encoding.UTF8.GetString(readBuff, 0, readBuff.Length);
 				conversation.Append(responseText);
 				await AppendLogFileAsync(responseText);

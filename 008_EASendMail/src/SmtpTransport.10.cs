@@ -13,8 +13,8 @@ namespace EASendMail
     {
         /// <summary>
         /// Reads one SMTP reply, which may span several lines such as "250-first" and "250 last".
-        /// It returns on the first line whose code is followed by a space, with Code taken from
-        /// that line and Text holding every line read so far.
+        /// It returns on the first line whose code is followed by a space or ends the line, with
+        /// Code taken from that line and Text holding every line read so far.
         /// </summary>
         async Task<SmtpResponse> GetSmtpResponse()
         {
@@ -37,6 +37,11 @@ namespace EASendMail
                     if (strNewLine.Length == 0)
                     {
                         continue;
+                    }
+                    // A bare three-digit code is a last line with no text.
+                    if (strNewLine.Length == 3)
+                    {
+                        strNewLine += " ";
                     }
                     // The first '-' or ' ' separates the code from the text. A '-' means more
                     // lines follow, so the loop keeps reading.
@@ -124,8 +129,10 @@ namespace EASendMail
                 {
                     // A linked source lets either the caller's token or the timer end the write.
                     // Checking the timer afterwards tells which one fired.
-                    CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token);
-                    len = await socket.OutputStream.WriteAsync(writer.DetachBuffer()).AsTask(linkedCts.Token);
+                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token))
+                    {
+                        len = await socket.OutputStream.WriteAsync(writer.DetachBuffer()).AsTask(linkedCts.Token);
+                    }
                 }
             }
             catch (TaskCanceledException ex)
@@ -139,6 +146,7 @@ namespace EASendMail
                     throw new Exception("Operation was cancelled!");
                 }
             }
+            cts1.Dispose();
 
             // Zero bytes written is treated as the connection having been closed by the peer.
             if (len == 0)
@@ -175,8 +183,10 @@ namespace EASendMail
                 }
                 else
                 {
-                    CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token);
-                    len = await reader.LoadAsync(8192).AsTask(linkedCts.Token);
+                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token))
+                    {
+                        len = await reader.LoadAsync(8192).AsTask(linkedCts.Token);
+                    }
                 }
             }
             catch (TaskCanceledException ex)
@@ -190,6 +200,7 @@ namespace EASendMail
                     throw new Exception("Operation was cancelled!");
                 }
             }
+            cts1.Dispose();
 
             // A completed load of zero bytes means the server closed the stream.
             if (len == 0)

@@ -334,6 +334,10 @@ namespace EASendMail
             }
             catch (Exception ex)
             {
+                if (currentServer != null)
+                {
+                    currentServer.DeliveryNotification = savedNotification;
+                }
                 // The message is kept in lastError before rethrowing so callers of the async
                 // wrappers can read it later.
                 lastError = ex.Message;

@@ -48,11 +48,14 @@ namespace EASendMail
                     }
                     else
                     {
-                        nRead = await targetStream.ReadAsync(
+                        using (CancellationTokenSource linked = CancellationTokenSource.CreateLinkedTokenSource(
+                                                this.cancellationToken, cancel.Token))
+                        {
+                            nRead = await targetStream.ReadAsync(
                                             buffer, total_bytes,
                                             buffer_size_org,
-                                            CancellationTokenSource.CreateLinkedTokenSource(
-                                                this.cancellationToken, cancel.Token).Token);
+                                            linked.Token);
+                        }
 
                     }
                 }
@@ -67,6 +70,7 @@ namespace EASendMail
 
                     throw new Exception("Operation was cancelled!");
                 }
+                cancel.Dispose();
 
                 // A read of zero means the peer closed the stream; that end of stream is the only
                 // way out of the loop.
@@ -160,6 +164,7 @@ namespace EASendMail
                 }
                 
                 this.cookies = webResponse.Cookies;
+                webResponse.Dispose();
             }
             catch (Exception ex)
             {

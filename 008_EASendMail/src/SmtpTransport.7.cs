@@ -78,8 +78,10 @@ namespace EASendMail
                             // The caller's token and the per-chunk timer are linked, so either one
                             // stops the write. Linking happens only when the caller supplied a
                             // token.
-                            CancellationTokenSource sendCancel = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, writeCancel.Token);
-                            await dataStream.WriteAsync(email, offset, sent, sendCancel.Token);
+                            using (CancellationTokenSource sendCancel = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, writeCancel.Token))
+                            {
+                                await dataStream.WriteAsync(email, offset, sent, sendCancel.Token);
+                            }
                         }
                     }
                     catch (TaskCanceledException)
@@ -105,6 +107,7 @@ namespace EASendMail
                     if (handler != null)
                         handler(this, new ProgressEventArgs() { Sent = offset, Total = email.Length });
 
+                    writeCancel.Dispose();
                     writeCancel = null;
                 }
 
@@ -129,6 +132,7 @@ namespace EASendMail
 
                 // The reply is decoded as UTF-8 regardless of any charset the server declares.
                 byte[] buffer = await GetResponseDataAsync(dataStream, 0);
+                dataStream.Dispose();
 
                 String responseText = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 
@@ -254,8 +258,10 @@ namespace EASendMail
                         }
                         else
                         {
-                            CancellationTokenSource sendCancel = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, writeCancel.Token);
-                            await dataStream.WriteAsync(soapData, offset, sent, sendCancel.Token);
+                            using (CancellationTokenSource sendCancel = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, writeCancel.Token))
+                            {
+                                await dataStream.WriteAsync(soapData, offset, sent, sendCancel.Token);
+                            }
                         }
                     }
                     catch (TaskCanceledException)
@@ -275,6 +281,7 @@ namespace EASendMail
                     if (handler != null)
                         handler(this, new ProgressEventArgs() { Sent = offset, Total = soapData.Length });
 
+                    writeCancel.Dispose();
                     writeCancel = null;
                 }
 
@@ -294,6 +301,7 @@ namespace EASendMail
                 dataStream = webResponse.GetResponseStream();
 
                 byte[] buffer = await GetResponseDataAsync(dataStream, 0);
+                dataStream.Dispose();
 
                 String responseText = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 

@@ -474,6 +474,9 @@ namespace EASendMail
             byte[] deliverData;
             StringBuilder sbDelvData = new StringBuilder();
             int dataLen;
+            // Each text value is written as a quoted string: a quote in it is escaped, and a line
+            // break, which would end the header, is left out.
+            Func<string, string> quoted = value => value.Replace("\"", "\\\"").Replace("\r", "").Replace("\n", "");
 
             // Each parameter is folded onto its own line with CRLF plus tab. The last one ends
             // with a bare CRLF, which closes the header.
@@ -483,26 +486,26 @@ namespace EASendMail
             // other parameters are always written, even when they are empty.
             if (dataLen > 0)
             {
-                sbDelvData.Append(String.Format("host=\"{0}\";\r\n\t", server.Server));
+                sbDelvData.Append(String.Format("host=\"{0}\";\r\n\t", quoted(server.Server)));
             }
             sbDelvData.Append(String.Format("port=\"{0}\";\r\n\t", server.Port));
-            sbDelvData.Append(String.Format("user=\"{0}\";\r\n\t", server.User));
-            sbDelvData.Append(String.Format("password=\"{0}\";\r\n\t", server.Password));
-            sbDelvData.Append(String.Format("mailfrom=\"{0}\";\r\n\t", server.MailFrom));
-            sbDelvData.Append(String.Format("helodomain=\"{0}\";\r\n\t", server.HeloDomain));
+            sbDelvData.Append(String.Format("user=\"{0}\";\r\n\t", quoted(server.User)));
+            sbDelvData.Append(String.Format("password=\"{0}\";\r\n\t", quoted(server.Password)));
+            sbDelvData.Append(String.Format("mailfrom=\"{0}\";\r\n\t", quoted(server.MailFrom)));
+            sbDelvData.Append(String.Format("helodomain=\"{0}\";\r\n\t", quoted(server.HeloDomain)));
             // The flag is written as 1 or 0, and the enum settings below as their integer values.
             // Renumbering those enums changes what the receiving queue reads.
             sbDelvData.Append(String.Format("ehlo=\"{0}\";\r\n\t", server.EHLO ? 1:0));
             sbDelvData.Append(String.Format("connectType=\"{0}\";\r\n\t", (int)server.ConnectType));
             sbDelvData.Append(String.Format("authType=\"{0}\";\r\n\t", (int)server.AuthType));
-            sbDelvData.Append(String.Format("socksProxyServer=\"{0}\";\r\n\t", server.SocksProxyServer));
+            sbDelvData.Append(String.Format("socksProxyServer=\"{0}\";\r\n\t", quoted(server.SocksProxyServer)));
             sbDelvData.Append(String.Format("socksProxyPort=\"{0}\";\r\n\t", server.SocksProxyPort));
-            sbDelvData.Append(String.Format("socksProxyUser=\"{0}\";\r\n\t", server.SocksProxyUser));
-            sbDelvData.Append(String.Format("socksProxyPassword=\"{0}\";\r\n\t", server.SocksProxyPassword));
+            sbDelvData.Append(String.Format("socksProxyUser=\"{0}\";\r\n\t", quoted(server.SocksProxyUser)));
+            sbDelvData.Append(String.Format("socksProxyPassword=\"{0}\";\r\n\t", quoted(server.SocksProxyPassword)));
             sbDelvData.Append(String.Format("proxyProtocol=\"{0}\";\r\n\t", (int)server.ProxyProtocol));
             sbDelvData.Append(String.Format("protocol=\"{0}\";\r\n\t", (int)server.Protocol));
-            sbDelvData.Append(String.Format("alias=\"{0}\";\r\n\t", server.Alias));
-            sbDelvData.Append(String.Format("drafts=\"{0}\";\r\n", server.Drafts));
+            sbDelvData.Append(String.Format("alias=\"{0}\";\r\n\t", quoted(server.Alias)));
+            sbDelvData.Append(String.Format("drafts=\"{0}\";\r\n", quoted(server.Drafts)));
 
             deliverData = Encoding.UTF8.GetBytes(sbDelvData.ToString());
             return deliverData;

@@ -91,7 +91,7 @@ namespace EASendMail.Tests
         {
             using (var server = new HttpMailServer())
             {
-                var smtp = new ServerProfile("smtp.example.com", 587) { User = "relay", Password = "pw" };
+                var smtp = new ServerProfile("smtp.example.com", 587) { User = "relay", Password = "p\"w" };
                 MailMessage mail = NewMessage();
                 mail.DeliveryNotification = DeliveryNotify.OnSuccess | DeliveryNotify.OnFailure;
                 await new SmtpTransport().PostToRemoteQueueAsync(smtp, mail, "main", "http://" + server.Address + "/queue", "alice", "secret");
@@ -101,6 +101,7 @@ namespace EASendMail.Tests
                 Assert.Equal(new[] { "to@example.com", "two@example.com", "cc@example.com", "bcc@example.com" }, queued.Recipients);
                 Assert.Equal("main smtp.example.com:587", queued.Detail);
                 Assert.Contains("\r\nX-DeliveryNotification:6\r\n", queued.Mime);
+                Assert.Contains("password=\"p\\\"w\";", queued.Mime);
             }
         }
     }

@@ -99,6 +99,11 @@ namespace EASendMail.Tests
             mail.TextBody = new string('x', 60);
             Assert.Contains("base64\r\n\r\n" + Convert.ToBase64String(Encoding.ASCII.GetBytes(mail.TextBody)).Insert(76, "\r\n"), Encoded(mail));
 
+            var part = new MimePart { UnencodeContent = Encoding.ASCII.GetBytes("part body") };
+            Assert.Equal(Encoding.ASCII.GetBytes("part body"), part.EncodedContent);
+            part.TransferEncoding = ContentTransferEncoding.EncodingBase64;
+            Assert.Equal("cGFydCBib2R5", Encoding.ASCII.GetString(part.EncodedContent));
+
             mail.TransferEncoding = ContentTransferEncoding.Encoding7bit;
             mail.TextBody = "one\ntwo";
             Assert.Contains("7bit\r\n\r\none\r\ntwo", Encoded(mail));
@@ -123,6 +128,7 @@ namespace EASendMail.Tests
         {
             string raw = "From: =?utf-8?Q?Zo=C3=AB?= <zoe@example.com>\r\nTo: a@example.com\r\nTo: b@example.com\r\n" +
                 "Subject: =?utf-8?B?R3LDvMOf?=\r\n =?utf-8?Q?e_aus_K=C3=B6ln?=\r\nDate: Tue, 3 Mar 2015 10:20:30 +0100\r\nMIME-Version: 1.0\r\n" +
+                "DKIM-Signature: v=1; d=example.com\r\nDomainKey-Signature: a=rsa-sha1; d=example.com\r\n" +
                 "Content-Type: multipart/mixed; boundary=\"outer\"\r\n\r\n--outer\r\nContent-Type: multipart/mixed; boundary=\"inner\"\r\n\r\n" +
                 "--inner\r\nContent-Type: application/pdf; name=\"a.pdf\"\r\nContent-Transfer-Encoding: base64\r\n\r\nJVBERg==\r\n" +
                 "--inner\r\nContent-Type: multipart/alternative; boundary=\"alt\"\r\n\r\n" +
@@ -138,6 +144,11 @@ namespace EASendMail.Tests
             Assert.Equal("Grüsse", mail.TextBody);
             Assert.Equal("<b>hi</b>", mail.HtmlBody);
             Assert.Equal("%PDF", Encoding.ASCII.GetString(mail.MimeParts.Single().UnencodeContent));
+            string text = Encoded(mail);
+            Assert.Equal(text.IndexOf("MIME-Version:"), text.LastIndexOf("MIME-Version:"));
+
+            mail.LoadMessage(Encoding.ASCII.GetBytes("From: a@example.com\r\nDate: Tue, 3 Mar 2015 10:20:30 CST\r\n\r\nBody\r\n"));
+            Assert.Equal(new DateTimeOffset(2015, 3, 3, 16, 20, 30, TimeSpan.Zero), mail.Date.ToUniversalTime());
         }
 
         [Fact]
@@ -245,6 +256,16 @@ namespace EASendMail.Tests
             var error = await Assert.ThrowsAsync<IOException>(() => mail.SaveAsAsync(existing, false).AsTask());
             Assert.Equal(error.Message, mail.LastErrorMessage);
             Assert.Equal("keep me", File.ReadAllText(Path.Combine(Temp, "existing.eml")));
+        }
+
+        [Fact]
+        public void ByteString_TrimTakesBothEnds_TrimRightOnlyTheRight()
+        {
+            ByteString spaced = " \ta b \r\n", dashed = "--a-b--";
+            Assert.Equal("a b", spaced.Trim().ToString());
+            Assert.Equal(" \ta b", spaced.TrimRight().ToString());
+            Assert.Equal("a-b", dashed.Trim((ByteString)"-").ToString());
+            Assert.Equal("--a-b", dashed.TrimRight(new[] { (byte)'-' }).ToString());
         }
 
         [Fact]
