@@ -53,6 +53,13 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         }
     }
 
+    // The report document is released once the page has rendered it.
+    protected void Page_Unload(object sender, EventArgs e)
+    {
+        rptDoc.Close();
+        rptDoc.Dispose();
+    }
+
     protected override void Page_Load(object sender, EventArgs e)
     {
         base.Page_Load(sender, e);

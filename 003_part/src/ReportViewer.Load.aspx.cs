@@ -31,6 +31,13 @@ public partial class Reports_ReportViewer : Base.BasePage
     private int ParentLevelid, shft, EmployeeCategory, EmployeeType, Designation, absentType, ContAbsentDays;
     private int ProcessType, RawDataDashboard, AllSwipesReportType, rptType;
 
+    // The report document is released once the page has rendered it.
+    protected void Page_Unload(object sender, EventArgs e)
+    {
+        rptDoc.Close();
+        rptDoc.Dispose();
+    }
+
     protected override void Page_Load(object sender, EventArgs e)
     {
         base.Page_Load(sender, e);

@@ -1,7 +1,7 @@
 // Stand-in for Crystal Reports' report document (CrystalDecisions.CrystalReports.Engine.ReportDocument), which
-// can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load and SetParameterValue do
-// nothing (parameter values have no use without a layout), the data tables the page hands over are kept,
-// and an export writes those tables' rows in the plainest form of the asked format (a PDF of text lines).
+// can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load, SetParameterValue, Close and
+// Dispose do nothing (parameter values have no use without a layout, and no engine resources are held), the data
+// tables the page hands over are kept, and an export writes those tables' rows in the plainest form of the asked format (a PDF of text lines).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -33,6 +33,16 @@ namespace CrystalDecisions.CrystalReports.Engine
 
         /// <summary>Does nothing: the layout's parameters have no use without a layout.</summary>
         public void SetParameterValue(string name, object value)
+        {
+        }
+
+        /// <summary>Does nothing: no report engine resources are held.</summary>
+        public void Close()
+        {
+        }
+
+        /// <summary>Does nothing: no report engine resources are held.</summary>
+        public void Dispose()
         {
         }
 
