@@ -38,7 +38,7 @@ namespace EASendMail
             {
                 Owner.lastError = "";
                 Owner.cancellationToken = token;
-                return Owner.PostRemoteQueueCoreAsync(Account, Message, ServerHost, UserName, Password, Folder);
+                return Owner.PostRemoteQueueCoreAsync(Account, Message, Folder, ServerHost, UserName, Password);
             }
         }
 
