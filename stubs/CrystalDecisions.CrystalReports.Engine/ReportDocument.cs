@@ -1,7 +1,8 @@
 // Stand-in for Crystal Reports' report document (CrystalDecisions.CrystalReports.Engine.ReportDocument), which
 // can't be had here; a report renderer is not rebuilt and no .rpt layout is read. Load, SetParameterValue, Close and
 // Dispose do nothing (parameter values have no use without a layout, and no engine resources are held), the data
-// tables the page hands over are kept, and an export writes those tables' rows in the plainest form of the asked format (a PDF of text lines).
+// tables the page hands over are kept, and an export writes those tables' rows in the plainest form of the asked
+// format (a PDF of text lines).
 using System;
 using System.Collections.Generic;
 using System.Data;
