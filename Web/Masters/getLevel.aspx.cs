@@ -23,17 +23,15 @@ public partial class Masters_getLevel : Base.BasePage
         {
             // A missing "level" becomes 0; non-numeric text or values outside the Int16 range
             // throw.
-            int l = Convert.ToInt16(Request.QueryString["level"]);
-            setLevel1(l);
+            int level = Convert.ToInt16(Request.QueryString["level"]);
+            setLevel1(level);
         }
     }
-    protected void setLevel1(int para)
+    protected void setLevel1(int level)
     {
         cls_master_levels obj = new cls_master_levels();
 
-        DataSet ds = new DataSet();
-
-        ds = obj.getLevel(para);
+        DataSet ds = obj.getLevel(level);
         if (ds.Tables[0].Rows.Count > 0)
         {
             Response.Clear();
