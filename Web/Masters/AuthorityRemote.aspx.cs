@@ -49,10 +49,8 @@ public partial class Masters_AuthorityRemote : Base.BasePage
 
     private void getData(int TitleID)
     {
-        //*************Refreshing the Dataset************//
-        DataSet ds = new DataSet();
         // *************Filling the dataset*************//
-        ds = objEmployee.SelectReportingPerson(TitleID);
+        DataSet ds = objEmployee.SelectReportingPerson(TitleID);
 
         // With no rows nothing is written, so the normal page renders instead of the XML.
         if (ds.Tables[0].Rows.Count > 0)

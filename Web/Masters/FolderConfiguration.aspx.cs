@@ -95,8 +95,7 @@ public partial class Masters_FolderConfiguration : Base.BasePage
 
     private void bindFolderData()
     {
-        DataSet ds = new DataSet();
-        ds = objEmployee.GetFolderPathDetails();
+        DataSet ds = objEmployee.GetFolderPathDetails();
         if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
         {
             if (Convert.ToString(ds.Tables[0].Rows[0]["EmployeeFolderPath"]) != "")

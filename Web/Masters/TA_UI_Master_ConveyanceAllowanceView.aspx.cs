@@ -56,7 +56,6 @@ public partial class Masters_TA_UI_Master_ConveyanceAllowanceView : Base.BasePag
     #region "GetLoanEntryDetails..............."
     private void GetLoanEntryDetails()
     {
-        dsPFESIPOlicy = new DataSet();
         Hashtable htPFESIConfig = new Hashtable();
         htPFESIConfig.Add("@Type", "P");
         htPFESIConfig.Add("@Policy_Id", getPFESIID);

@@ -47,9 +47,8 @@ public partial class Masters_TA_UI_Master_GradeModify : Base.BasePage
 
         if (IsPostBack == false)
         {
-            DataSet DSGrade = new DataSet();
             string strListName = string.Empty;
-            DSGrade = objGeneric.Getgrade(GradeID, strListName);
+            DataSet DSGrade = objGeneric.Getgrade(GradeID, strListName);
 
             if (DSGrade.Tables[0].Rows.Count > 0)
             {

@@ -44,10 +44,8 @@ public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
         EmpID = Convert.ToInt32(Session["EmpAutoID"]);
         if (!IsPostBack)
         {
-            DataSet ds = new DataSet();
-            string strType = string.Empty;
-            strType = Convert.ToString(Session["UserGroupName"]);
-            ds = objgeneric.Getstate(SID, strType);
+            string strUserGroupName = Convert.ToString(Session["UserGroupName"]);
+            DataSet ds = objgeneric.Getstate(SID, strUserGroupName);
             // The country list has to be bound before SelectedValue is set, or the value cannot be
             // matched to an item.
             fillcountry();
@@ -98,9 +96,8 @@ public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
 
     private void fillcountry()
     {
-        DataSet ds1 = new DataSet();
         string strType = string.Empty;
-        ds1 = objgeneric.Getcountries(strType);
+        DataSet ds1 = objgeneric.Getcountries(strType);
         if (ds1.Tables[0].Rows.Count > 0)
         {
             ddl_Country.DataSource = ds1;
