@@ -118,39 +118,39 @@ public partial class Masters_FolderConfiguration : Base.BasePage
         {
             String stralert = "";
 
-            if((Convert.ToString(txtempMaster.Text) == "") && (Convert.ToString(txtApprovedAttendance.Text) == "") && (Convert.ToString(txtApprovedAbsence.Text) == "") && (Convert.ToString(txtAttendancedata.Text) == ""))
+            if((txtempMaster.Text == "") && (txtApprovedAttendance.Text == "") && (txtApprovedAbsence.Text == "") && (txtAttendancedata.Text == ""))
             {
                 stralert = "alert('Please mention any one folder path for saving');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
            
-            else if (Convert.ToString(txtempMaster.Text) != "" && Directory.Exists(Convert.ToString(txtempMaster.Text)) == false)
+            else if (txtempMaster.Text != "" && Directory.Exists(txtempMaster.Text) == false)
             {
                 stralert = "alert('The specified folder in employee master field is not available, please ensure the specified folder path is correct.');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
 
-            else if (Convert.ToString(txtApprovedAttendance.Text) != "" && Directory.Exists(Convert.ToString(txtApprovedAttendance.Text)) == false)
+            else if (txtApprovedAttendance.Text != "" && Directory.Exists(txtApprovedAttendance.Text) == false)
             {
                 stralert = "alert('The specified folder in approved attendance field is not available, please ensure the specified folder path is correct.');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
 
-            else if (Convert.ToString(txtApprovedAbsence.Text) != "" && Directory.Exists(Convert.ToString(txtApprovedAbsence.Text)) == false)
+            else if (txtApprovedAbsence.Text != "" && Directory.Exists(txtApprovedAbsence.Text) == false)
             {
                 stralert = "alert('The specified folder in approved absence is not available, please ensure the specified folder path is correct.');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
 
-            else if (Convert.ToString(txtAttendancedata.Text) != "" && Directory.Exists(Convert.ToString(txtAttendancedata.Text)) == false)
+            else if (txtAttendancedata.Text != "" && Directory.Exists(txtAttendancedata.Text) == false)
             {
                 stralert = "alert('The specified folder in Timecheck - Attendance Data is not available, please ensure the specified folder path is correct.');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
             }
 
-            else if (Convert.ToString(txtempMaster.Text) != "" || Convert.ToString(txtApprovedAttendance.Text) != "" || Convert.ToString(txtApprovedAbsence.Text) != "" || Convert.ToString(txtAttendancedata.Text) != "")
+            else if (txtempMaster.Text != "" || txtApprovedAttendance.Text != "" || txtApprovedAbsence.Text != "" || txtAttendancedata.Text != "")
             {
-                objEmployee.InsertFolderPath(Convert.ToString(txtempMaster.Text), Convert.ToString(txtApprovedAttendance.Text), Convert.ToString(txtApprovedAbsence.Text), Convert.ToString(txtAttendancedata.Text), Convert.ToInt32(Session["EmpAutoID"]));
+                objEmployee.InsertFolderPath(txtempMaster.Text, txtApprovedAttendance.Text, txtApprovedAbsence.Text, txtAttendancedata.Text, Convert.ToInt32(Session["EmpAutoID"]));
                 bindFolderData();
                 stralert = "alert('Folder details are saved successfully.');";
                 Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", stralert, true);
