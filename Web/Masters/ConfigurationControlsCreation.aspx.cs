@@ -36,7 +36,7 @@ public partial class Masters_ConfigurationControlsCreation : Base.BasePage
         // falls through to the normal page. A non-numeric value throws in Convert.ToInt32.
         if (Request.QueryString["controlID"] != null && Request.QueryString["controlID"] != "")
         {
-            controlID = Convert.ToInt32(Request.QueryString["controlID"].ToString());
+            controlID = Convert.ToInt32(Request.QueryString["controlID"]);
 
 
             GenerateControls();
