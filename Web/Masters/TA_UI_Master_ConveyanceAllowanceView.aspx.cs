@@ -56,11 +56,11 @@ public partial class Masters_TA_UI_Master_ConveyanceAllowanceView : Base.BasePag
     #region "GetLoanEntryDetails..............."
     private void GetLoanEntryDetails()
     {
-        Hashtable htPFESIConfig = new Hashtable();
-        htPFESIConfig.Add("@Type", "P");
-        htPFESIConfig.Add("@Policy_Id", getPFESIID);
-        htPFESIConfig.Add("@UserGroupName", gstrUserGroupName);
-        dsPFESIPOlicy = objLoanEntry.SelectConveyancePolicyDetails(htPFESIConfig);
+        Hashtable htConveyancePolicy = new Hashtable();
+        htConveyancePolicy.Add("@Type", "P");
+        htConveyancePolicy.Add("@Policy_Id", getPFESIID);
+        htConveyancePolicy.Add("@UserGroupName", gstrUserGroupName);
+        dsPFESIPOlicy = objLoanEntry.SelectConveyancePolicyDetails(htConveyancePolicy);
 
         if (dsPFESIPOlicy != null)
         {
@@ -120,8 +120,8 @@ public partial class Masters_TA_UI_Master_ConveyanceAllowanceView : Base.BasePag
                     txt_MaximumAmount.Text = " ";
                 }
 
-                string getPfType = Convert.ToString(dsPFESIPOlicy.Tables[0].Rows[0]["Con_type"]);
-                if (getPfType == "Percentage")
+                string conveyanceType = Convert.ToString(dsPFESIPOlicy.Tables[0].Rows[0]["Con_type"]);
+                if (conveyanceType == "Percentage")
                 {
                     txt_ConveyanceAllowance.Text = Convert.ToString(dsPFESIPOlicy.Tables[0].Rows[0]["conPercentage"]);
                 }
