@@ -84,8 +84,8 @@ public partial class Masters_TA_UI_Master_StateModify : Base.BasePage
 
         // After saving, the alert runs and the browser goes to the list with location.replace, so
         // Back does not return to this form.
-        string popupScript1 = "alert('" + rm.GetString("Alert_Statemodifiedsuccessfully", ci) + "');location.replace('TA_UI_Master_StateList.aspx');";
-        ClientScript.RegisterStartupScript(GetType(), "alertBox", popupScript1, true);
+        string popupScript = "alert('" + rm.GetString("Alert_Statemodifiedsuccessfully", ci) + "');location.replace('TA_UI_Master_StateList.aspx');";
+        ClientScript.RegisterStartupScript(GetType(), "alertBox", popupScript, true);
     }
 
     protected void btn_Cancel_Click(object sender, System.EventArgs e)
