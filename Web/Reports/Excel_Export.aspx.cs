@@ -371,7 +371,7 @@ public partial class Reports_Excel_Export : Base.BasePage
             {
                 continue;
             }
-            if ((ReportName == "Monthly Attendance") && (reportType != 1) && (Convert.ToString(Session["packageID"]) == "161") && (i > Convert.ToInt32(24)))
+            if ((ReportName == "Monthly Attendance") && (reportType != 1) && (Convert.ToString(Session["packageID"]) == "161") && (i > 24))
             {
                 continue;
             }
@@ -392,13 +392,13 @@ public partial class Reports_Excel_Export : Base.BasePage
                     switch (column.ColumnName.ToUpper())
                     {
                         case "HRSOT":
-                            Response.Write("<td class='xl68'>" + Convert.ToString(HRSOT.Text) + "</td>");
+                            Response.Write("<td class='xl68'>" + HRSOT.Text + "</td>");
                             break;
                         case "OFFOT":
-                            Response.Write("<td class='xl68'>" + Convert.ToString(OFFOT.Text) + "</td>");
+                            Response.Write("<td class='xl68'>" + OFFOT.Text + "</td>");
                             break;
                         case "HOLOT":
-                            Response.Write("<td class='xl68'>" + Convert.ToString(HOLOT.Text) + "</td>");
+                            Response.Write("<td class='xl68'>" + HOLOT.Text + "</td>");
                             break;
                     }
                     continue;
@@ -707,7 +707,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                     {
                         break;
                     }
-                    if ((rptName == "Monthly Attendance") && (reportType != 1) && (Convert.ToString(Session["packageID"]) == "161") && (j > Convert.ToInt32(24)))
+                    if ((rptName == "Monthly Attendance") && (reportType != 1) && (Convert.ToString(Session["packageID"]) == "161") && (j > 24))
                     {
                         break;
                     }
@@ -1891,10 +1891,10 @@ public partial class Reports_Excel_Export : Base.BasePage
         {
             switch (dc.ColumnName.ToUpper())
             {
-                case "SHIFT_ALLOW": name = Convert.ToString(lblshift.Text); break;
-                case "FOOD_ALLOW": name = Convert.ToString(lblfood.Text); break;
-                case "MEAL_ALLOW": name = Convert.ToString(lblmeal.Text); break;
-                case "SH_ALLOW": name = Convert.ToString(lblSH.Text); break;
+                case "SHIFT_ALLOW": name = lblshift.Text; break;
+                case "FOOD_ALLOW": name = lblfood.Text; break;
+                case "MEAL_ALLOW": name = lblmeal.Text; break;
+                case "SH_ALLOW": name = lblSH.Text; break;
 
                 case "MONTH OF DEDUCTION": name = "Month"; break;
                 case "TOTALLATEIN": name = "Late Hours"; break;
@@ -1923,7 +1923,7 @@ public partial class Reports_Excel_Export : Base.BasePage
 
                 case "SHIFTOUT": name = "Shift Out Time"; break;
                 case "EARLYOUT":
-                case "EARLYBY": name = "Early by Hrs".ToString(); break;
+                case "EARLYBY": name = "Early by Hrs"; break;
                 case "GENDER": name = "Gender"; break;
                 case "TOTAL DAYS WORKED": name = "Total Days Worked (Present)"; break;
 
@@ -1948,10 +1948,10 @@ public partial class Reports_Excel_Export : Base.BasePage
         {
             switch (dc.ColumnName.ToUpper())
             {
-                case "SHIFT_ALLOW": name = Convert.ToString(lblshift.Text); break;
-                case "FOOD_ALLOW": name = Convert.ToString(lblfood.Text); break;
-                case "MEAL_ALLOW": name = Convert.ToString(lblmeal.Text); break;
-                case "SH_ALLOW": name = Convert.ToString(lblSH.Text); break;
+                case "SHIFT_ALLOW": name = lblshift.Text; break;
+                case "FOOD_ALLOW": name = lblfood.Text; break;
+                case "MEAL_ALLOW": name = lblmeal.Text; break;
+                case "SH_ALLOW": name = lblSH.Text; break;
 
                 case "MONTH OF DEDUCTION": name = "Month"; break;
                 case "TOTALLATEIN": name = "Late Hours"; break;
@@ -1980,7 +1980,7 @@ public partial class Reports_Excel_Export : Base.BasePage
 
                 case "SHIFTOUT": name = "Shift Out Time"; break;
                 case "EARLYOUT":
-                case "EARLYBY": name = "Early by Hrs".ToString(); break;
+                case "EARLYBY": name = "Early by Hrs"; break;
                 case "GENDER": name = "Gender"; break;
                 case "TOTAL DAYS WORKED": name = "Total Days Worked (Present)"; break;
 
@@ -2126,45 +2126,45 @@ public partial class Reports_Excel_Export : Base.BasePage
                 case "WORKINGDAYS": name = "Working Days"; break;
                 // Added for Over Time Sanction
                 case "ACTHRSOT":
-                    name = Convert.ToString(ACTHRSOT.Text); ; break;
+                    name = ACTHRSOT.Text; break;
                 case "HRSOT":
                     name = "Modified Week Day OT Hrs"; break;
                 case "ACTOFFOT":
-                    name = Convert.ToString(ACTOFFOT.Text); ; break;
+                    name = ACTOFFOT.Text; break;
                 case "ACTHOLOT":
-                    name = Convert.ToString(ACTHOLOT.Text); ; break;
+                    name = ACTHOLOT.Text; break;
                 case "SPEC_NORMOT1":
-                    name = Convert.ToString(SPEC_NormOT1.Text); ; break;
+                    name = SPEC_NormOT1.Text; break;
                 case "MODIFIED_SPEC_NORMOTHRS1":
-                    name = Convert.ToString(Modified_Spec_NormOTHrs1.Text); ; break;
+                    name = Modified_Spec_NormOTHrs1.Text; break;
                 case "SPEC_NORMOT2":
-                    name = Convert.ToString(SPEC_NormOT2.Text); ; break;
+                    name = SPEC_NormOT2.Text; break;
                 case "MODIFIED_SPEC_NORMOTHRS2":
-                    name = Convert.ToString(Modified_Spec_NormOTHrs2.Text); ; break;
+                    name = Modified_Spec_NormOTHrs2.Text; break;
                 case "SPEC_OFFOT1":
-                    name = Convert.ToString(SPEC_OffOT1.Text); ; break;
+                    name = SPEC_OffOT1.Text; break;
                 case "MODIFIED_SPEC_OFFOTHRS1":
-                    name = Convert.ToString(Modified_Spec_OffOTHrs1.Text); ; break;
+                    name = Modified_Spec_OffOTHrs1.Text; break;
                 case "SPEC_OFFOT2":
-                    name = Convert.ToString(SPEC_OffOT2.Text); ; break;
+                    name = SPEC_OffOT2.Text; break;
                 case "MODIFIED_SPEC_OFFOTHRS2":
-                    name = Convert.ToString(Modified_Spec_OffOTHrs2.Text); ; break;
+                    name = Modified_Spec_OffOTHrs2.Text; break;
                 case "SPEC_HOLOT1":
-                    name = Convert.ToString(SPEC_HOLOT1.Text); ; break;
+                    name = SPEC_HOLOT1.Text; break;
                 case "MODIFIED_SPEC_HOLOTHRS1":
-                    name = Convert.ToString(Modified_Spec_HolOTHrs1.Text); ; break;
+                    name = Modified_Spec_HolOTHrs1.Text; break;
                 case "SPEC_HOLOT2":
-                    name = Convert.ToString(SPEC_HOLOT2.Text); ; break;
+                    name = SPEC_HOLOT2.Text; break;
                 case "MODIFIED_SPEC_HOLOTHRS2":
-                    name = Convert.ToString(Modified_Spec_HolOTHrs2.Text); ; break;
+                    name = Modified_Spec_HolOTHrs2.Text; break;
                 case "MODIFIED_SHIFT_ALLOW":
-                    name = Convert.ToString(lblshiftModified.Text); ; break;
+                    name = lblshiftModified.Text; break;
                 case "MODIFIED_FOOD_ALLOW":
-                    name = Convert.ToString(lblfoodModified.Text); ; break;
+                    name = lblfoodModified.Text; break;
                 case "MODIFIED_MEAL_ALLOW":
-                    name = Convert.ToString(lblmealModified.Text); ; break;
+                    name = lblmealModified.Text; break;
                 case "MODIFIED_SH_ALLOW":
-                    name = Convert.ToString(lblSHmodified.Text); break;
+                    name = lblSHmodified.Text; break;
                 case "AF ATTENDANCE":
                     name = "AN Attendance"; break;
                 case "HRSEXTRA":
