@@ -215,26 +215,26 @@ public partial class Reports_Excel_Export : Base.BasePage
         "mso-protection:locked visible;}";
         style += @"--></style>";
         style += "<!--[if gte mso 9]><xml><x:ExcelWorkbook><x:ExcelWorksheets><x:ExcelWorksheet>";
-        string rptName1 = rptName.ToLower().Replace(" ", "");
+        string rptNameKey = rptName.ToLower().Replace(" ", "");
 
-        if (rptName1.Contains("8daysworking") || rptName1 == "8dayswokring")
+        if (rptNameKey.Contains("8daysworking") || rptNameKey == "8dayswokring")
         {
             rptName = "Continuous Working 8 Days";
         }
 
-        if (rptName1.Contains("9daysworking") || rptName1 == "9dayswokring")
+        if (rptNameKey.Contains("9daysworking") || rptNameKey == "9dayswokring")
         {
             rptName = "Continuous Working 9 Days";
         }
-        if (rptName1.Contains("10daysworking") || rptName1 == "10dayswokring")
+        if (rptNameKey.Contains("10daysworking") || rptNameKey == "10dayswokring")
         {
             rptName = "Continuous Working 10 Days";
         }
-        if (rptName1.Contains("continuoswokring") || rptName1 == "continuosworking")
+        if (rptNameKey.Contains("continuoswokring") || rptNameKey == "continuosworking")
         {
             rptName = "Continuous Working All Days";
         }
-        if (rptName1.Contains("cl-blockeddateil") || rptName1 == "cl-blockeddateil")
+        if (rptNameKey.Contains("cl-blockeddateil") || rptNameKey == "cl-blockeddateil")
         {
             rptName = "CL Blocked Details- 240 Day";
         }
@@ -244,7 +244,7 @@ public partial class Reports_Excel_Export : Base.BasePage
         #endregion
 
 
-        DataTable dtOT;
+        DataTable dtExport;
         DataTable dt1 = new DataTable();
         if (rptName == "OverTimeSanction" && dsData.Tables.Count > 1 && dsData.Tables[1] != null)
         {
@@ -253,18 +253,18 @@ public partial class Reports_Excel_Export : Base.BasePage
 
         if (rptoption == 0)
         {
-            dtOT = dsData.Tables[0];
+            dtExport = dsData.Tables[0];
         }
         else
         {
-            dtOT = dsData.Tables[1];
+            dtExport = dsData.Tables[1];
         }
 
 
         style += "<table border='1' cellspacing='0' cellpadding='0' style='border-collapse:collapse;table-layout:auto;'>";
 
         // Generate column group
-        style += GenerateColGroup(dtOT, rptName, dt1);
+        style += GenerateColGroup(dtExport, rptName, dt1);
 
         string filename = "";
         int colspan = GetColspanValue(rptName);
@@ -302,7 +302,7 @@ public partial class Reports_Excel_Export : Base.BasePage
         // colspan should be +1 because sl.no is added indiviually in for loop (i=0) 
         if (colspan == 9)
         {
-            colspan = dtOT.Columns.Count + 1;
+            colspan = dtExport.Columns.Count + 1;
         }
         if (rptName != "OverTimeSanction")
         {
@@ -360,8 +360,8 @@ public partial class Reports_Excel_Export : Base.BasePage
 
         int i = 0;
         Response.Write(@"<td height='21' class='xl69' style='height: 15.75pt;' x:str>Sl.No.</td>");
-        int s = 1;
-        foreach (DataColumn column in dtOT.Columns)
+        int slNo = 1;
+        foreach (DataColumn column in dtExport.Columns)
         {
             if ((ReportName == "Daily Wages Penalty Summary" || ReportName == "Daily Wages Penalty Detail") && (column.ColumnName.ToUpper() == "MONTHNO"))
             {
@@ -646,13 +646,13 @@ public partial class Reports_Excel_Export : Base.BasePage
 
         
 
-            string controlText="";
-            string controlText1="";
+            string currentEmpId="";
+            string nextEmpId="";
 
-            foreach (DataRow column in dtOT.Rows)
+            foreach (DataRow row in dtExport.Rows)
             {
                 Response.Write(@"<tr height='40' style='height:16.00pt;'>");
-                for (int j = 0; j < dtOT.Columns.Count; j++)
+                for (int j = 0; j < dtExport.Columns.Count; j++)
                 {
                     if ((rptName == "Daily Wages Penalty Summary" || rptName == "Daily Wages Penalty Detail") && (j > 9))
                     {
@@ -719,7 +719,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                     {
                         if (j == 0)
                         {
-                            Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + s + "</td>");
+                            Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + slNo + "</td>");
                         }
                         if (dt1 != null && dt1.Rows.Count > 0)
                         {
@@ -732,7 +732,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 12:
@@ -741,7 +741,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 14:
@@ -750,7 +750,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 16:
@@ -759,7 +759,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 18:
@@ -768,7 +768,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 20:
@@ -777,7 +777,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 22:
@@ -786,7 +786,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 24:
@@ -795,7 +795,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 26:
@@ -804,7 +804,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 case 28:
@@ -813,77 +813,77 @@ public partial class Reports_Excel_Export : Base.BasePage
                                     {
                                         continue;
                                     }
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
 
                                 default:
-                                    Response.Write("<td class='xl70'>" + column[j].ToString() + "</td>");
+                                    Response.Write("<td class='xl70'>" + row[j].ToString() + "</td>");
                                     break;
                             }
                         }
                     }
                     else
                     {
-                        if (dtOT.Columns[j].ColumnName == "EMployeeCategory")
+                        if (dtExport.Columns[j].ColumnName == "EMployeeCategory")
                         {
-                            Response.Write("<td class='xl71'>" + column[j].ToString() + "</td>");
+                            Response.Write("<td class='xl71'>" + row[j].ToString() + "</td>");
                         }
                         else
                         {
-                            if (dtOT.Columns[j].ColumnName == "EMPLOYEE_ID")
+                            if (dtExport.Columns[j].ColumnName == "EMPLOYEE_ID")
                             {
-                                if (controlText != "")
+                                if (currentEmpId != "")
                                 {
-                                    if (controlText != column[j].ToString())
+                                    if (currentEmpId != row[j].ToString())
                                     {
-                                        controlText1 = column[j].ToString();
+                                        nextEmpId = row[j].ToString();
                                     }
                                     else
                                     {
-                                        controlText = column[j].ToString();
+                                        currentEmpId = row[j].ToString();
                                     }
                                 }
                                 else
                                 {
-                                    controlText = column[j].ToString();
+                                    currentEmpId = row[j].ToString();
                                 }
                             }
                             if (IsSubTot_Rqurd.Text == "1"  && ((rptName == "Monthly Attendance")))
                             {
-                                if (controlText != "" && controlText1 != "")
+                                if (currentEmpId != "" && nextEmpId != "")
                                 {
-                                    if (controlText != controlText1)
+                                    if (currentEmpId != nextEmpId)
                                     {
-                                        subTotalBind(dsData.Tables[1], controlText);
-                                        controlText = controlText1;
-                                        controlText1 = "";
+                                        subTotalBind(dsData.Tables[1], currentEmpId);
+                                        currentEmpId = nextEmpId;
+                                        nextEmpId = "";
                                         Response.Write("<tr>");
                                     }
                                 }
                             }
                             if (j == 0)
                             {
-                                Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + s + "</td>");
+                                Response.Write(@"<td height='20' class='xl70' style='height: 16.00pt;' x:num>" + slNo + "</td>");
                             }
-                            if ((rptName == "Daily Wages Penalty Summary" || rptName == "Daily Wages Penalty Detail") && (dtOT.Columns[j].ColumnName.ToUpper() == "MONTHNO"))
+                            if ((rptName == "Daily Wages Penalty Summary" || rptName == "Daily Wages Penalty Detail") && (dtExport.Columns[j].ColumnName.ToUpper() == "MONTHNO"))
                             {
                                 continue;
                             }
-                            string n = GetCellStyleClass(dtOT.Columns[j].ColumnName, column[j].ToString());
-                            Response.Write(@"<td class='" + n + @"'>" + HttpUtility.HtmlEncode(Convert.ToString(column[j])) + "</td>");
+                            string cellClass = GetCellStyleClass(dtExport.Columns[j].ColumnName, row[j].ToString());
+                            Response.Write(@"<td class='" + cellClass + @"'>" + HttpUtility.HtmlEncode(Convert.ToString(row[j])) + "</td>");
                         }
                     }
                 }
-                  s = s + 1;
+                  slNo = slNo + 1;
                 Response.Write("</tr>");
             }
 
             //for last row sub total value is missed 
             if (IsSubTot_Rqurd.Text == "1" && ((rptName == "Monthly Attendance")))
             {
-                if (s - 1 == dtOT.Rows.Count)
+                if (slNo - 1 == dtExport.Rows.Count)
                 {
-                    subTotalBind(dsData.Tables[1], controlText);
+                    subTotalBind(dsData.Tables[1], currentEmpId);
                 }
             }
 
@@ -1059,7 +1059,7 @@ public partial class Reports_Excel_Export : Base.BasePage
         dt1 = dt.DefaultView.ToTable();
         if (dt1.Columns.Contains("EMPLOYEE_ID"))
             dt1.Columns.Remove("EMPLOYEE_ID");
-        foreach (DataRow column in dt1.Rows)
+        foreach (DataRow row in dt1.Rows)
         {
             Response.Write(@"<td class='xl70' colspan='6' style='background-color:silver'></td>");
             string edtText = "";
@@ -1094,7 +1094,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                     default:
                      edtText = dt1.Columns[j].ColumnName; break;
                 }
-                edtText1 = edtText1 + edtText + ": " + column[j].ToString() + ";   ";
+                edtText1 = edtText1 + edtText + ": " + row[j].ToString() + ";   ";
                 if (j == dt1.Columns.Count - 1)
                 {
                     Response.Write(@"<td class='xl70' colspan='12' style='background-color:silver'>" + edtText1 + "</td>");
