@@ -725,7 +725,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                         {
                             switch (j)
                             {
-                                // Added for Special Ot
+                                // Special OT and allowance columns
                                 case 10:
                                 case 11:
                                     if (Convert.ToInt32(dt1.Rows[0]["isShownSpecialOT"]) != 1)
@@ -2124,7 +2124,7 @@ public partial class Reports_Excel_Export : Base.BasePage
                 case "TOTALLESSHRSCOUNTDAYS":
                     name = "Less Hours - Days"; break;
                 case "WORKINGDAYS": name = "Working Days"; break;
-                // Added for Over Time Sanction
+                // Over Time Sanction
                 case "ACTHRSOT":
                     name = ACTHRSOT.Text; break;
                 case "HRSOT":
