@@ -64,8 +64,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
     {
         base.Page_Load(sender, e);
 
-        string name = Convert.ToString(Session["Session_ActiveLanguage"]);
-        rm = new ResourceManager(name, Assembly.Load("App_GlobalResources"));
+        rm = new ResourceManager(Convert.ToString(Session["Session_ActiveLanguage"]), Assembly.Load("App_GlobalResources"));
         ci = Thread.CurrentThread.CurrentCulture;
         site.SiteMapProvider = Convert.ToString(Session["SiteMapProvider"]);
 
@@ -135,18 +134,17 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         strDate = objCommon.DateConvertion(gstrDateFormat, txtDate.Text);
     }
 
-    public void ValidateDate(Object s, ServerValidateEventArgs e)
+    public void ValidateDate(Object sender, ServerValidateEventArgs e)
     {
         try
         {
-            string dt1 = objCommon.DateConvertion(gstrDateFormat, txtDate.Text);
-            DateTime st = DateTime.Parse(dt1);
-            TimeSpan dt = st.Subtract(DateTime.Today.Date);
-            int result = dt.Days;
+            string dateText = objCommon.DateConvertion(gstrDateFormat, txtDate.Text);
+            DateTime selectedDate = DateTime.Parse(dateText);
+            TimeSpan fromToday = selectedDate.Subtract(DateTime.Today.Date);
             // Only today or earlier is accepted. For example, tomorrow gives Days = 1 and fails,
             // while today gives 0 and passes. Any parse or conversion error also marks the date
             // invalid.
-            e.IsValid = result <= 0;
+            e.IsValid = fromToday.Days <= 0;
 
             if (e.IsValid != true)
             {
@@ -230,7 +228,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
             return;
         }
 
-        DataTable dsHeader = BuildReportHeader();
+        DataTable dtHeader = BuildReportHeader();
         DataTable dtTable1 = new DataTable();
 
         int parentLevelId = Convert.ToInt32(Session["parentLevelId"]);
@@ -244,7 +242,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         // The result and all binding inputs are stored in the session so that Page_Init can rebind
         // on later postbacks without querying again. These keys belong to this page alone.
         Session["Ses_dtSource_CWD"] = dsReport.Tables[0];
-        Session["Ses_dtHdr_CWD"] = dsHeader;
+        Session["Ses_dtHdr_CWD"] = dtHeader;
         Session["Ses_dtTable1_CWD"] = dtTable1;
         Session["Ses_rptFile_CWD"] = rptFile;
         Session["Ses_rptType_CWD"] = GetSelectedType();
@@ -264,7 +262,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         }
 
         DataTable dtSource = Session["Ses_dtSource_CWD"] as DataTable;
-        DataTable dsHeader = Session["Ses_dtHdr_CWD"] as DataTable;
+        DataTable dtHeader = Session["Ses_dtHdr_CWD"] as DataTable;
         // Table_1 is only filled when a parentLevelId was set. Otherwise an empty table is bound
         // so the report still loads.
         DataTable dtTable1 = Session["Ses_dtTable1_CWD"] as DataTable ?? new DataTable();
@@ -275,7 +273,7 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         // ContinuosWorking resource.
         rptDoc.Database.Tables["Table_1"].SetDataSource(dtTable1);
         rptDoc.Database.Tables["Table"].SetDataSource(dtSource);
-        rptDoc.Database.Tables["Header"].SetDataSource(dsHeader);
+        rptDoc.Database.Tables["Header"].SetDataSource(dtHeader);
 
         rptDoc.SetParameterValue("DtFormat", Convert.ToString(Session["MDateFormat"]));
         rptDoc.SetParameterValue("TimeFormat", Convert.ToString(Session["MTimeFormat"]));
@@ -287,10 +285,10 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
 
     private DataTable BuildReportHeader()
     {
-        DataTable dsHeader = hdrTable.CreateHeader();
-        dsHeader.TableName = "Header";
+        DataTable dtHeader = hdrTable.CreateHeader();
+        dtHeader.TableName = "Header";
 
-        DataRow drHeader = dsHeader.NewRow();
+        DataRow drHeader = dtHeader.NewRow();
         drHeader["Link"] = 1;
         drHeader["Hdr1"] = "";
         drHeader["Hdr2"] = "";
@@ -301,9 +299,9 @@ public partial class Reports_TA_UI_Report_ContinuousWorkingDays : Base.BasePage
         // value.
         drHeader["FromDate"] = strDate;
         drHeader["ToDate"] = strDate;
-        dsHeader.Rows.Add(drHeader);
+        dtHeader.Rows.Add(drHeader);
 
-        return dsHeader;
+        return dtHeader;
     }
 
     private void GetFieldValues()
