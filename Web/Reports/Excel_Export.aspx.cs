@@ -1062,42 +1062,42 @@ public partial class Reports_Excel_Export : Base.BasePage
         foreach (DataRow row in dt1.Rows)
         {
             Response.Write(@"<td class='xl70' colspan='6' style='background-color:silver'></td>");
-            string edtText = "";
-            string edtText1 = "";
+            string label = "";
+            string subTotalText = "";
             for (int j = 0; j < dt1.Columns.Count; j++)
             {
                 string colName = dt1.Columns[j].ColumnName;
                 switch (colName)
                 {
                     case "Prsnt_Days":
-                        edtText = "P"; break;
+                        label = "P"; break;
                     case "Absnt_Days":
-                        edtText = "A"; break;
+                        label = "A"; break;
                     case "Wkoff_Days":
-                        edtText = "WO"; break;
+                        label = "WO"; break;
                     case "H_Days":
-                        edtText = "H"; break;
+                        label = "H"; break;
                     case "LOP_Days":
-                        edtText = "LOP"; break;
+                        label = "LOP"; break;
                     case "Leave_Days":
-                        edtText = "L"; break;
+                        label = "L"; break;
                     case "Totcalen_Days":
-                        edtText = "CD"; break;
+                        label = "CD"; break;
                     case "TotLate_Hours":
-                        edtText = "Late Hours"; break;
+                        label = "Late Hours"; break;
                     case "TotEarlyOut_Hours":
-                        edtText = "Early Exit Hours"; break;
+                        label = "Early Exit Hours"; break;
                     case "TotOT_Hours":
-                        edtText = "OT Hours"; break;
+                        label = "OT Hours"; break;
                     case "TotWrk_Hours":
-                        edtText = "Worked Hours"; break;
+                        label = "Worked Hours"; break;
                     default:
-                     edtText = dt1.Columns[j].ColumnName; break;
+                     label = dt1.Columns[j].ColumnName; break;
                 }
-                edtText1 = edtText1 + edtText + ": " + row[j].ToString() + ";   ";
+                subTotalText = subTotalText + label + ": " + row[j].ToString() + ";   ";
                 if (j == dt1.Columns.Count - 1)
                 {
-                    Response.Write(@"<td class='xl70' colspan='12' style='background-color:silver'>" + edtText1 + "</td>");
+                    Response.Write(@"<td class='xl70' colspan='12' style='background-color:silver'>" + subTotalText + "</td>");
                 }
             }
         }
