@@ -150,7 +150,7 @@ public partial class Reports_ReportViewer : Base.BasePage
     }
 
     /// <summary>Keeps a report's tables and layout in Session under its key and in the fields, as the loaders
-    /// above do; no rows gives the no-record message and closes the window.</summary>
+    /// of the Loaders piece do; no rows gives the no-record message and closes the window.</summary>
     private void StoreReport(string key, DataSet ds, string rptKey)
     {
         Session["Ses_rptHeader_" + key] = ParentLevelid != 0 ? rptEmp.getHeader(ParentLevelid) : new DataTable();
