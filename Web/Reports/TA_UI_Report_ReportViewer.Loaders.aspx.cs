@@ -11,7 +11,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 {
     public void LoadShiftNotAllocatedReport()
     {
-        DataSet TblHeader = new DataSet();
         DataTable dthdr = new DataTable();
 
         // A level id of 0 means no level was chosen. An empty header table is still stored so the
@@ -36,7 +35,7 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
         else
         {
-            ds = rptEmp.SelectNotAllocationReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt64(strEmpAutoId));
+            ds = rptEmp.SelectNotAllocationReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt64(strEmpAutoId));
         }
         // Only the first table's row count is checked. A result with no tables at all would throw
         // here instead of warning.
@@ -80,7 +79,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
         if (ds.Tables["Table"] != null && ds.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -136,7 +134,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
         if (ds.Tables["Table"] != null && ds.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -192,7 +189,7 @@ public partial class Reports_ReportViewer : Base.BasePage
             }
             else
             {
-                dsEmp = rptEmp.SelectAbsent(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, absentType, Convert.ToInt64(strEmpAutoId), 0, ContAbsentDays);
+                dsEmp = rptEmp.SelectAbsent(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, absentType, Convert.ToInt64(strEmpAutoId), 0, ContAbsentDays);
             }
         }
         else
@@ -202,7 +199,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
         if (dsEmp.Tables["Table"] != null && dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -251,11 +247,10 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
         else
         {
-            dsEmp = rptEmp.SelectLessHoursWorkedReport(empId, dtFrom, dtTo, employeeName, shft, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, SummaryOrDetail, Convert.ToInt64(strEmpAutoId));
+            dsEmp = rptEmp.SelectLessHoursWorkedReport(empId, dtFrom, dtTo, employeeName, shft, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, SummaryOrDetail, Convert.ToInt64(strEmpAutoId));
         }
         if (dsEmp.Tables["Table"] != null && dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -309,7 +304,7 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
         else
         {
-            dsEmp = rptEmp.SelectCountfactorWorkingdays(employeeName, empId, dtFrom, dtTo, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+            dsEmp = rptEmp.SelectCountfactorWorkingdays(employeeName, empId, dtFrom, dtTo, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId));
         }
         dtSource = dsEmp.Tables[0];
         rptFileName = Server.MapPath(rm.GetString("rptCountfactorWorkingDays", ci));
@@ -390,15 +385,14 @@ public partial class Reports_ReportViewer : Base.BasePage
     {
         if (Convert.ToString(Session["Session_ActiveLanguage"]) == "Resources.Resource_EN")
         {
-            dsEmp = rptEmp.SelectEmployeeHistory(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+            dsEmp = rptEmp.SelectEmployeeHistory(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId));
         }
         else if (Convert.ToString(Session["Session_ActiveLanguage"]) == "Resources.Resource_AR")
         {
-            dsEmp = rptEmp.SelectEmployeeHistory_Arabic(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+            dsEmp = rptEmp.SelectEmployeeHistory_Arabic(dtFrom, dtTo, empId, shft, employeeName, Level, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId));
         }
         if (dsEmp.Tables["Table"] != null && dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -446,14 +440,13 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
         else
         {
-            dsEmp = rptEmp.EmployeeInOutDetails(empId, dtFrom, dtTo, employeeName, shft, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+            dsEmp = rptEmp.EmployeeInOutDetails(empId, dtFrom, dtTo, employeeName, shft, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId));
         }
 
         // The "Table" lookup assumes the cached table or the query result carries that name. If no
         // table has it, the indexer returns null and Rows throws.
         if (dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -505,7 +498,6 @@ public partial class Reports_ReportViewer : Base.BasePage
             return;
         }
 
-        DataSet TblHeader = new DataSet();
         DataTable dthdr = new DataTable();
 
         if (Convert.ToInt16(ParentLevelid) != 0)
@@ -568,7 +560,6 @@ public partial class Reports_ReportViewer : Base.BasePage
             return;
         }
 
-        DataSet TblHeader = new DataSet();
         DataTable dthdr = new DataTable();
 
         if (Convert.ToInt16(ParentLevelid) != 0)
@@ -604,7 +595,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
     public void LoadLeavePolicyNotAllocatedReport()
     {
-        DataSet TblHeader = new DataSet();
         DataTable dthdr = new DataTable();
 
         if (Convert.ToInt16(ParentLevelid) != 0)
@@ -618,7 +608,7 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
 
         DataSet ds = new DataSet();
-        ds = rptEmp.LeavePolicyNotAllocationReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+        ds = rptEmp.LeavePolicyNotAllocationReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId));
 
         if (ds.Tables[0].Rows.Count > 0)
         {
@@ -669,7 +659,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
         if (dsEmp.Tables["Table"] != null && dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -724,11 +713,10 @@ public partial class Reports_ReportViewer : Base.BasePage
             Status = Convert.ToString(Request.QueryString["Status"]);
         }
 
-        dsEmp = rptEmp.TimeSheetReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId), 0, Status);
+        dsEmp = rptEmp.TimeSheetReport(dtFrom, dtTo, employeeName, Level, empId, EmployeeCategory, EmployeeType, Convert.ToString(Session["UserGroupName"]), GradeLevel, strSwipeCard, Convert.ToInt16(ParentLevelid), Designation, Gender, Convert.ToInt32(strEmpAutoId), 0, Status);
 
         if (dsEmp.Tables["Table"] != null && dsEmp.Tables["Table"].Rows.Count > 0)
         {
-            DataSet TblHeader = new DataSet();
             DataTable dthdr = new DataTable();
 
             if (Convert.ToInt16(ParentLevelid) != 0)
@@ -768,7 +756,6 @@ public partial class Reports_ReportViewer : Base.BasePage
         //---------------Header Information-----------------------
 
         string strEmpName = string.Empty, strCategory = string.Empty;
-        DataTable dtsite = new DataTable();
         DataTable dtHeader = new DataTable();
         dtHeader = hdrTable.CreateHeader();
         dtHeader.TableName = "Header";
@@ -786,8 +773,6 @@ public partial class Reports_ReportViewer : Base.BasePage
 
         string dtFromd = "";
         string dtTod = "";
-        string strempname = "";
-        string empname = "";
 
         dtFromd = Convert.ToString(Request.QueryString["dtFrom"]);
         dtTod = Convert.ToString(Request.QueryString["dtTo"]);
@@ -823,7 +808,6 @@ public partial class Reports_ReportViewer : Base.BasePage
         if (Convert.ToString(Request.QueryString["EmpType"]) != "-Select-" && Convert.ToString(Request.QueryString["EmpType"]) != "")
             empType = Convert.ToString(Request.QueryString["EmpType"]);
 
-        DataSet TblHeader = new DataSet();
         DataTable dthdr = new DataTable();
 
         if (Convert.ToInt16(ParentLevelid) != 0)
@@ -850,13 +834,13 @@ public partial class Reports_ReportViewer : Base.BasePage
         }
         else if (RawDataDashboard == 1)
         {
-            ds = rptEmp.RawData(dtFromd, dtTod, empNo, employeeName, Convert.ToString(Session["UserGroupName"]), Convert.ToInt16(ParentLevelid), EmployeeCategory, EmployeeType, Convert.ToInt32(Designation), Gender, ProcessType, Convert.ToInt32(strEmpAutoId), DeviceId);
+            ds = rptEmp.RawData(dtFromd, dtTod, empNo, employeeName, Convert.ToString(Session["UserGroupName"]), Convert.ToInt16(ParentLevelid), EmployeeCategory, EmployeeType, Designation, Gender, ProcessType, Convert.ToInt32(strEmpAutoId), DeviceId);
             dtEmp = ds.Tables["Table"].Copy();
             rptFileName = Server.MapPath(rm.GetString("ReportFile_RawData", ci));
         }
         else
         {
-            ds = rptEmp.RawDataDashBoard(dtFromd, dtTod, empNo, employeeName, Convert.ToString(Session["UserGroupName"]), Convert.ToInt16(ParentLevelid), EmployeeCategory, EmployeeType, Convert.ToInt32(Designation), Gender, Convert.ToInt32(strEmpAutoId));
+            ds = rptEmp.RawDataDashBoard(dtFromd, dtTod, empNo, employeeName, Convert.ToString(Session["UserGroupName"]), Convert.ToInt16(ParentLevelid), EmployeeCategory, EmployeeType, Designation, Gender, Convert.ToInt32(strEmpAutoId));
             dtEmp = ds.Tables["Table"].Copy();
             rptFileName = Server.MapPath("RptRawDataDashboard.rpt");
         }
