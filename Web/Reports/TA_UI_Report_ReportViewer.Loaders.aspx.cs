@@ -365,12 +365,12 @@ public partial class Reports_ReportViewer : Base.BasePage
     private DataTable LoadImages(DataTable dtImg, DataTable dtOrg)
     {
         DataRow dtRow = dtImg.NewRow();
-        byte[] imgbata = (byte[])dtOrg.Rows[0]["logo"];
-        MemoryStream ms = new MemoryStream(imgbata);
+        byte[] imgData = (byte[])dtOrg.Rows[0]["logo"];
+        MemoryStream ms = new MemoryStream(imgData);
         Image image = Image.FromStream(ms);
         image.Dispose();
         ms.Dispose();
-        dtRow["logo"] = imgbata;
+        dtRow["logo"] = imgData;
         dtRow["name"] = System.Convert.ToString(dtOrg.Rows[0]["name"]);
         dtRow["city"] = System.Convert.ToString(dtOrg.Rows[0]["city"]);
         dtImg.Rows.Add(dtRow);
@@ -675,12 +675,12 @@ public partial class Reports_ReportViewer : Base.BasePage
             // separately. Both are copied so the session tables do not share the DataSet returned
             // by the query.
             DataTable dtemp = dsEmp.Tables["Table1"].Copy();
-            DataTable dtDept;
+            DataTable dtDetails;
 
             DataTable dtHdr = GetReportHeader();
             this.dtHdr = dtHdr;
             this.dtSource = dtemp;
-            dtDept = dsEmp.Tables["Table"].Copy();
+            dtDetails = dsEmp.Tables["Table"].Copy();
             // Only the exact string "SummaryReport" selects the summary layout. Any other value,
             // including one passed in the query string, gets the detailed weekly layout.
             rptFileName = Server.MapPath(rm.GetString(reportType == "SummaryReport" ? "WeeklyWorkHoursSummary" : "WeeklyWorkHours", ci));
@@ -691,7 +691,7 @@ public partial class Reports_ReportViewer : Base.BasePage
             Session["Ses_dtHdr_Cumulative"] = dtHdr;
             Session["Ses_dtSource_Cumulative"] = dtSource;
             Session["Ses_rptFileName_Cumulative"] = rptFileName;
-            Session["Ses_dtSourceDetails_Cumulative"] = dtDept;
+            Session["Ses_dtSourceDetails_Cumulative"] = dtDetails;
         }
         else
         {
