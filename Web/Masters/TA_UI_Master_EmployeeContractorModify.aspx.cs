@@ -196,7 +196,7 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
             Microsoft.Practices.EnterpriseLibrary.Data.Database DBELGI = Microsoft.Practices.EnterpriseLibrary.Data.DatabaseFactory.CreateDatabase("DBConnection");
             if (ContractorMasterId > 0)
             {
-                object pwdParam = string.IsNullOrWhiteSpace(LoginPassword) ? (object)DBNull.Value : (object)ComputeSHA256(LoginPassword);
+                object pwdParam = string.IsNullOrWhiteSpace(LoginPassword) ? (object)DBNull.Value : ComputeSHA256(LoginPassword);
                 DbCommand loginCmd = DBELGI.GetStoredProcCommand("sp_MIRALOR_Contractor_Update",
                     ContractorMasterId, ContractorName, null, EmailID, Mobileno,
                     LoginUserName, pwdParam, null, LoginUserGroupId, EmpId);
@@ -224,8 +224,8 @@ public partial class Masters_TA_UI_Master_EmployeeContractorModify : Base.BasePa
             return;
         }
 
-        string test = "alert('" + rm.GetString("Alert_ContractorModifysuccessfully", ci) + "');location.replace('TA_UI_Master_EmployeeContractorList.aspx');";
-        Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", test, true);        
+        string script = "alert('" + rm.GetString("Alert_ContractorModifysuccessfully", ci) + "');location.replace('TA_UI_Master_EmployeeContractorList.aspx');";
+        Page.ClientScript.RegisterStartupScript(GetType(), "alertBox", script, true);        
     }
     protected void ddl_Country_SelectedIndexChanged(object sender, EventArgs e)
     {
