@@ -112,17 +112,16 @@ public partial class Masters_SMSReceivers : Base.BasePage
             }
             else if (Convert.ToString(Session["hdnfldUsergroup"]) != string.Empty)
             {
-                string temp = Convert.ToString(Session["hdnfldUsergroup"]);
-                string[] temp1 = new string[50];
-                temp1 = temp.Split(';');
+                string selectedGroups = Convert.ToString(Session["hdnfldUsergroup"]);
+                string[] groupIds = selectedGroups.Split(';');
                 int iCnt = 0;
-                for (iCnt = 0; iCnt < temp1.Length; iCnt++)
+                for (iCnt = 0; iCnt < groupIds.Length; iCnt++)
                 {
                     if (chklstuserGroup != null && chklstuserGroup.Items.Count > 0)
                     {
                         for (int i = 0; i < chklstuserGroup.Items.Count; i++)
                         {
-                            if (chklstuserGroup.Items[i].Value == temp1[iCnt])
+                            if (chklstuserGroup.Items[i].Value == groupIds[iCnt])
                             {
                                 chklstuserGroup.Items[i].Selected = true;
                             }
