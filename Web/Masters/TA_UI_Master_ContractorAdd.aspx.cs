@@ -113,11 +113,11 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
 
         int contractorId = Convert.ToInt32(hdnContractorId.Value);
         bool isUpdate = (contractorId > 0);
-        string rawPassword = string.Empty;
+        string passwordHash = string.Empty;
 
         // Hash only when a new password is provided
         if (!string.IsNullOrWhiteSpace(txtPassword.Text))
-            rawPassword = ComputeSHA256(txtPassword.Text);
+            passwordHash = ComputeSHA256(txtPassword.Text);
 
         try
         {
@@ -126,7 +126,7 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
             if (!isUpdate)
             {
                 // INSERT
-                if (string.IsNullOrWhiteSpace(rawPassword))
+                if (string.IsNullOrWhiteSpace(passwordHash))
                 {
                     ShowError("Enter the password.");
                     return;
@@ -140,7 +140,7 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
                     txtEmailId.Text.Trim(),
                     txtPhoneNumber.Text.Trim(),
                     txtUserName.Text.Trim(),
-                    rawPassword,
+                    passwordHash,
                     Convert.ToInt32(ddlStatus.SelectedValue),
                     Convert.ToInt32(ddlUserGroup.SelectedValue),
                     Session["UserId"] != null ? Convert.ToInt32(Session["UserId"]) : 0
@@ -157,7 +157,7 @@ public partial class Masters_TA_UI_Master_ContractorAdd : Base.BasePage
                     txtEmailId.Text.Trim(),
                     txtPhoneNumber.Text.Trim(),
                     txtUserName.Text.Trim(),
-                    string.IsNullOrWhiteSpace(rawPassword) ? (object)DBNull.Value : rawPassword,
+                    string.IsNullOrWhiteSpace(passwordHash) ? (object)DBNull.Value : passwordHash,
                     Convert.ToInt32(ddlStatus.SelectedValue),
                     Convert.ToInt32(ddlUserGroup.SelectedValue),
                     Session["UserId"] != null ? Convert.ToInt32(Session["UserId"]) : 0
