@@ -50,7 +50,7 @@ public partial class Masters_TA_UI_Master_EmployeeTypeAdd : Base.BasePage
     {
         int catid = 0;
         catid = Convert.ToInt32(Request.QueryString["CatID"]);
-        string Type = Convert.ToString(txtType.Text.Trim());
+        string Type = txtType.Text.Trim();
         int MaxAllowedWorkingDays = Convert.ToInt32(txt_MaxAllowedWorkingDays.Text);
         DataSet ds = new DataSet();
         TypeEventData typeevent = new TypeEventData();
