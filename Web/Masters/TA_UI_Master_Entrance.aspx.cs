@@ -211,17 +211,17 @@ public partial class Masters_TA_UI_Master_Entrance : Base.BasePage
 
             Label lblIsDeleted = (grv_Entrance.FindRowCellTemplateControl(e.VisibleIndex, null, "lblIsDeleted")) as Label;
             HtmlInputCheckBox chkBox = (HtmlInputCheckBox)grv_Entrance.FindRowCellTemplateControl(e.VisibleIndex, null, "chkSelect");
-            LinkButton chk = (LinkButton)grv_Entrance.FindRowCellTemplateControl(e.VisibleIndex, null, "btnDelete");
+            LinkButton delBtn = (LinkButton)grv_Entrance.FindRowCellTemplateControl(e.VisibleIndex, null, "btnDelete");
             if (chkBox != null)
             {
                 if (!chkBox.Disabled)
                 {
-                    chk.Enabled = true;
+                    delBtn.Enabled = true;
                 }
                 else
                 {
-                    chk.Enabled = false;
-                    chk.OnClientClick = null;
+                    delBtn.Enabled = false;
+                    delBtn.OnClientClick = null;
                 }
             }
             
