@@ -123,7 +123,7 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
                 txtPhone.Text.Trim(),
                 string.Empty,
                 doj,
-                Convert.ToInt64(contractorId));
+                contractorId);
 
             objContractor.SaveAuditLog(contractorId, employeeId, "MODIFY", "Employee_FirstName", Convert.ToString(ViewState["OldFirstName"]),
                 txtFirstName.Text.Trim(), Request.UserHostAddress);
