@@ -66,7 +66,7 @@ public partial class Masters_TA_UI_Contractor_EmployeeModify : System.Web.UI.Pag
         {
             DataRow dr = ds.Tables[0].Rows[0];
 
-            // ⚠️ SECURITY: Verify this employee belongs to the logged-in contractor
+            // Security: verify this employee belongs to the logged-in contractor
             if (Convert.ToString(dr["Contractor_Id"]) != contractorId.ToString())
             {
                 ShowError("Access denied: Employee does not belong to your contract.");
