@@ -51,7 +51,6 @@ public partial class Masters_TA_UI_Master_DashboardRights : Base.BasePage
 
     private void BindBoardDetails()
     {
-        ds = new DataSet();
         ds = objUserRight.SelectDashboardRights(Convert.ToInt32(Request.QueryString["gId"]));
 
         int selectedRecord_Attendance = 0, selectedRecord_Approval = 0, selectedRecord_Exception = 0;
@@ -297,7 +296,7 @@ public partial class Masters_TA_UI_Master_DashboardRights : Base.BasePage
     {
         for (int k = 0; k < chkboxlist.Items.Count; k++)
         {
-            objUserRight.InsertDashboardRightDetails(Convert.ToString(lblGroupName.Text),
+            objUserRight.InsertDashboardRightDetails(lblGroupName.Text,
                         Convert.ToInt16(chkboxlist.Items[k].Value), chkbxDash.Checked == true ? 1 : 0, chkbxGrid.Checked == true ? 1 : 0, chkbxChart.Checked == true ? 1 : 0,
                             Convert.ToInt32(Session["EmpAutoId"]), chkboxlist.Items[k].Selected == true ? 1 : 0);
         }
