@@ -121,7 +121,7 @@ public partial class Masters_TA_UI_Master_groupEdit : Base.BasePage
     /// </summary>
     protected void rbtnIndUsers_OnSelectedIndexChanged(object sender, EventArgs e)
     {
-        if (Convert.ToString(rbtnIndUsers.SelectedValue) == "Yes")
+        if (rbtnIndUsers.SelectedValue == "Yes")
         {
             cbSpecialRights.Text = rm.GetString("EntryforPastDays_Leave_Permission_Individual", ci);
         }
@@ -157,7 +157,7 @@ public partial class Masters_TA_UI_Master_groupEdit : Base.BasePage
         }
 
         //Modify User group details
-        usrRights.insertUserGroup("U", Convert.ToInt16(Session["gid"]), Convert.ToString(txt_groupName.Text.Trim()), 0,
+        usrRights.insertUserGroup("U", Convert.ToInt16(Session["gid"]), txt_groupName.Text.Trim(), 0,
             iGrpType, hasSpecialRights, Convert.ToString(Session["EmpAutoID"]), DateTime.Now, reportsBasedOn,AllowLeaveApprovalPastEntry);
 
         string strScript = "alert('" + rm.GetString("Alert_SavedSuccessfully", ci) + "');location.replace('TA_UI_Master_groupView.aspx');";
