@@ -49,12 +49,12 @@ public partial class DashBoard : Base.BasePage
         Session["Export_ExcelData"] = dsEmp;
         // The same date is sent as both FrmDate and toDate, so the export always covers a single
         // day.
-        Response.Redirect("Reports/Excel_Export.aspx?ReportName=" + ReportName + "&FrmDate=" + Convert.ToString((strFromdate)) + "&toDate=" + Convert.ToString((strFromdate)));
+        Response.Redirect("Reports/Excel_Export.aspx?ReportName=" + ReportName + "&FrmDate=" + strFromdate + "&toDate=" + strFromdate);
     }
 
     /// <summary>
     /// Excel export for the category named in the button's CommandArgument; the count is read first
-    /// so the exporter can size its output.
+    /// so a zero count shows the no-record alert instead of exporting.
     /// </summary>
     protected void ImgAbsentExcel_Click(object sender, ImageClickEventArgs e)
     {
@@ -63,7 +63,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "Excel");
+            ExportXLPDF(Export.CommandArgument, countValue, "Excel");
         }
         catch (Exception ex)
         {
@@ -78,7 +78,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "PDF");
+            ExportXLPDF(Export.CommandArgument, countValue, "PDF");
         }
         catch (Exception ex)
         {
@@ -92,7 +92,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "Excel");
+            ExportXLPDF(Export.CommandArgument, countValue, "Excel");
         }
         catch (Exception ex)
         {
@@ -106,7 +106,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "PDF");
+            ExportXLPDF(Export.CommandArgument, countValue, "PDF");
         }
         catch (Exception ex)
         {
@@ -120,7 +120,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "Excel");
+            ExportXLPDF(Export.CommandArgument, countValue, "Excel");
         }
         catch (Exception ex)
         {
@@ -134,7 +134,7 @@ public partial class DashBoard : Base.BasePage
             ImageButton Export = (ImageButton)sender;
             int countValue = 0;
             countValue = GetDataCountValue(Export, countValue);
-            ExportXLPDF(Export.CommandArgument.ToString(), Convert.ToInt32(countValue), "PDF");
+            ExportXLPDF(Export.CommandArgument, countValue, "PDF");
         }
         catch (Exception ex)
         {
@@ -149,7 +149,7 @@ public partial class DashBoard : Base.BasePage
     /// </summary>
     private int GetDataCountValue(ImageButton Export, int countValue)
     {
-        switch (Export.CommandArgument.ToString())
+        switch (Export.CommandArgument)
         {
             case "MonthlyAttendance":
                 countValue = Convert.ToInt32(lblCountPresent.Text);
@@ -226,15 +226,14 @@ public partial class DashBoard : Base.BasePage
             // The combined count adds the 8-, 9- and 10-day labels, e.g. 3 + 2 + 0 = 5, and
             // reports "All" only when that sum is above zero.
             case "ContinuosWorking":
-                int j = Convert.ToInt32(lbl8daysworkingCount.Text);
-                int o = Convert.ToInt32(lbl9daysworkingCount.Text);
-                int q = Convert.ToInt32(lbl10daysworkingCount.Text);
-                int l = j + o + q;
-                countValue = l;
-                if (l > 0)
+                int days8Count = Convert.ToInt32(lbl8daysworkingCount.Text);
+                int days9Count = Convert.ToInt32(lbl9daysworkingCount.Text);
+                int days10Count = Convert.ToInt32(lbl10daysworkingCount.Text);
+                countValue = days8Count + days9Count + days10Count;
+                if (countValue > 0)
                 {
                     reportTypes = "All";
-                    getReport("ContinuosWorking", l);
+                    getReport("ContinuosWorking", countValue);
                 }
                 else
                     Message("All days working counts are zero.");
@@ -481,7 +480,7 @@ public partial class DashBoard : Base.BasePage
         }
     }
 
-    // left news added in dashboard
+    // The news banner on the left of the dashboard.
     private void LoadNews()
     {
         // Assumes the call returns at least one table; Tables[0] throws otherwise.
