@@ -101,14 +101,14 @@ public partial class DashBoard : Base.BasePage
                         // Every PDF URL is wrapped in single quotes inside the JavaScript. The
                         // encoded values keep quotes out, but raw values such as ReportName or
                         // intShift are spliced in without encoding.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Absentees&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&Designation=0&Gender=Both&absentType=3&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Absentees&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&Designation=0&Gender=Both&absentType=3&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
                         
                         // absentType 3 here matches absentType=3 in the PDF URL above, so both
                         // outputs select the same absentees.
-                        DataSet newds = rptEmp.SelectAbsent(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, System.Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),System.Convert.ToString(""), Convert.ToInt32(Session["parentLevelId"]), 0, System.Convert.ToString("Both"), 3, Convert.ToInt64(strEmpAutoId), 1, 0);
+                        DataSet newds = rptEmp.SelectAbsent(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, System.Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", 3, Convert.ToInt64(strEmpAutoId), 1, 0);
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -118,12 +118,12 @@ public partial class DashBoard : Base.BasePage
                     {
                         // Both leave names reach the viewer under their own ReportName. Only the
                         // Excel path below folds Leave_Angler into "Leave".
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=" + (ReportName) + "&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=true&LeaveType=All&Status=Approved&SwipeCard=&Designation=0&Gender=Both&LeaveReportType=Details&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=" + ReportName + "&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=true&LeaveType=All&Status=Approved&SwipeCard=&Designation=0&Gender=Both&LeaveReportType=Details&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
                         
-                        DataSet newds = rptEmp.SelectLeave(dtFrom, dtFrom, strEmpId, intShift, "", level, "All", "Approved", 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(strEmpAutoId));
+                        DataSet newds = rptEmp.SelectLeave(dtFrom, dtFrom, strEmpId, intShift, "", level, "All", "Approved", 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", Convert.ToInt32(strEmpAutoId));
                         // Renamed so the Excel output for both leave variants uses the name
                         // "Leave".
                         if (ReportName == "Leave_Angler")
@@ -141,10 +141,10 @@ public partial class DashBoard : Base.BasePage
                         switch (ReportName)
                         {
                             case "MonthlyAttendance":
-                                s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?Dashboard=MonthlyAtt&isPresentReport=1&ReportName=" + (ReportName) + "&MonthlydataLoadingVer=" + (0) + "&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&MinWorkHours=&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                                s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?Dashboard=MonthlyAtt&isPresentReport=1&ReportName=" + ReportName + "&MonthlydataLoadingVer=0&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&MinWorkHours=&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                                 break;
                             case "AttendanceSummary":
-                                s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?Dashboard=MonthlyAtt&isPresentReport=0&ReportName=MonthlyAttendance&MonthlydataLoadingVer=" + (0) + "&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&MinWorkHours=&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                                s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?Dashboard=MonthlyAtt&isPresentReport=0&ReportName=MonthlyAttendance&MonthlydataLoadingVer=0&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&MinWorkHours=&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                                 break;
 
                         }
@@ -164,14 +164,14 @@ public partial class DashBoard : Base.BasePage
                                         // parentLevelId is converted with ToInt16 here but ToInt32
                                         // elsewhere, so a level id above 32767 throws only in this
                                         // branch.
-                                        newds = rptEmp.SelectMonthlyAttendance_Torveza("", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", System.Convert.ToInt16(Session["parentLevelId"]), 0, System.Convert.ToString("Both"), intShift, System.Convert.ToInt32(0), Convert.ToInt64(strEmpAutoId), 1, 0);
+                                        newds = rptEmp.SelectMonthlyAttendance_Torveza("", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", System.Convert.ToInt16(Session["parentLevelId"]), 0, "Both", intShift, 0, Convert.ToInt64(strEmpAutoId), 1, 0);
                                         ExportToExcel(ReportName, newds, txtFrom.Text);
                                     }
                                     else
                                     {
 
 
-                                        newds = rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), intShift, System.Convert.ToInt32(0), Convert.ToInt64(strEmpAutoId), 0, 0);
+                                        newds = rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", intShift, 0, Convert.ToInt64(strEmpAutoId), 0, 0);
                                         // A missing table or zero rows exports nothing and shows
                                         // no message, even though countvalue was nonzero.
                                         if (newds.Tables.Count > 0)
@@ -215,7 +215,7 @@ public partial class DashBoard : Base.BasePage
                                     {
                                         ReportName = "Attendance Summary";
                                     }
-                                    newds = rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), intShift, System.Convert.ToInt32(0), Convert.ToInt64(strEmpAutoId), 0, 0);
+                                    newds = rptEmp.SelectMonthlyAttendanceReport("Proc_TA_RptMonthlyAttendance", "", dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", intShift, 0, Convert.ToInt64(strEmpAutoId), 0, 0);
 
                                     ExportToExcel(ReportName, newds, txtFrom.Text);
                                 }
@@ -226,23 +226,23 @@ public partial class DashBoard : Base.BasePage
                 case "LateEntry":
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=LateEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=Normal&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=LateEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=Normal&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectLateInstanceReport(strEmpId, level, dtFrom, dtFrom, "", Convert.ToInt32(intShift), 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt64(strEmpAutoId), 1, "");
+                        DataSet newds = rptEmp.SelectLateInstanceReport(strEmpId, level, dtFrom, dtFrom, "", intShift, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", Convert.ToInt64(strEmpAutoId), 1, "");
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
                 case "Punctuality":
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Punctuality&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Punctuality&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
-                        DataSet newds = rptEmp.SelectPunctuality(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, System.Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt64(strEmpAutoId), 1);
+                        DataSet newds = rptEmp.SelectPunctuality(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, System.Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", Convert.ToInt64(strEmpAutoId), 1);
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -257,7 +257,7 @@ public partial class DashBoard : Base.BasePage
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, strEmpId, Convert.ToInt32(intShift), "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), 1, "", Convert.ToInt32(strEmpAutoId));
+                        DataSet newds = rptEmp.SelectEarlyOutReportNew(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", 1, "", Convert.ToInt32(strEmpAutoId));
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -266,12 +266,12 @@ public partial class DashBoard : Base.BasePage
                     if (ExportType == "PDF")
                     {
                         // Both on-duty names open OnDutyEntry.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OnDutyEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OnDutyEntry&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectOnDutyEntryReport(strEmpId, "", dtFrom, dtFrom, level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(strEmpAutoId));
+                        DataSet newds = rptEmp.SelectOnDutyEntryReport(strEmpId, "", dtFrom, dtFrom, level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", Convert.ToInt32(strEmpAutoId));
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -283,37 +283,37 @@ public partial class DashBoard : Base.BasePage
                     {
                         // This pop-up opens at left=10px, top=60px instead of the 150/200 used by
                         // the other reports.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ShiftNotAllocated&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=10px, top=60px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ShiftNotAllocated&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=10px, top=60px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
-                        DataSet newds = rptEmp.SelectNotAllocationReport(dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), 0);
+                        DataSet newds = rptEmp.SelectNotAllocationReport(dtFrom, dtFrom, "", level, strEmpId, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", 0);
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
                 case "OverTime":
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OverTime&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&SanctionType=OverTime&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=OverTime&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&SanctionType=OverTime&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Status=Approved&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
 
                         // This call narrows strEmpAutoId with Convert.ToInt32, unlike most
                         // branches which use ToInt64.
-                        DataSet newds = rptEmp.SelectOverTime(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), "OverTime", Convert.ToInt32(strEmpAutoId));
+                        DataSet newds = rptEmp.SelectOverTime(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]), "Approved", "", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", "OverTime", Convert.ToInt32(strEmpAutoId));
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
                 case "Discrepancy":
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Discrepancy&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Discrepancy&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&SwipeCard=&Designation=0&Gender=Both&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
 
-                        DataSet newds = rptEmp.SelectDiscrepancy(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, Convert.ToString("Both"), Convert.ToInt32(strEmpAutoId), 1);
+                        DataSet newds = rptEmp.SelectDiscrepancy(dtFrom, dtFrom, strEmpId, intShift, "", level, 0, 0, Convert.ToString(Session["UserGroupName"]), Convert.ToString(Session["GradeLevel"]),"", Convert.ToInt32(Session["parentLevelId"]), 0, "Both", Convert.ToInt32(strEmpAutoId), 1);
                         ExportToExcel(ReportName, newds, txtFrom.Text);
                     }
                     break;
@@ -323,7 +323,7 @@ public partial class DashBoard : Base.BasePage
                         // Raw punches carry no shift or level in the URL. RawDataDashboard=1 and
                         // ProcessType=2 are the values that tell the viewer this request comes
                         // from the dashboard.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=RawData&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&EmpName=&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&Designation=0&Gender=Both&RawDataDashboard=" + 1 + "&ProcessType=2&isPDFExcel=" + (ExportType) + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=RawData&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&EmpName=&EmpCategory=0&EmpType=0&ParentLevelId=" + Convert.ToInt32(Session["parentLevelId"]) + "&UserGroupName=" + urlUserGroup + "&Designation=0&Gender=Both&RawDataDashboard=" + 1 + "&ProcessType=2&isPDFExcel=" + ExportType + "','','left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
@@ -339,7 +339,7 @@ public partial class DashBoard : Base.BasePage
                         // The viewer's ReportName contains a space, which is sent unencoded inside
                         // the URL. This URL and the continuous-working ones also leave out
                         // ParentLevelId.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Blocking 240Days&dtFrom=" + (urlFrom) + "&dtTo=" + (urlFrom) + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&ProcessType=2&isPDFExcel=" + (ExportType) + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=Blocking 240Days&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=True&SwipeCard=&ProcessType=2&isPDFExcel=" + ExportType + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
@@ -354,7 +354,7 @@ public partial class DashBoard : Base.BasePage
                         // The 8, 9 and 10-day and all-days reports share the ContinuosWorking
                         // viewer. They differ only in the Normal value, which matches the period
                         // argument passed to SelectContinuosWokring.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + (urlFrom) + "&dtTo=" + (urlFrom) + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=8days&SwipeCard=&ProcessType=2&isPDFExcel=" + (ExportType) + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=8days&SwipeCard=&ProcessType=2&isPDFExcel=" + ExportType + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
@@ -365,7 +365,7 @@ public partial class DashBoard : Base.BasePage
                 case "9DaysWorking":
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + (urlFrom) + "&dtTo=" + (urlFrom) + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=9days&SwipeCard=&ProcessType=2&isPDFExcel=" + (ExportType) + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=9days&SwipeCard=&ProcessType=2&isPDFExcel=" + ExportType + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
@@ -377,7 +377,7 @@ public partial class DashBoard : Base.BasePage
 
                     if (ExportType == "PDF")
                     {
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + (urlFrom) + "&dtTo=" + (urlFrom) + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=10days&SwipeCard=&ProcessType=2&isPDFExcel=" + (ExportType) + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=10days&SwipeCard=&ProcessType=2&isPDFExcel=" + ExportType + "&Designation=0&Gender=Both', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
@@ -390,7 +390,7 @@ public partial class DashBoard : Base.BasePage
                     {
                         // Only the all-days pop-up also passes the reportTypes field, encoded here
                         // because its content is not fixed.
-                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + (urlFrom) + "&dtTo=" + (urlFrom) + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=Alldays&SwipeCard=&ProcessType=2&isPDFExcel=" + (ExportType) + "&Designation=0&Gender=Both&reportTypes=" + HttpUtility.UrlEncode(Convert.ToString(reportTypes)) + "', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
+                        s += "window.open('Reports/TA_UI_Report_ReportViewer.aspx?ReportName=ContinuosWorking&dtFrom=" + urlFrom + "&dtTo=" + urlFrom + "&empid=" + urlEmpId + "&shft=" + intShift + "&EmpName=&Level=" + urlLevel + "&EmpCategory=0&EmpType=0&UserGroupName=" + urlUserGroup + "&GradeLevel=" + urlGradeLevel + "&Normal=Alldays&SwipeCard=&ProcessType=2&isPDFExcel=" + ExportType + "&Designation=0&Gender=Both&reportTypes=" + HttpUtility.UrlEncode(Convert.ToString(reportTypes)) + "', '', 'left=150px, top=200px, width=1000px, height=600px, scrollbars=yes, status=no, resizable=yes');";
                     }
                     else
                     {
