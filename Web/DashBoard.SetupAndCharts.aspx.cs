@@ -303,17 +303,17 @@ public partial class DashBoard : Base.BasePage
     }
     #endregion
     
-    #region  Fn:GenerateMenu - fn to load the active year settings into session and cache
-    protected void GenerateMenu()
+    #region  Fn:LoadActiveYearSetting - fn to load the active year settings into session and cache
+    protected void LoadActiveYearSetting()
     {
         cls_Common objComm = new cls_Common();
         DataSet ds = new DataSet();
         string ActiveYearSettings = string.Empty;
 
-        string iSY = string.Empty; // Fin_YStart;
-        string iSM = string.Empty; // Fin_MStart;
-        string iEY = string.Empty; // Fin_YEnd;
-        string iEM = string.Empty; // Fin_MEnd;
+        string startYear = string.Empty; // Fin_YStart;
+        string startMonth = string.Empty; // Fin_MStart;
+        string endYear = string.Empty; // Fin_YEnd;
+        string endMonth = string.Empty; // Fin_MEnd;
 
         if (Convert.ToString(ViewState["YearDetails"]) == "")
         {
@@ -330,45 +330,45 @@ public partial class DashBoard : Base.BasePage
             Session["YearSettingsId"] = Convert.ToInt32(ds.Tables[0].Rows[0]["YearSettings_Id"]);
             Session["YearSettingFromDate"] = Convert.ToString(ds.Tables[0].Rows[0]["YearSettingFromDate"]);
             Session["YearSettingToDate"] = Convert.ToString(ds.Tables[0].Rows[0]["YearSettingToDate"]);
-            iSY = Convert.ToString(ds.Tables[0].Rows[0]["StartYear"]);
-            iSM = Convert.ToString(ds.Tables[0].Rows[0]["StartMonth"]);
-            iEY = Convert.ToString(ds.Tables[0].Rows[0]["EndYear"]);
-            iEM = Convert.ToString(ds.Tables[0].Rows[0]["EndMonth"]);
+            startYear = Convert.ToString(ds.Tables[0].Rows[0]["StartYear"]);
+            startMonth = Convert.ToString(ds.Tables[0].Rows[0]["StartMonth"]);
+            endYear = Convert.ToString(ds.Tables[0].Rows[0]["EndYear"]);
+            endMonth = Convert.ToString(ds.Tables[0].Rows[0]["EndMonth"]);
             // Convert.ToDateTime throws if FromDate is DBNull.
             Session["SearchFromDate"] = Convert.ToDateTime(ds.Tables[0].Rows[0]["FromDate"]);
 
             // Format is "StartMonth StartYear - EndMonth EndYear", built from the first row only.
-            ActiveYearSettings = iSM + " " + iSY + " - " + iEM + " " + iEY;
+            ActiveYearSettings = startMonth + " " + startYear + " - " + endMonth + " " + endYear;
 
 
 
-            string ActiveYearinCash = Convert.ToString(Cache["ActiveYearSetting"]);
+            string cachedYearSetting = Convert.ToString(Cache["ActiveYearSetting"]);
 
-            if (ActiveYearinCash == null || ActiveYearinCash == string.Empty)
+            if (cachedYearSetting == null || cachedYearSetting == string.Empty)
             {
                 // Sliding expiry equals the session timeout in minutes. For example, a 20 minute
                 // timeout keeps the entry alive while it is read at least every 20 minutes.
-                TimeSpan CashDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
+                TimeSpan cacheDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
 
                 // The cache is application wide, so every user shares this one entry.
                 // DateTime.MaxValue means no absolute expiry, which the cache requires when a
                 // sliding expiry is given. NotRemovable keeps the entry from being dropped under
                 // memory pressure.
-                HttpContext.Current.Cache.Insert("ActiveYearSetting", ActiveYearSettings, null, DateTime.MaxValue, CashDuration, CacheItemPriority.NotRemovable, null);
+                HttpContext.Current.Cache.Insert("ActiveYearSetting", ActiveYearSettings, null, DateTime.MaxValue, cacheDuration, CacheItemPriority.NotRemovable, null);
             }
             else
             {
                 // The entry is replaced only when the year text differs, so every user sees the
                 // current active year.
-                if (ActiveYearSettings != ActiveYearinCash)
+                if (ActiveYearSettings != cachedYearSetting)
                 {
-                    TimeSpan CashDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
+                    TimeSpan cacheDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
 
                     // To Clear prexisting cache
                     HttpContext.Current.Cache.Remove("ActiveYearSetting");
 
                     //To Create fresh cache
-                    HttpContext.Current.Cache.Insert("ActiveYearSetting", ActiveYearSettings, null, DateTime.MaxValue, CashDuration, CacheItemPriority.NotRemovable, null);
+                    HttpContext.Current.Cache.Insert("ActiveYearSetting", ActiveYearSettings, null, DateTime.MaxValue, cacheDuration, CacheItemPriority.NotRemovable, null);
 
                 }
 
@@ -379,11 +379,11 @@ public partial class DashBoard : Base.BasePage
         {
 
             //If Yearsettings is not configured assign blank string to cache
-            TimeSpan CashDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
+            TimeSpan cacheDuration = new TimeSpan(0, 0, HttpContext.Current.Session.Timeout, 0, 0);
             // With no year configured, the cache holds "" so readers see no active year rather
             // than an earlier one.
             HttpContext.Current.Cache.Remove("ActiveYearSetting");
-            HttpContext.Current.Cache.Insert("ActiveYearSetting", "", null, DateTime.MaxValue, CashDuration, CacheItemPriority.NotRemovable, null);
+            HttpContext.Current.Cache.Insert("ActiveYearSetting", "", null, DateTime.MaxValue, cacheDuration, CacheItemPriority.NotRemovable, null);
             // This branch stores a formatted string, while the other stores a DateTime, so readers
             // of SearchFromDate must accept both. The short-date round trip drops the time of day.
             Session["SearchFromDate"] = Convert.ToDateTime(DateTime.Now.ToShortDateString()).ToString(Convert.ToString(Session["MDateFormat"]));
@@ -463,24 +463,22 @@ public partial class DashBoard : Base.BasePage
             strFrom = Convert.ToDateTime(Session["CurrentCountryDatetime"]).ToString(sDateFormat);
         }
 
-        string LevelBasedRights = Convert.ToString(Session["UserGroupName"]);
-
         DataSet ds = new DataSet();
 
 
-        Hashtable has = new Hashtable();
-        has.Add("@FromDate", strFrom);
+        Hashtable parameters = new Hashtable();
+        parameters.Add("@FromDate", strFrom);
         // Employee ID 1 gets tag "A", and all other IDs get tag "I" with their own ID.
         if (EmpAutoId != 1)
         {
-            has.Add("@tag", "I");
-            has.Add("@EmployeeID", EmpAutoId);
+            parameters.Add("@tag", "I");
+            parameters.Add("@EmployeeID", EmpAutoId);
         }
         else
         {
-            has.Add("@tag", "A");
+            parameters.Add("@tag", "A");
         }
-        ds = objReport.GetDatSet("Proc_TA_EmployeeRecentPunchesInDashboard", has);
+        ds = objReport.GetDatSet("Proc_TA_EmployeeRecentPunchesInDashboard", parameters);
         grvRecentPunches.DataSource = ds;
         grvRecentPunches.DataBind();
     }
@@ -603,7 +601,6 @@ public partial class DashBoard : Base.BasePage
             // The cast throws for any non-pie view. The catch shows the exception text instead of
             // failing the render.
             DevExpress.XtraCharts.PieDrawOptions options = (DevExpress.XtraCharts.PieDrawOptions)(e.SeriesDrawOptions);
-            DevExpress.XtraCharts.GradientFillOptionsBase abc = options.FillStyle.Options;
             // Change the fill mode.
             options.FillStyle.FillMode = DevExpress.XtraCharts.FillMode.Solid;
 
@@ -737,7 +734,7 @@ public partial class DashBoard : Base.BasePage
     }
     #endregion 
 
-    #region Chart IiI generation
+    #region Chart III slice selection
     /// <summary>
     /// Clicking a pie slice toggles it between exploded and normal.
     /// </summary>

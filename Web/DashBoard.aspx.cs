@@ -92,7 +92,7 @@ public partial class DashBoard : Base.BasePage
             }
 
 
-            GenerateMenu();
+            LoadActiveYearSetting();
             CheckMandatoryPage();
 
         }
