@@ -23,8 +23,8 @@ public partial class DashBoard : Base.BasePage
     protected override void Page_Load(object sender, EventArgs e)
     {
         base.Page_Load(sender, e);
-        string svalue = Convert.ToString(Session["Session_ActiveLanguage"]);
-        rm = new ResourceManager(svalue, System.Reflection.Assembly.Load("App_GlobalResources"));
+        string activeLanguage = Convert.ToString(Session["Session_ActiveLanguage"]);
+        rm = new ResourceManager(activeLanguage, System.Reflection.Assembly.Load("App_GlobalResources"));
         ci = Thread.CurrentThread.CurrentCulture;
         
         
@@ -70,8 +70,8 @@ public partial class DashBoard : Base.BasePage
         }
         if (Session["Session_ActiveLanguage"] != null)
         {
-            svalue = Convert.ToString(Session["Session_ActiveLanguage"]);
-            rm = new ResourceManager(svalue, System.Reflection.Assembly.Load("App_GlobalResources"));
+            activeLanguage = Convert.ToString(Session["Session_ActiveLanguage"]);
+            rm = new ResourceManager(activeLanguage, System.Reflection.Assembly.Load("App_GlobalResources"));
             ci = Thread.CurrentThread.CurrentCulture;
 
             userRightsEventData objrights = new userRightsEventData();
@@ -100,13 +100,13 @@ public partial class DashBoard : Base.BasePage
         Hidden1.Value = Convert.ToString(Session["IDateFormat"]);
         if (!Page.IsPostBack)
         {
-            cls_master_levels objLvelsAuthDtls = new cls_master_levels();
+            cls_master_levels objLevels = new cls_master_levels();
             DataSet dsLevels = new DataSet();
             if (Session["UserGroupName"] != null)
             {
                 // Relies on Session["LevelRights"] set just above, so the rights lookup must run
                 // first. Without a group name, an empty DataSet is still stored in OrgLevels.
-                dsLevels = objLvelsAuthDtls.getOrgLevelUpdated(0, Convert.ToString(Session["LevelRights"]), 0, Convert.ToString(Session["UserGroupName"]));
+                dsLevels = objLevels.getOrgLevelUpdated(0, Convert.ToString(Session["LevelRights"]), 0, Convert.ToString(Session["UserGroupName"]));
             }
             Session["OrgLevels"] = dsLevels;
 
