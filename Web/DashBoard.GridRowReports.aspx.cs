@@ -37,7 +37,7 @@ public partial class DashBoard : Base.BasePage
             {
                 EmployeeCodeId = "";
             }
-            String reportname = Convert.ToString(hdfReportname.Value.ToString());
+            String reportname = hdfReportname.Value;
             String day;
             String mDateFormat = Convert.ToString(Session["MDateFormat"]);
             day = txtFrom.Text;
@@ -120,7 +120,7 @@ public partial class DashBoard : Base.BasePage
             {
                 EmployeeCodeId = "";
             }
-            String reportname = Convert.ToString(hdfLeaveReportname.Value.ToString());
+            String reportname = hdfLeaveReportname.Value;
             String day;
             String mDateFormat = Convert.ToString(Session["MDateFormat"]);
             day = txtFrom.Text;

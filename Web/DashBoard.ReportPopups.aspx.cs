@@ -18,10 +18,10 @@ public partial class DashBoard : Base.BasePage
             // The cast means this handler must only be wired to LinkButtons. Any other sender
             // throws, and the catch below reports it.
             LinkButton btn = (LinkButton)sender;
-            switch (Convert.ToString(btn.CommandName))
+            switch (btn.CommandName)
             {
                 case "Leave":
-                    switch (Convert.ToString(btn.CommandArgument))
+                    switch (btn.CommandArgument)
                     {
                         // The link's visible text is the count, so it must be a whole number.
                         // Otherwise Convert.ToInt32 throws and the catch shows the exception text.
@@ -32,7 +32,7 @@ public partial class DashBoard : Base.BasePage
                     }
                     break;
                 case "Onduty":
-                    switch (Convert.ToString(btn.CommandArgument))
+                    switch (btn.CommandArgument)
                     {
                         case "Approved": LoadOnduty("Approved", Convert.ToInt32(btn.Text)); break;
                         case "Forwarded": LoadOnduty("Forwarded", Convert.ToInt32(btn.Text)); break;
@@ -41,7 +41,7 @@ public partial class DashBoard : Base.BasePage
                     }
                     break;
                 case "Permission":
-                    switch (Convert.ToString(btn.CommandArgument))
+                    switch (btn.CommandArgument)
                     {
                         case "Approved": LoadPermission("Approved", Convert.ToInt32(btn.Text)); break;
                         case "Forwarded": LoadPermission("Forwarded", Convert.ToInt32(btn.Text)); break;
@@ -69,7 +69,7 @@ public partial class DashBoard : Base.BasePage
         try
         {
             LinkButton btn = (LinkButton)sender;
-            switch (Convert.ToString(btn.CommandArgument))
+            switch (btn.CommandArgument)
             {
                 case "Approved": LoadPermission("Approved", Convert.ToInt32(btn.Text)); break;
                 case "Forwarded": LoadPermission("Forwarded", Convert.ToInt32(btn.Text)); break;

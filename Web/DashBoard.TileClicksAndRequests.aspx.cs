@@ -701,7 +701,7 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
             // The status comes from the button's CommandArgument and the count from its visible
             // text; a non-numeric Text throws in Convert.ToInt32 and the exception text is shown
             // by the catch below. An unknown argument does nothing.
-            switch (Convert.ToString(Button.CommandArgument))
+            switch (Button.CommandArgument)
             {
                 case "Approved":
                     LoadOnduty("Approved", Convert.ToInt32(Button.Text));
@@ -729,7 +729,7 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
             LinkButton Button = (LinkButton)sender;
             // Same dispatch as the on-duty buttons: CommandArgument picks the status and Text is
             // parsed as the count passed to LoadLeave.
-            switch (Convert.ToString(Button.CommandArgument))
+            switch (Button.CommandArgument)
             {
                 case "Approved":
                     LoadLeave("Approved", Convert.ToInt32(Button.Text));
