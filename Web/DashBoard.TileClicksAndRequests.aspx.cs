@@ -607,10 +607,8 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
         // page, not the current click, so later clicks on this button post the form into a new
         // browser tab.
         btnLeaveApproved.OnClientClick = "document.forms[0].target = '_blank';";
-        string mDateFormat = Convert.ToString(Session["MDateFormat"]);
-        string FromDate = txtFrom.Text;
-        // Read but never used in this handler; the leave view gets only the raw text of txtFrom as
-        // both From_Date and To_Date, so the report covers the single chosen day.
+        // The leave view gets the session's parent level, and the raw text of txtFrom as both
+        // From_Date and To_Date, so the report covers the single chosen day.
         int LevelId = Convert.ToInt32(Session["parentLevelId"]);
         // The target pages can read this session flag to tell that the request came from the
         // dashboard; it is set before every redirect in this method and is never cleared here.
@@ -632,8 +630,6 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
             Message(rm.GetString("Alert_Norecordfound", ci));
             return;
         }
-        string mDateFormat = Convert.ToString(Session["MDateFormat"]);
-        string FromDate = txtFrom.Text;
         Session["isDashBoard"] = "Yes";
         // Unlike leave and permission, the on-duty redirect ignores payrollConfig and passes no
         // LevelId.
@@ -659,8 +655,6 @@ public partial class DashBoard : Base.BasePage, System.Web.SessionState.IRequire
             Message(rm.GetString("Alert_Norecordfound", ci));
             return;
         }
-        string mDateFormat = Convert.ToString(Session["MDateFormat"]);
-        string FromDate = txtFrom.Text;
         // Missing or empty parentLevelId in session makes Convert.ToInt32 return 0 for null, but a
         // non-numeric string throws FormatException, which surfaces through the calling click
         // handler's catch.
