@@ -11,7 +11,7 @@ namespace BusinessAccessLayer
         public DataSet getDashboardDetails(EmployeeEventData objEmployeeEventData)
         {
              EmployeeProperty objEmployeeProperty = new EmployeeProperty();
-             DashboardParameter groupMasterParameter = new DashboardParameter();
+             DashboardParameter dashboardParameter = new DashboardParameter();
 
 
              // The page's filters go to the data layer in its property object.
@@ -20,16 +20,16 @@ namespace BusinessAccessLayer
              objEmployeeProperty.LevelId = objEmployeeEventData.LevelId;
              objEmployeeProperty.SelectedShift = objEmployeeEventData.SelectedShift;
              objEmployeeProperty.From_Date = objEmployeeEventData.From_Date;
-             return groupMasterParameter.getDashboardDetails(objEmployeeProperty);
+             return dashboardParameter.getDashboardDetails(objEmployeeProperty);
         }
 
-        public DataSet getDashboardUsedShift(int strEmpId)
+        public DataSet getDashboardUsedShift(int employeeId)
         {
-            DashboardParameter groupMasterParameter = new DashboardParameter();            
+            DashboardParameter dashboardParameter = new DashboardParameter();            
 
             // The employee id is passed straight through; the data layer decides what an empty
             // result means.
-            return groupMasterParameter.getDashboardUsedShift(strEmpId);
+            return dashboardParameter.getDashboardUsedShift(employeeId);
 
         }
 
