@@ -256,11 +256,11 @@ public partial class DashBoard : Base.BasePage
         if (e.Row.RowType == DataControlRowType.Header)
         {
             Label lblHeaderName = (Label)e.Row.Cells[0].FindControl("lblHeaderName");
-            Label lblDash_Class = (Label)e.Row.Cells[0].FindControl("lblHeadCount");
+            Label lblHeadCount = (Label)e.Row.Cells[0].FindControl("lblHeadCount");
             // The header shows the total employee count stored in session; a missing entry becomes
             // an empty string.
             lblHeaderName.Text = Convert.ToString(Session["TotalEmployee"]);
-            lblDash_Class.Text = rm.GetString("Dash_Count", ci);
+            lblHeadCount.Text = rm.GetString("Dash_Count", ci);
         }
 
 
@@ -386,14 +386,14 @@ public partial class DashBoard : Base.BasePage
             Label lblHeaderName = (Label)e.Row.Cells[0].FindControl("lblHeaderNameBoard");
             lblHeaderName.Text = Convert.ToString(Session["TotalEmployee"]);
 
-            Label lblDash_Class = (Label)e.Row.Cells[0].FindControl("lblBoardCount3");
-            lblDash_Class.Text = rm.GetString("Dash_Count", ci);
+            Label lblBoardCount3 = (Label)e.Row.Cells[0].FindControl("lblBoardCount3");
+            lblBoardCount3.Text = rm.GetString("Dash_Count", ci);
 
-            Label lblDash_Class2 = (Label)e.Row.Cells[0].FindControl("lblBoardCount2");
-            lblDash_Class2.Text = rm.GetString("Dash_Count", ci);
+            Label lblBoardCount2 = (Label)e.Row.Cells[0].FindControl("lblBoardCount2");
+            lblBoardCount2.Text = rm.GetString("Dash_Count", ci);
 
-            Label lblDash_Class1 = (Label)e.Row.Cells[0].FindControl("lblBoardCount1");
-            lblDash_Class1.Text = rm.GetString("Dash_Count", ci);
+            Label lblBoardCount1 = (Label)e.Row.Cells[0].FindControl("lblBoardCount1");
+            lblBoardCount1.Text = rm.GetString("Dash_Count", ci);
         }
 
 
@@ -434,8 +434,8 @@ public partial class DashBoard : Base.BasePage
         {
             Label lblHeaderName = (Label)e.Row.Cells[0].FindControl("lblHeaderNameBoard");
             lblHeaderName.Text = Convert.ToString(Session["TotalEmployeePer"]);
-            Label lblDash_Class = (Label)e.Row.Cells[0].FindControl("lblHeadCount");
-            lblDash_Class.Text = rm.GetString("Dash_Count", ci);
+            Label lblHeadCount = (Label)e.Row.Cells[0].FindControl("lblHeadCount");
+            lblHeadCount.Text = rm.GetString("Dash_Count", ci);
         }
 
 
