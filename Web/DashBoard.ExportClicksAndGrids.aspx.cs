@@ -443,8 +443,8 @@ public partial class DashBoard : Base.BasePage
         {
             Label lbltopic = (Label)e.Row.Cells[0].FindControl("lbltopic");
             ImageButton imgbtn = (ImageButton)e.Row.Cells[0].FindControl("imgbtn");
-            // The export buttons are looked up in cells 3 and 4, so the column layout must keep
-            // them there.
+            // A cell is not a naming container, so FindControl searches the whole row; the cell
+            // index only has to exist.
             ImageButton btnImagExcel = (ImageButton)e.Row.Cells[3].FindControl("btnImagExcel");
             ImageButton btnimgPDF = (ImageButton)e.Row.Cells[4].FindControl("btnimgPDF");
             switch (lbltopic.Text)

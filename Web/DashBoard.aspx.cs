@@ -130,8 +130,8 @@ public partial class DashBoard : Base.BasePage
                 From_Date = Convert.ToString(Request.QueryString["From_Date"]);
             }
         }
-        // Runs on postbacks too, so a From_Date always forces both date boxes to that same day,
-        // replacing whatever the user typed.
+        // From_Date is read from the query only on the first load, so on postbacks it is empty and
+        // the date boxes keep what the user typed.
         if (From_Date != string.Empty)
         {
             txtFrom.Text = Convert.ToDateTime(From_Date).ToString(Convert.ToString(Session["MDateFormat"]));
