@@ -514,15 +514,15 @@ public partial class DashBoard : Base.BasePage
     /// </summary>
     private void LoadDash()
     {
-        string dash1 = Convert.ToString(hdAttendance.Value);
-        string dash2 = Convert.ToString(hdApproval.Value);
-        string dash3 = Convert.ToString(hdException.Value);
-        if (dash1 != "")
-            Session["AttData"] = dash1;
-        if (dash2 != "")
-            Session["AppData"] = dash2;
-        if (dash3 != "")
-            Session["ExcData"] = dash3;
+        string attendanceTab = Convert.ToString(hdAttendance.Value);
+        string approvalTab = Convert.ToString(hdApproval.Value);
+        string exceptionTab = Convert.ToString(hdException.Value);
+        if (attendanceTab != "")
+            Session["AttData"] = attendanceTab;
+        if (approvalTab != "")
+            Session["AppData"] = approvalTab;
+        if (exceptionTab != "")
+            Session["ExcData"] = exceptionTab;
 
         string Javascr = "";
         Javascr = Javascr + "<script language='javascript'>";
@@ -573,7 +573,7 @@ public partial class DashBoard : Base.BasePage
         }
         else
         {
-            switch (dash1)
+            switch (attendanceTab)
             {
                 case "1":
                     Javascr = Javascr + "$('#tablist1 a[href=\"#tab1\"]').tab('show');";
@@ -585,7 +585,7 @@ public partial class DashBoard : Base.BasePage
                     Javascr = Javascr + "$('#tablist1 a[href=\"#tab3\"]').tab('show');";
                     break;
             }
-            switch (dash2)
+            switch (approvalTab)
             {
                 case "1":
                     Javascr = Javascr + "$('#tablist2 a[href=\"#tab4\"]').tab('show');";
@@ -598,7 +598,7 @@ public partial class DashBoard : Base.BasePage
                     break;
 
             }
-            switch (dash3)
+            switch (exceptionTab)
             {
                 case "1":
                     Javascr = Javascr + "$('#tablist3 a[href=\"#tab7\"]').tab('show');";
