@@ -1,5 +1,5 @@
-// Stand-in for the HTTP mail servers that part 008 speaks to, on 127.0.0.1 (one listener, a path per
-// service): Exchange Web Services (SOAP CreateItem at /ews/exchange.asmx; Basic or bearer sign-in,
+// Stand-in for the HTTP mail servers that the mail library speaks to, on 127.0.0.1 (one listener, a path
+// per service): Exchange Web Services (SOAP CreateItem at /ews/exchange.asmx; Basic or bearer sign-in,
 // impersonation), Exchange WebDAV (PUT into a mailbox folder, PROPPATCH of the Bcc property, MOVE to the
 // mail submission URI; Basic sign-in, or forms sign-in at /exchweb/bin/auth/owaauth.dll with 440 for a
 // request without its session cookie), an HTTP mail API (a message/rfc822 upload to .../messages/send

@@ -1,6 +1,7 @@
 // Stand-in for Windows.Foundation and System.Runtime.WindowsRuntime: the async wrappers over Task
 // (AsyncInfo, IAsyncAction, IAsyncOperation, AsTask, GetAwaiter), PropertySet, IStringable, the
-// collection interfaces and the metadata attributes that part 008 names. Only the members it calls.
+// collection interfaces and the metadata attributes that the mail library names. Only the members it
+// calls.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -1,6 +1,7 @@
 // Stand-in for Windows.Networking and Windows.Networking.Sockets: StreamSocket over TcpClient, upgraded to
 // TLS with SslStream. The server's certificate is checked as the platform checks it, or by the program's
-// ServicePointManager.ServerCertificateValidationCallback when one is set. Only the members part 008 calls.
+// ServicePointManager.ServerCertificateValidationCallback when one is set. Only the members the mail
+// library calls.
 using System;
 using System.IO;
 using System.Net;

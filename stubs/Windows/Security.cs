@@ -1,6 +1,6 @@
 // Stand-in for Windows.Security.Cryptography and Windows.ApplicationModel.Store. Hashes run on
 // System.Security.Cryptography. The app-store licence information answers unpaid (IsActive false).
-// Only the members part 008 calls.
+// Only the members the mail library calls.
 using System;
 using System.IO;
 using System.Security.Cryptography;

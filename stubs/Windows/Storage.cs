@@ -1,6 +1,6 @@
 // Stand-in for Windows.Storage, Windows.Storage.Streams and Windows.ApplicationModel.Package: files and
 // folders over System.IO, buffers over byte arrays, DataReader/DataWriter over a Stream. Windows paths
-// (backslashes) are turned into this host's paths. Only the members part 008 calls.
+// (backslashes) are turned into this host's paths. Only the members the mail library calls.
 using System;
 using System.IO;
 using System.Text;

@@ -1,5 +1,5 @@
 // Stand-in for Windows.Data.Xml.Dom over System.Xml: load a document, select nodes by XPath (with the
-// namespace prefixes given in a PropertySet), read their text. Only the members part 008 calls.
+// namespace prefixes given in a PropertySet), read their text. Only the members the mail library calls.
 using System;
 using System.Xml;
 using Windows.Foundation;
