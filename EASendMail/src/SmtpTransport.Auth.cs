@@ -40,40 +40,40 @@ namespace EASendMail
         {
             this.currentCommand = "AUTH PLAIN\r\n";
             await this.SendStringAsync(this.currentCommand);
-            string result = "";
-            string result2 = "";
+            string code = "";
+            string text = "";
             SmtpResponse response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
+            code = response.Code;
+            text = response.Text;
             // Only the first character of the code is checked; 3xx means the server wants more
             // data and 2xx means accepted. An empty code would throw IndexOutOfRangeException here
             // rather than MailOperationException.
-            if (result[0] != '3' && result[0] != '2')
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, result2)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
                     Reference = this.currentCommand
                 };
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(userName);
-            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            byte[] userBytes = Encoding.UTF8.GetBytes(userName);
+            byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
             // The payload is NUL user NUL password, so two extra bytes; the array starts zeroed,
             // leaving index 0 and index 1+user length as the separators. Example: user "ab",
             // password "xyz" gives 7 bytes, NUL a b NUL x y z.
-            byte[] array = new byte[bytes.Length + bytes2.Length + 2];
-            Buffer.BlockCopy(bytes, 0, array, 1, bytes.Length);
-            Buffer.BlockCopy(bytes2, 0, array, 1 + bytes.Length + 1, bytes2.Length);
-            string s = Convert.ToBase64String(array);
-            this.currentCommand = string.Format("{0}\r\n", s);
+            byte[] payload = new byte[userBytes.Length + passwordBytes.Length + 2];
+            Buffer.BlockCopy(userBytes, 0, payload, 1, userBytes.Length);
+            Buffer.BlockCopy(passwordBytes, 0, payload, 1 + userBytes.Length + 1, passwordBytes.Length);
+            string encoded = Convert.ToBase64String(payload);
+            this.currentCommand = string.Format("{0}\r\n", encoded);
             await this.SendStringAsync(this.currentCommand);
             response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            code = response.Code;
+            text = response.Text;
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, result2)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
@@ -86,24 +86,24 @@ namespace EASendMail
         {
             this.currentCommand = "AUTH CRAM-MD5\r\n";
             await this.SendStringAsync(this.currentCommand);
-            string result = "";
+            string code = "";
             string text = "";
             SmtpResponse response = await this.GetSmtpResponse();
-            result = response.Code;
+            code = response.Code;
             text = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, text)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
                     Reference = this.currentCommand
                 };
             }
-            int num = text.IndexOf(' ');
-            if (num == -1)
+            int space = text.IndexOf(' ');
+            if (space == -1)
             {
-                throw new MailOperationException(result, text)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
@@ -113,29 +113,29 @@ namespace EASendMail
             // The challenge is the Base64 text after the first space of the reply; a reply with no
             // space was already rejected above, and text that is not valid Base64 throws
             // FormatException here.
-            byte[] bytes = Convert.FromBase64String(text.Substring(num + 1).Trim(" \r\n".ToCharArray()));
-            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            byte[] challenge = Convert.FromBase64String(text.Substring(space + 1).Trim(" \r\n".ToCharArray()));
+            byte[] key = Encoding.UTF8.GetBytes(password);
             // HMAC-MD5 always yields 16 bytes, so the digest buffer is fixed at that size.
-            byte[] array = new byte[16];
-            this.HmacMd5(bytes, bytes2, array);
+            byte[] digest = new byte[16];
+            this.HmacMd5(challenge, key, digest);
             StringBuilder stringBuilder = new StringBuilder();
             // Each byte becomes two lowercase hex digits, giving a 32-character digest after the
             // user name and one space.
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < digest.Length; i++)
             {
-                byte b = array[i];
+                byte b = digest[i];
                 stringBuilder.Append(b.ToString("x2"));
             }
-            string s = string.Format("{0} {1}", userName, stringBuilder.ToString());
-            byte[] bytes3 = Encoding.UTF8.GetBytes(s);
-            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes3));
+            string answer = string.Format("{0} {1}", userName, stringBuilder.ToString());
+            byte[] answerBytes = Encoding.UTF8.GetBytes(answer);
+            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(answerBytes));
             await this.SendStringAsync(this.currentCommand);
             response = await this.GetSmtpResponse();
-            result = response.Code;
+            code = response.Code;
             text = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, text)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
@@ -149,34 +149,33 @@ namespace EASendMail
         /// </summary>
         private async Task AuthXOAuth2Async(string userName, string accessToken)
         {
-            string str = string.Format("user={0}", userName);
+            string userField = string.Format("user={0}", userName);
             // Fields of the token string are separated by the control character with code 1, and
             // the string ends with two of them.
-            string str2 = Convert.ToChar(1).ToString();
-            string str3 = Convert.ToChar(1).ToString();
-            string s = str + str2 + "auth=Bearer " + accessToken + str3 + str3;
+            string separator = Convert.ToChar(1).ToString();
+            string token = userField + separator + "auth=Bearer " + accessToken + separator + separator;
 
-            byte[] bytes = Encoding.UTF8.GetBytes(s);
-            this.currentCommand = string.Format("AUTH XOAUTH2 {0}\r\n", Convert.ToBase64String(bytes));
+            byte[] tokenBytes = Encoding.UTF8.GetBytes(token);
+            this.currentCommand = string.Format("AUTH XOAUTH2 {0}\r\n", Convert.ToBase64String(tokenBytes));
             await this.SendStringAsync(this.currentCommand);
-            string result = "";
-            string result2 = "";
+            string code = "";
+            string text = "";
             SmtpResponse response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
+            code = response.Code;
+            text = response.Text;
             // Only a 2xx reply counts as success here, since the token goes out with the AUTH
             // command itself and a 3xx reply carries an error challenge rather than a prompt.
-            if (result[0] != '2')
+            if (code[0] != '2')
             {
                 // An empty line answers the server's error challenge so it sends its final reply;
                 // that reply, not the challenge, is what the exception carries.
                 await this.SendStringAsync("\r\n");
-                result = "";
-                result2 = "";
+                code = "";
+                text = "";
                 response = await this.GetSmtpResponse();
-                result = response.Code;
-                result2 = response.Text;
-                throw new MailOperationException(result, result2)
+                code = response.Code;
+                text = response.Text;
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
@@ -193,46 +192,46 @@ namespace EASendMail
         {
             this.currentCommand = "AUTH LOGIN\r\n";
             await this.SendStringAsync(this.currentCommand);
-            string result = "";
-            string result2 = "";
+            string code = "";
+            string text = "";
             SmtpResponse response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            code = response.Code;
+            text = response.Text;
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, result2)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
                     Reference = this.currentCommand
                 };
             }
-            byte[] bytes = Encoding.UTF8.GetBytes(userName);
-            string s = Convert.ToBase64String(bytes);
-            byte[] bytes2 = Encoding.UTF8.GetBytes(password);
+            byte[] userBytes = Encoding.UTF8.GetBytes(userName);
+            string encodedUser = Convert.ToBase64String(userBytes);
+            byte[] passwordBytes = Encoding.UTF8.GetBytes(password);
             // currentCommand is not updated for the user name step, so an error at this step
             // reports "AUTH LOGIN\r\n" as its Reference.
-            await this.SendStringAsync(string.Format("{0}\r\n", s));
+            await this.SendStringAsync(string.Format("{0}\r\n", encodedUser));
             response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            code = response.Code;
+            text = response.Text;
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, result2)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
                     Reference = this.currentCommand
                 };
             }
-            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(bytes2));
+            this.currentCommand = string.Format("{0}\r\n", Convert.ToBase64String(passwordBytes));
             await this.SendStringAsync(this.currentCommand);
             response = await this.GetSmtpResponse();
-            result = response.Code;
-            result2 = response.Text;
-            if (result[0] != '3' && result[0] != '2')
+            code = response.Code;
+            text = response.Text;
+            if (code[0] != '3' && code[0] != '2')
             {
-                throw new MailOperationException(result, result2)
+                throw new MailOperationException(code, text)
                 {
                     Context = this.conversation.ToString(),
                     Response = this.currentServer.Copy(),
