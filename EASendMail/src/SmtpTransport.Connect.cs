@@ -9,7 +9,7 @@ namespace EASendMail
 
     public sealed partial class SmtpTransport : MailClientBase
     {
-        private async Task SendEhloAsync(ServerProfile server)
+        private async Task OpenSessionAsync(ServerProfile server)
         {
             try
             {
@@ -28,9 +28,9 @@ namespace EASendMail
                 }
 
                 currentServer = server.Copy();
-                isConnected = false;
+                sendingData = false;
                 isSslConnection = false;
-                isClosed = false;
+                startTlsOffered = false;
                 await InternalConnect(currentServer.Server, currentServer.Port);
 
                 async Task SecureAsync()
@@ -97,9 +97,9 @@ namespace EASendMail
                     await CheckResponseAsync();
                     currentServer.EHLO = true;
                     string reply = await SendHelloAsync(currentServer, false);
-                    if (!isClosed && connectType == ConnectionType.ConnectTryTLS)
+                    if (!startTlsOffered && connectType == ConnectionType.ConnectTryTLS)
                     {
-                        await ExecuteCommandAsync(currentServer, true, reply);
+                        await AuthenticateAsync(currentServer, true, reply);
                         return;
                     }
 
@@ -130,7 +130,7 @@ namespace EASendMail
             }
         }
 
-        private async Task HandshakeAsync(AddressCollection2 recipients, MailAddress2 sender)
+        private async Task ReadPipelinedRepliesAsync(AddressCollection2 recipients, MailAddress2 sender)
         {
             string text = "";
             string[] lines = null;

@@ -132,7 +132,7 @@ namespace EASendMail
             await this.AppendLogFileAsync(data);
 
             string strReceived;
-            strReceived = await this.LoginAsync(url, currentServer.User, currentServer.Password, server.AuthType, arr, mailboxTo);
+            strReceived = await this.PostXmlAsync(url, currentServer.User, currentServer.Password, server.AuthType, arr, mailboxTo);
             StatusEventArgs args;
             // Disconnecting is raised once the reply arrives and before it is parsed, so handlers
             // see it even when the reply reports an error.
@@ -179,7 +179,7 @@ namespace EASendMail
 
         private async Task<string> SendHelloAsync(ServerProfile server, bool authenticate)
         {
-            isAuthenticated = false;
+            pipeliningOffered = false;
 
             // EHLO is required for credentials and for delivery notifications, since both depend
             // on extensions that HELO does not report.
@@ -224,34 +224,34 @@ namespace EASendMail
             string val3 = val2.ToUpper();
             if (val3.IndexOf("STARTTLS") != -1)
             {
-                // isClosed records whether the server advertised STARTTLS.
-                this.isClosed = true;
+                // startTlsOffered records whether the server advertised STARTTLS.
+                this.startTlsOffered = true;
             }
             else
             {
-                this.isClosed = false;
+                this.startTlsOffered = false;
             }
 
-            // isAuthenticated here only records whether PIPELINING was advertised.
-            // ExecuteCommandAsync runs after this point.
+            // pipeliningOffered records whether PIPELINING was advertised. AuthenticateAsync runs
+            // after this point.
             if (val3.IndexOf("PIPELINING") != -1)
             {
-                isAuthenticated = true;
+                pipeliningOffered = true;
             }
             else
             {
-                isAuthenticated = false;
+                pipeliningOffered = false;
             }
 
             // The match needs "DSN" at the end of a line, so a keyword that merely contains DSN,
-            // or DSN as the last line with no line break after it, does not set isEhlo.
+            // or DSN as the last line with no line break after it, does not set dsnOffered.
             if (val3.IndexOf("DSN\r\n") != -1)
             {
-                isEhlo = true;
+                dsnOffered = true;
             }
             else
             {
-                isEhlo = false;
+                dsnOffered = false;
                 // A missing DSN extension is fatal only when notifications were requested and
                 // errors for them are not ignored.
                 if (server.DeliveryNotification != DeliveryNotify.None && server.IgnoreDeliveryNotificationError == false)
@@ -264,11 +264,11 @@ namespace EASendMail
                     };
                 }
             }
-            await ExecuteCommandAsync(server, authenticate, val3);
+            await AuthenticateAsync(server, authenticate, val3);
             return val3;
         }
 
-        private async Task<string> ExecuteCommandAsync(ServerProfile server, bool authenticate, string val)
+        private async Task<string> AuthenticateAsync(ServerProfile server, bool authenticate, string val)
         {
             // Sign-in is skipped, and the greeting returned unchanged, unless authentication is
             // requested and both user and password are non-empty.
@@ -395,7 +395,7 @@ namespace EASendMail
                 // The token is stored on the instance so the connection steps that follow can
                 // observe cancellation of this action.
                 cancellationToken = token;
-                return SendEhloAsync(server);
+                return OpenSessionAsync(server);
             });
         }
     }

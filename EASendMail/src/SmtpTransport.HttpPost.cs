@@ -19,10 +19,10 @@ namespace EASendMail
 
         /// <summary>
         /// Posts a raw message with a bearer token and returns the server's reply as text. Every
-        /// stage of the exchange is appended to the conversation log and passed to LoadAsync in the
-        /// same order.
+        /// stage of the exchange is appended to the conversation log and written to the log file in
+        /// the same order.
         /// </summary>
-        private async Task<String> GetMailResponse(String url, String access_token, byte[] email)
+        private async Task<String> PostMessageAsync(String url, String access_token, byte[] email)
         {
             try
             {
@@ -175,7 +175,7 @@ namespace EASendMail
         /// other auth type uses network credentials. anchorMailbox must not be null, and an empty
         /// value omits the header.
         /// </summary>
-        private async Task<string> LoginAsync(string url, string user, string password, AuthType authType, byte[] soapData, string anchorMailbox)
+        private async Task<string> PostXmlAsync(string url, string user, string password, AuthType authType, byte[] soapData, string anchorMailbox)
         {
             try
             {
@@ -228,7 +228,7 @@ namespace EASendMail
                 EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref authorizedTokens).InvocationList?.Invoke(this, new StatusEventArgs() { Status = "Authorized" });
 
 
-                // The upload loop matches the one in GetMailResponse: 8191-byte chunks, a
+                // The upload loop matches the one in PostMessageAsync: 8191-byte chunks, a
                 // per-chunk timeout and progress after each chunk.
                 int offset = 0;
                 int remaining = soapData.Length - offset;
@@ -312,18 +312,18 @@ namespace EASendMail
             }
             catch (Exception ex)
             {
-                // Unlike GetMailResponse, every failure here, HTTP errors included, is only logged
+                // Unlike PostMessageAsync, every failure here, HTTP errors included, is only logged
                 // and rethrown with no status-code translation.
                 conversation.Append(ex.ToString());
                 throw ex;
             }
         }
         /// <summary>
-        /// Sends the final request for the given server profile. The profile is copied and the
-        /// conversation log, current command and failed recipients are reset first, so the log
-        /// holds only this exchange.
+        /// Sends the message through the Gmail API for the given server profile. The profile is
+        /// copied and the conversation log, current command and failed recipients are reset first,
+        /// so the log holds only this exchange.
         /// </summary>
-        private async Task HttpLogoutAsync(ServerProfile server, byte[] data)
+        private async Task SendGmailApiAsync(ServerProfile server, byte[] data)
         {
             currentServer = server.Copy();
             String serverName = currentServer.Server;
@@ -342,7 +342,7 @@ namespace EASendMail
             await AppendLogFileAsync("Prepare PostData\r\n");
 
             // The message goes up as message/rfc822 with the access token (the password) as the bearer token.
-            await GetMailResponse(serverName, currentServer.Password, data);
+            await PostMessageAsync(serverName, currentServer.Password, data);
 
             // The disconnecting event fires only after the request returns successfully. A failed
             // post throws before it is raised.

@@ -100,7 +100,7 @@ namespace EASendMail
             // Runs exactly once; the loop only gives the body a block shape.
             do
             {
-                if (!this.isAuthenticated || !this.currentServer.PIPELINING)
+                if (!this.pipeliningOffered || !this.currentServer.PIPELINING)
                 {
                     SmtpResponse ret = await GetSmtpResponse();
                     reply = ret.Code;
@@ -116,7 +116,7 @@ namespace EASendMail
 
                 // A server greeted with HELO does not offer DSN, so notification is dropped when
                 // the profile says such errors may be ignored.
-                if (!this.isEhlo && this.currentServer.IgnoreDeliveryNotificationError)
+                if (!this.dsnOffered && this.currentServer.IgnoreDeliveryNotificationError)
                 {
                     notify = DeliveryNotify.None;
                 }
@@ -179,9 +179,9 @@ namespace EASendMail
 
                     // Replies are read one per command only when pipelining is off or the session
                     // is unauthenticated; otherwise the RCPT replies stay queued and are consumed
-                    // by HandshakeAsync after DATA is sent, so per-recipient failures are not seen
+                    // by ReadPipelinedRepliesAsync after DATA is sent, so per-recipient failures are not seen
                     // here.
-                    if (!this.isAuthenticated || !this.currentServer.PIPELINING)
+                    if (!this.pipeliningOffered || !this.currentServer.PIPELINING)
                     {
                         SmtpResponse ret = await GetSmtpResponse();
                         reply = ret.Code;
@@ -237,7 +237,7 @@ namespace EASendMail
                     }
                 }
 
-                if (!this.isAuthenticated || !this.currentServer.PIPELINING)
+                if (!this.pipeliningOffered || !this.currentServer.PIPELINING)
                 {
                     // Reached only when every recipient was rejected; reply and replyMsg still
                     // hold the last recipient's rejection, which becomes the thrown error.
@@ -253,7 +253,7 @@ namespace EASendMail
 
                     await SendStringAsync(currentCommand);
 
-                    if (!this.isAuthenticated || !this.currentServer.PIPELINING)
+                    if (!this.pipeliningOffered || !this.currentServer.PIPELINING)
                     {
                         SmtpResponse ret = await GetSmtpResponse();
                         reply = ret.Code;
@@ -273,14 +273,14 @@ namespace EASendMail
                         // In pipelined mode this collects the replies queued for MAIL FROM, each
                         // RCPT TO and DATA; it must run before the body is written or the body
                         // would be sent ahead of those replies.
-                        await this.HandshakeAsync(recipients, from);
+                        await this.ReadPipelinedRepliesAsync(recipients, from);
                     }
 
-                    // isConnected and the pending counters are set around the body write only;
-                    // isConnected is cleared again before the final reply is read.
-                    this.isConnected = true;
-                    this.bytesPending = 0;
-                    this.pendingLines = data.Length;
+                    // sendingData and the progress counters are set around the body write only;
+                    // sendingData is cleared again before the final reply is read.
+                    this.sendingData = true;
+                    this.bytesSent = 0;
+                    this.bytesTotal = data.Length;
 
                     // Display Content
                     this.currentCommand = (string.Format("[Data Stream: {0}]\r\n", data.Length));
@@ -290,7 +290,7 @@ namespace EASendMail
 
                     await SendBytesAsync(data);
 
-                    this.isConnected = false;
+                    this.sendingData = false;
 
                     SmtpResponse replyRet = await GetSmtpResponse();
                     reply = replyRet.Code;
@@ -372,10 +372,10 @@ namespace EASendMail
             string postContent = bodyBuilder.ToString();
             postDataBuffer = System.Text.Encoding.UTF8.GetBytes(postContent);
 
-            this.isConnected = true;
+            this.sendingData = true;
 
-            str = await this.LoginAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
-            this.isConnected = false;
+            str = await this.PostXmlAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
+            this.sendingData = false;
 
             Windows.Data.Xml.Dom.XmlDocument objDoc = new Windows.Data.Xml.Dom.XmlDocument();
 

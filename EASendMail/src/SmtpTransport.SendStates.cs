@@ -58,7 +58,7 @@ namespace EASendMail
                                 }
                                 else if (protocol == ProtocolType.GmailApi)
                                 {
-                                    awaiter = transport.HttpLogoutAsync(Options, payload).GetAwaiter();
+                                    awaiter = transport.SendGmailApiAsync(Options, payload).GetAwaiter();
                                     step = 1;
                                 }
                                 else if (protocol == ProtocolType.ExchangeWebDav)
@@ -74,15 +74,15 @@ namespace EASendMail
                                     string text = "";
                                     int offset = 0;
                                     int length = 0;
-                                    // The sender is taken from the From header only when Settings
-                                    // is null; with no From header it stays null.
-                                    if (Settings == null && MailConstants.GetBetween(mime, "From", ref text, ref offset, ref length))
-                                        Settings = new MailAddress2(text);
+                                    // The sender is taken from the From header only when none
+                                    // was given; with no From header it stays null.
+                                    if (From == null && MailConstants.GetBetween(mime, "From", ref text, ref offset, ref length))
+                                        From = new MailAddress2(text);
 
                                     // Recipients come from the headers only when none were
                                     // supplied; a supplied collection is used as given and the
                                     // headers are ignored.
-                                    if (State2 == null)
+                                    if (Recipients == null)
                                     {
                                         StringBuilder stringBuilder = new StringBuilder();
                                         ByteCursor header = mime.Clone();
@@ -106,7 +106,7 @@ namespace EASendMail
                                         // To addresses start the collection; Cc and then Bcc are
                                         // appended to it below, so duplicates across headers are
                                         // kept.
-                                        State2 = new AddressCollection2(stringBuilder.ToString(), true);
+                                        Recipients = new AddressCollection2(stringBuilder.ToString(), true);
                                         stringBuilder.Remove(0, stringBuilder.Length);
                                         // A fresh clone for each header name, so the Cc search
                                         // starts from the top of the message again.
@@ -122,7 +122,7 @@ namespace EASendMail
 
                                         AddressCollection2 addresses = new AddressCollection2(stringBuilder.ToString(), true);
                                         for (int i = 0; i < addresses.Count; i++)
-                                            State2.Add(addresses[i]);
+                                            Recipients.Add(addresses[i]);
 
                                         stringBuilder.Remove(0, stringBuilder.Length);
                                         header = mime.Clone();
@@ -137,10 +137,10 @@ namespace EASendMail
 
                                         addresses = new AddressCollection2(stringBuilder.ToString(), true);
                                         for (int j = 0; j < addresses.Count; j++)
-                                            State2.Add(addresses[j]);
+                                            Recipients.Add(addresses[j]);
                                     }
 
-                                    awaiter = transport.SendEhloAsync(Options).GetAwaiter();
+                                    awaiter = transport.OpenSessionAsync(Options).GetAwaiter();
                                     step = 3;
                                 }
                             }
@@ -151,7 +151,7 @@ namespace EASendMail
                                 awaiter.GetResult();
                                 if (step == 3)
                                 {
-                                    awaiter = transport.SendEnvelopeAsync(Settings, State2, payload).GetAwaiter();
+                                    awaiter = transport.SendEnvelopeAsync(From, Recipients, payload).GetAwaiter();
                                     step = 4;
                                 }
                                 else if (step == 4)
@@ -292,7 +292,7 @@ namespace EASendMail
                                         }
                                         else if (settings.Protocol == ProtocolType.GmailApi)
                                         {
-                                            current = transport.HttpLogoutAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
+                                            current = transport.SendGmailApiAsync(settings, message.u_EncodedContent(ProtocolType.ExchangeEWS)).GetAwaiter();
                                             step = 1;
                                         }
                                         else if (settings.Protocol == ProtocolType.ExchangeWebDav)
@@ -317,7 +317,7 @@ namespace EASendMail
                                         // copy, not on settings itself.
                                         ServerProfile profile = settings.Copy();
                                         profile.DeliveryNotification = message.DeliveryNotification;
-                                        current = transport.SendEhloAsync(profile).GetAwaiter();
+                                        current = transport.OpenSessionAsync(profile).GetAwaiter();
                                         step = 3;
                                     }
                                 }
@@ -494,7 +494,7 @@ namespace EASendMail
                                     throw new Exception("No SMTP server specified!");
                                 }
 
-                                current = transport.SendEhloAsync(settings).GetAwaiter();
+                                current = transport.OpenSessionAsync(settings).GetAwaiter();
                                 step = 0;
                             }
                             else
@@ -582,13 +582,13 @@ namespace EASendMail
             private TaskAwaiter pendingAwaiter;
             public ServerProfile Options;
             public byte[] payload;
-            public MailAddress2 Settings;
-            public AddressCollection2 State2;
+            public MailAddress2 From;
+            public AddressCollection2 Recipients;
         }
 
         private Task SendRawCoreAsync(ServerProfile server, byte[] content, MailAddress2 from, AddressCollection2 recipients)
         {
-            var machine = new SendBytesStateMachine { Owner = this, State = -1, Builder = AsyncTaskMethodBuilder.Create(), Options = server, payload = content, Settings = from, State2 = recipients };
+            var machine = new SendBytesStateMachine { Owner = this, State = -1, Builder = AsyncTaskMethodBuilder.Create(), Options = server, payload = content, From = from, Recipients = recipients };
             machine.Builder.Start(ref machine);
             return machine.Builder.Task;
         }

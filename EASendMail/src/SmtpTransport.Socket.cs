@@ -154,9 +154,9 @@ namespace EASendMail
                 throw new Exception("An existing connection was forcibly closed by the remote host. (Exception from HRESULT: 0x80072746)");
             }
 
-            // Sent data is only echoed to the log and LoadAsync while isConnected is false, so
+            // Sent data is only echoed to the log and the log file while sendingData is false, so
             // message body chunks are kept out of the session log.
-            if (isConnected == false)
+            if (sendingData == false)
             {
                 string log = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
                 conversation.Append(log);
@@ -222,7 +222,7 @@ namespace EASendMail
         }
 
         /// <summary>
-        /// Sends the body in chunks of 8191 bytes. While isConnected is true, the last chunk
+        /// Sends the body in chunks of 8191 bytes. While sendingData is true, the last chunk
         /// carries the end-of-data marker and progress is raised after each chunk.
         /// </summary>
         async Task SendBytesAsync(byte[] body)
@@ -246,7 +246,7 @@ namespace EASendMail
 
                 // The last chunk is the one that holds all remaining bytes. For example, a
                 // 20000-byte body goes as 8191, 8191 and then 3618 bytes plus the marker.
-                if (isConnected && nLeft <= nPartSize)
+                if (sendingData && nLeft <= nPartSize)
                 {
                     // append CRLF.CRLF to the message body tail, in the single SMTP command
                     byte[] filler = new byte[] { 13, 10, 46, 13, 10 };
@@ -277,22 +277,22 @@ namespace EASendMail
                     nLeft = nLeft - buffer.Length;
                 }
 
-                if (isConnected)
+                if (sendingData)
                 {
-                    bytesPending = bytesPending + nPartSize;
+                    bytesSent = bytesSent + nPartSize;
 
-                    // Progress is capped at pendingLines, so Sent never reports more than Total.
-                    if (bytesPending >= pendingLines)
+                    // Progress is capped at bytesTotal, so Sent never reports more than Total.
+                    if (bytesSent >= bytesTotal)
                     {
-                        bytesPending = pendingLines;
+                        bytesSent = bytesTotal;
                     }
 
                     EventHandler<ProgressEventArgs> progressChanged = EventRegistrationTokenTable<EventHandler<ProgressEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref sendingDataStreamTokens).InvocationList;
                     if (progressChanged != null)
                     {
                         ProgressEventArgs args = new ProgressEventArgs();
-                        args.Sent = bytesPending;
-                        args.Total = pendingLines;
+                        args.Sent = bytesSent;
+                        args.Total = bytesTotal;
                         progressChanged(this, args);
                     }
                 }
