@@ -125,23 +125,23 @@ namespace EASendMail
 ";
  
             // The request is posted as UTF-8, matching the XML declaration.
-            byte[] arr = Encoding.UTF8.GetBytes(reqdata);
+            byte[] requestBytes = Encoding.UTF8.GetBytes(reqdata);
             conversation.Append("Prepare PostData\r\n");
             conversation.Append(data);
             await this.AppendLogFileAsync("Prepare PostData\r\n");
             await this.AppendLogFileAsync(data);
 
             string strReceived;
-            strReceived = await this.PostXmlAsync(url, currentServer.User, currentServer.Password, server.AuthType, arr, mailboxTo);
+            strReceived = await this.PostXmlAsync(url, currentServer.User, currentServer.Password, server.AuthType, requestBytes, mailboxTo);
             StatusEventArgs args;
             // Disconnecting is raised once the reply arrives and before it is parsed, so handlers
             // see it even when the reply reports an error.
-            EventHandler<StatusEventArgs> handler1 = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref disconnectingTokens).InvocationList;
-            if (handler1 != null)
+            EventHandler<StatusEventArgs> handler = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref disconnectingTokens).InvocationList;
+            if (handler != null)
             {
                 args = new StatusEventArgs();
                 args.Status = "Disconnecting ...";
-                handler1(this, args);
+                handler(this, args);
             }
 
             // Prefixes must be bound explicitly because SelectSingleNodeNS resolves them only
@@ -198,20 +198,18 @@ namespace EASendMail
                 await this.SendStringAsync(command);
             }
 
-            string val = "";
-            string val2 = "";
+            string code = "";
+            string text = "";
 
             SmtpResponse rec = await GetSmtpResponse();
-            val = rec.Code;
-            val2 = rec.Text;
-
-            char[] retCharArray = { '2' };
+            code = rec.Code;
+            text = rec.Text;
 
             // Any reply code not starting with '2' aborts the connection. The exception carries
             // the conversation so far and the last command for diagnosis.
-            if (val[0] != retCharArray[0])
+            if (code[0] != '2')
             {
-                throw new MailOperationException(val, val2)
+                throw new MailOperationException(code, text)
                 {
                     Context = conversation.ToString(),
                     Response = currentServer.Copy(),
@@ -221,8 +219,8 @@ namespace EASendMail
 
             // Feature keywords are matched case-insensitively by upper-casing the whole reply
             // once. The upper-cased text is what callers receive.
-            string val3 = val2.ToUpper();
-            if (val3.IndexOf("STARTTLS") != -1)
+            string features = text.ToUpper();
+            if (features.IndexOf("STARTTLS") != -1)
             {
                 // startTlsOffered records whether the server advertised STARTTLS.
                 this.startTlsOffered = true;
@@ -234,7 +232,7 @@ namespace EASendMail
 
             // pipeliningOffered records whether PIPELINING was advertised. AuthenticateAsync runs
             // after this point.
-            if (val3.IndexOf("PIPELINING") != -1)
+            if (features.IndexOf("PIPELINING") != -1)
             {
                 pipeliningOffered = true;
             }
@@ -245,7 +243,7 @@ namespace EASendMail
 
             // The match needs "DSN" at the end of a line, so a keyword that merely contains DSN,
             // or DSN as the last line with no line break after it, does not set dsnOffered.
-            if (val3.IndexOf("DSN\r\n") != -1)
+            if (features.IndexOf("DSN\r\n") != -1)
             {
                 dsnOffered = true;
             }
@@ -264,20 +262,20 @@ namespace EASendMail
                     };
                 }
             }
-            await AuthenticateAsync(server, authenticate, val3);
-            return val3;
+            await AuthenticateAsync(server, authenticate, features);
+            return features;
         }
 
-        private async Task<string> AuthenticateAsync(ServerProfile server, bool authenticate, string val)
+        private async Task<string> AuthenticateAsync(ServerProfile server, bool authenticate, string reply)
         {
             // Sign-in is skipped, and the greeting returned unchanged, unless authentication is
             // requested and both user and password are non-empty.
             if (!authenticate || server.User.Length == 0 || server.Password.Length == 0)
             {
-                return val;
+                return reply;
             }
 
-            string strReceived = val;
+            string strReceived = reply;
             int authPos = strReceived.IndexOf("AUTH ");
             AuthType authType = server.AuthType;
 
@@ -377,15 +375,15 @@ namespace EASendMail
             StatusEventArgs args;
             // Authorized is raised after any selected method returns, and also for the default
             // case, where no sign-in command is sent.
-            EventHandler<StatusEventArgs> handler1 = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref authorizedTokens).InvocationList;
-            if (handler1 != null)
+            EventHandler<StatusEventArgs> handler = EventRegistrationTokenTable<EventHandler<StatusEventArgs>>.GetOrCreateEventRegistrationTokenTable(ref authorizedTokens).InvocationList;
+            if (handler != null)
             {
                 args = new StatusEventArgs();
                 args.Status = "Authorized";
-                handler1(this, args);
+                handler(this, args);
             }
 
-            return val;
+            return reply;
         }
 
         public IAsyncAction ConnectAsync(ServerProfile server)

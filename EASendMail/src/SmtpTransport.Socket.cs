@@ -114,22 +114,22 @@ namespace EASendMail
             var writer = new DataWriter();
             writer.WriteBytes(buffer);
 
-            CancellationTokenSource cts1 = new CancellationTokenSource();
+            CancellationTokenSource cts = new CancellationTokenSource();
             uint len = 0;
 
             try
             {
                 // timeout is in seconds. For example, 30 gives a 30000 ms timer.
-                cts1.CancelAfter(timeout * 1000);
+                cts.CancelAfter(timeout * 1000);
                 if (cancellationToken == CancellationToken.None)
                 {
-                    len = await socket.OutputStream.WriteAsync(writer.DetachBuffer()).AsTask(cts1.Token);
+                    len = await socket.OutputStream.WriteAsync(writer.DetachBuffer()).AsTask(cts.Token);
                 }
                 else
                 {
                     // A linked source lets either the caller's token or the timer end the write.
                     // Checking the timer afterwards tells which one fired.
-                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token))
+                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts.Token))
                     {
                         len = await socket.OutputStream.WriteAsync(writer.DetachBuffer()).AsTask(linkedCts.Token);
                     }
@@ -137,7 +137,7 @@ namespace EASendMail
             }
             catch (TaskCanceledException ex)
             {
-                if (cts1.IsCancellationRequested)
+                if (cts.IsCancellationRequested)
                 {
                     throw new Exception("A connection attempt failed because the connected party did not properly respond after a period of time, or established connection failed because connected host has failed to respond. (Exception from HRESULT: 0x8007274c)");
                 }
@@ -146,7 +146,7 @@ namespace EASendMail
                     throw new Exception("Operation was cancelled!");
                 }
             }
-            cts1.Dispose();
+            cts.Dispose();
 
             // Zero bytes written is treated as the connection having been closed by the peer.
             if (len == 0)
@@ -172,18 +172,18 @@ namespace EASendMail
             reader.InputStreamOptions = InputStreamOptions.Partial;
             uint len = 0;
             byte[] buffer = null;
-            CancellationTokenSource cts1 = new CancellationTokenSource();
+            CancellationTokenSource cts = new CancellationTokenSource();
 
             try
             {
-                cts1.CancelAfter(timeout * 1000);
+                cts.CancelAfter(timeout * 1000);
                 if (cancellationToken == CancellationToken.None)
                 {
-                    len = await reader.LoadAsync(8192).AsTask(cts1.Token);
+                    len = await reader.LoadAsync(8192).AsTask(cts.Token);
                 }
                 else
                 {
-                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts1.Token))
+                    using (CancellationTokenSource linkedCts = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, cts.Token))
                     {
                         len = await reader.LoadAsync(8192).AsTask(linkedCts.Token);
                     }
@@ -191,7 +191,7 @@ namespace EASendMail
             }
             catch (TaskCanceledException ex)
             {
-                if (cts1.IsCancellationRequested)
+                if (cts.IsCancellationRequested)
                 {
                     throw new Exception("A connection attempt failed because the connected party did not properly respond after a period of time, or established connection failed because connected host has failed to respond. (Exception from HRESULT: 0x8007274c)");
                 }
@@ -200,7 +200,7 @@ namespace EASendMail
                     throw new Exception("Operation was cancelled!");
                 }
             }
-            cts1.Dispose();
+            cts.Dispose();
 
             // A completed load of zero bytes means the server closed the stream.
             if (len == 0)
@@ -230,14 +230,14 @@ namespace EASendMail
             int nCurPos = 0;
             int nLeft = body.Length;
 
-            int nChuckSize = 8192 - 1;
+            int nChunkSize = 8192 - 1;
             int nPartSize = 0;
 
             while (nLeft > 0)
             {
-                if (nLeft > nChuckSize)
+                if (nLeft > nChunkSize)
                 {
-                    nPartSize = nChuckSize;
+                    nPartSize = nChunkSize;
                 }
                 else
                 {
