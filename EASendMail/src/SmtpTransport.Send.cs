@@ -350,11 +350,11 @@ namespace EASendMail
         /// </summary>
         private async Task PostRemoteQueueCoreAsync(ServerProfile account, MailMessage message, string instanceName, string serverUrl, string userName, string password)
         {
-            string str;
+            string responseText;
             System.Text.StringBuilder bodyBuilder = new System.Text.StringBuilder();
             byte[] postDataBuffer = BuildMessageBytes(this, account, message);
             bodyBuilder.Append("<?xml version=\"1.0\" encoding=\"UTF-8\"?>");
-            bodyBuilder.Append(string.Format("<EARequestBody><QueueRequest>"));
+            bodyBuilder.Append("<EARequestBody><QueueRequest>");
             if (instanceName != null)
             {
                 bodyBuilder.Append(string.Format("<Instance>{0}</Instance>", instanceName));
@@ -368,18 +368,18 @@ namespace EASendMail
             bodyBuilder.Append(System.Text.Encoding.UTF8.GetString(base64Content, 0, base64Content.Length));
 
             bodyBuilder.Append("</PostData>");
-            bodyBuilder.Append(string.Format("</QueueRequest></EARequestBody>"));
+            bodyBuilder.Append("</QueueRequest></EARequestBody>");
             string postContent = bodyBuilder.ToString();
             postDataBuffer = System.Text.Encoding.UTF8.GetBytes(postContent);
 
             this.sendingData = true;
 
-            str = await this.PostXmlAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
+            responseText = await this.PostXmlAsync(serverUrl, userName, password, AuthType.AuthLogin, postDataBuffer, "");
             this.sendingData = false;
 
             Windows.Data.Xml.Dom.XmlDocument objDoc = new Windows.Data.Xml.Dom.XmlDocument();
 
-            objDoc.LoadXml(str);
+            objDoc.LoadXml(responseText);
             Windows.Data.Xml.Dom.IXmlNode nodeResult = objDoc.DocumentElement;
 
             Windows.Data.Xml.Dom.IXmlNode nodeTemp = ((Windows.Data.Xml.Dom.IXmlNodeSelector)nodeResult).SelectSingleNode("QueueResponse/ResponseCode");
@@ -486,13 +486,13 @@ namespace EASendMail
                 }
             }
 
-            string downloadUrl = url;
+            string submissionUrl = url;
             // The submission address is built from the URL up to and including "/user/", with a
             // fixed marker segment appended after it.
             if ((pos = url.IndexOf("/" + user + "/")) != -1)
             {
-                downloadUrl = url.Substring(0, pos + user.Length + 2);
-                downloadUrl += "##DavMailSubmissionURI##/";
+                submissionUrl = url.Substring(0, pos + user.Length + 2);
+                submissionUrl += "##DavMailSubmissionURI##/";
             }
 
             // The conversation log, current command and failed recipients are reset so this
@@ -519,7 +519,7 @@ namespace EASendMail
 
             try
             {
-                await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
+                await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, submissionUrl);
 
                 if (statusHandler != null)
                 {
@@ -549,7 +549,7 @@ namespace EASendMail
             // reauth and request again
             await this.FormBasedAuthenticationAsync(url, account);
 
-            await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, downloadUrl);
+            await this.DavPutMailAsync(url, this.currentServer.User, this.currentServer.Password, content, submissionUrl);
 
             if (statusHandler != null)
             {

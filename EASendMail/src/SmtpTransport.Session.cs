@@ -233,15 +233,14 @@ namespace EASendMail
 
             }
         }
-        private Task CloseAsync(CancellationToken token)
+        private Task StartResetAsync(CancellationToken token)
         {
-            string empty = "";
-            this.lastError = empty;
+            this.lastError = "";
             // The token is stored in a field for the reset exchange to use.
             cancellationToken = token;
             return ResetCoreAsync();
         }
-        private Task CancelAsync(CancellationToken token)
+        private Task StartQuitAsync(CancellationToken token)
         {
             // Cancellation is turned off before QUIT so the quit exchange itself is not cancelled.
             cancellationToken = CancellationToken.None;

@@ -30,23 +30,23 @@ namespace EASendMail
 					}
 				}
 
-				String user2 = user;
+				String userName = user;
 				String pass = password;
 				String domain = "";
-				int nSlash = user2.IndexOf("\\");
+				int nSlash = userName.IndexOf("\\");
 				if (nSlash != -1)
 				{
-					domain = user2.Substring(0, nSlash);
-					user2 = user2.Substring(nSlash + 1);
+					domain = userName.Substring(0, nSlash);
+					userName = userName.Substring(nSlash + 1);
 				}
 
 				if (domain.Length == 0)
 				{
-					request.Credentials = new NetworkCredential(user2, pass);
+					request.Credentials = new NetworkCredential(userName, pass);
 				}
 				else
 				{
-					request.Credentials = new NetworkCredential(user2, pass, domain);
+					request.Credentials = new NetworkCredential(userName, pass, domain);
 				}
 
 				// HTTP PUT
@@ -171,11 +171,11 @@ namespace EASendMail
 					moveRequest = WebRequest.Create(url) as HttpWebRequest;
 					if (domain.Length == 0)
 					{
-						moveRequest.Credentials = new NetworkCredential(user2, pass);
+						moveRequest.Credentials = new NetworkCredential(userName, pass);
 					}
 					else
 					{
-						moveRequest.Credentials = new NetworkCredential(user2, pass, domain);
+						moveRequest.Credentials = new NetworkCredential(userName, pass, domain);
 					}
 
 					if (cookies != null)
@@ -256,11 +256,11 @@ namespace EASendMail
 				moveRequest = WebRequest.Create(url) as HttpWebRequest;
 				if (domain.Length == 0)
 				{
-					moveRequest.Credentials = new NetworkCredential(user2, pass);
+					moveRequest.Credentials = new NetworkCredential(userName, pass);
 				}
 				else
 				{
-					moveRequest.Credentials = new NetworkCredential(user2, pass, domain);
+					moveRequest.Credentials = new NetworkCredential(userName, pass, domain);
 				}
 
 				if (cookies != null)

@@ -342,9 +342,9 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction ResetAsync()
         {
-            // Reset runs CloseAsync, which closes the connection without the goodbye that
-            // QuitAsync sends through CancelAsync.
-            return AsyncInfo.Run(CloseAsync);
+            // Reset sends RSET through StartResetAsync and keeps the connection, unlike QuitAsync,
+            // which says goodbye through StartQuitAsync and closes it.
+            return AsyncInfo.Run(StartResetAsync);
         }
 
         ///
@@ -353,7 +353,7 @@ namespace EASendMail
 
         public Windows.Foundation.IAsyncAction QuitAsync()
         {
-            return AsyncInfo.Run(CancelAsync);
+            return AsyncInfo.Run(StartQuitAsync);
         }
 
         /// <summary>
