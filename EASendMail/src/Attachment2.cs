@@ -184,7 +184,7 @@ namespace EASendMail
                 else
                     m_name = value.Substring(pos + 1).Trim();
 
-                string strType = MailConstants.aof(m_name);
+                string strType = MailConstants.GetMimeType(m_name);
 
                 string strInfo = MailConstants.getEncodedHeaderValue(m_name, Charset, m_headerEncoding);
 

@@ -24,23 +24,23 @@ namespace EASendMail
 		/// <summary>
 		/// Throws if value is null.
 		/// </summary>
-		public void Write4( ByteString value )
+		public void Write( ByteString value )
 			{
-			this.Write3( value.Bytes, 0, value.Length );
+			this.Write( value.Bytes, 0, value.Length );
 			}
 			
-		public void Write3( byte[] buffer, int offset, int count )
+		public void Write( byte[] buffer, int offset, int count )
 			{
 			this.stream.Write(buffer, offset, count);
 			}
 			
-		public void Write2( byte[] buffer )
+		public void Write( byte[] buffer )
 			{
 			this.stream.Write(buffer, 0, buffer.Length);
 			}
 			
 
-		public void WriteByte2( byte value )
+		public void WriteByte( byte value )
 			{
 			this.stream.WriteByte(value);
 			}

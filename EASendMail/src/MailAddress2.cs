@@ -146,7 +146,7 @@ namespace EASendMail
                 {
                     // Only brackets and whitespace are trimmed here, not quotes, before
                     // AddressHelper.ConvertAddress runs.
-                    m_Address = AddressHelper.ConvertAddress(value.Trim(WhiteSpaceChars2));
+                    m_Address = AddressHelper.ToAsciiAddress(value.Trim(WhiteSpaceChars2));
                 }
             }
         }
@@ -155,7 +155,7 @@ namespace EASendMail
         {
             get
             {
-                return AddressHelper.ConvertAddress2(m_Address);
+                return AddressHelper.ToUnicodeAddress(m_Address);
             }
         }
 

@@ -29,7 +29,7 @@ namespace EASendMail
         }
 
         /// <summary>The default HELO/EHLO domain: this machine's host name.</summary>
-        internal static string ans()
+        internal static string GetLocalHostName()
         {
             try
             {
@@ -391,7 +391,7 @@ namespace EASendMail
         }
 
         /// <summary>The MIME type that a file name's extension stands for.</summary>
-        internal static string aof(string fileName)
+        internal static string GetMimeType(string fileName)
         {
             string[] types =
             {
@@ -400,7 +400,7 @@ namespace EASendMail
                 ".jpeg", "image/jpeg", ".png", "image/png", ".bmp", "image/bmp", ".svg", "image/svg+xml", ".pdf", "application/pdf",
                 ".zip", "application/zip", ".json", "application/json", ".doc", "application/msword", ".xls", "application/vnd.ms-excel"
             };
-            string extension = Path.GetExtension(getfilename(fileName));
+            string extension = Path.GetExtension(GetFileName(fileName));
             for (int i = 0; i < types.Length; i += 2)
             {
                 if (string.Compare(extension, types[i], StringComparison.OrdinalIgnoreCase) == 0)
@@ -410,7 +410,7 @@ namespace EASendMail
         }
 
         /// <summary>The file name at the end of a path or URL.</summary>
-        internal static string getfilename(string path)
+        internal static string GetFileName(string path)
         {
             int end = path.IndexOfAny("?#".ToCharArray());
             if (end != -1)
@@ -447,12 +447,12 @@ namespace EASendMail
     /// <summary>Converts the domain of an address between its Unicode and its ASCII (IDN) form.</summary>
     internal static class AddressHelper
     {
-        internal static string ConvertAddress(string address)
+        internal static string ToAsciiAddress(string address)
         {
             return MapDomain(address, true);
         }
 
-        internal static string ConvertAddress2(string address)
+        internal static string ToUnicodeAddress(string address)
         {
             return MapDomain(address, false);
         }

@@ -1908,7 +1908,7 @@ namespace EASendMail
                 return sNewImage;
             }
 
-            string sOrigName = MailConstants.getfilename(src);
+            string sOrigName = MailConstants.GetFileName(src);
 
             if (string.Compare(sTemp, 0, "file://", 0, "file://".Length, StringComparison.OrdinalIgnoreCase) == 0)
             {

@@ -14,7 +14,7 @@ namespace EASendMail
         private string drafts = "drafts";
         private string password = "";
 		private string alias = "";
-		private string heloDomain = MailConstants.ans();
+		private string heloDomain = MailConstants.GetLocalHostName();
 		private string mailFrom = "";
 		private short mxPreference;
 		private bool pipelining;
