@@ -724,7 +724,7 @@ namespace EASendMail
                 posFromMessageStart += 3;
             }
 
-            HeaderCollection2 hdl = MailReader_GetHeaders(data, posFromMessageStart);
+            HeaderCollection2 headers = MailReader_GetHeaders(data, posFromMessageStart);
 
             if (MailConstants.GetBetween(source, "subject", ref header, ref pos, ref posEOL))
             {
@@ -746,10 +746,10 @@ namespace EASendMail
 
             bool blackListOn = false;
 
-            int nHdlCount = hdl.Count;
+            int nHdlCount = headers.Count;
             for (int i = nHdlCount - 1; i >= 0; i--)
             {
-                HeaderItem2 item = hdl[i];
+                HeaderItem2 item = headers[i];
                 if (string.Compare(item.HeaderKey, "X-XXXXXXXXXXX", StringComparison.OrdinalIgnoreCase) != 0 &&
                     !filterSet.Contains(item.HeaderKey) &&
                      (string.Compare(item.HeaderKey, 0, "Content-", 0, "Content-".Length, StringComparison.OrdinalIgnoreCase) != 0))
@@ -819,11 +819,11 @@ namespace EASendMail
 
             StringBuilder sb = new StringBuilder();
 
-            ByteCursor offset2 = source.Clone();
+            ByteCursor cursor = source.Clone();
 
-            while (MailConstants.GetBetween(offset2, "To", ref header, ref pos, ref posEOL))
+            while (MailConstants.GetBetween(cursor, "To", ref header, ref pos, ref posEOL))
             {
-                offset2 += posEOL;
+                cursor += posEOL;
                 pos = 0;
                 posEOL = 0;
                 sb.Append(header);
@@ -833,10 +833,10 @@ namespace EASendMail
             _To = new AddressCollection2(sb.ToString(), true);
             sb.Remove(0, sb.Length);
 
-            offset2 = source.Clone();
-            while (MailConstants.GetBetween(offset2, "Cc", ref header, ref pos, ref posEOL))
+            cursor = source.Clone();
+            while (MailConstants.GetBetween(cursor, "Cc", ref header, ref pos, ref posEOL))
             {
-                offset2 += posEOL;
+                cursor += posEOL;
                 pos = 0;
                 posEOL = 0;
                 sb.Append(header);
@@ -846,11 +846,11 @@ namespace EASendMail
             _Cc = new AddressCollection2(sb.ToString(), true);
             sb.Remove(0, sb.Length);
 
-            offset2 = source.Clone();
+            cursor = source.Clone();
 
-            while (MailConstants.GetBetween(offset2, "Bcc", ref header, ref pos, ref posEOL))
+            while (MailConstants.GetBetween(cursor, "Bcc", ref header, ref pos, ref posEOL))
             {
-                offset2 += posEOL;
+                cursor += posEOL;
                 pos = 0;
                 posEOL = 0;
                 sb.Append(header);
@@ -923,11 +923,11 @@ namespace EASendMail
             int nTotal = children.Count;
             for (int nIndex = 0; nIndex < nTotal; nIndex++)
             {
-                IMimePartPtr mo = children[nIndex];
-                if (mo.MimeParts.Count > 0)
-                    MailReader_RetrieveMessageParts(att, mo.MimeParts);
+                IMimePartPtr child = children[nIndex];
+                if (child.MimeParts.Count > 0)
+                    MailReader_RetrieveMessageParts(att, child.MimeParts);
                 else
-                    att.Add(mo);
+                    att.Add(child);
             }
         }
 
@@ -1407,24 +1407,24 @@ namespace EASendMail
             DateTime dt = System.DateTime.Now;
 
             string currentDT = MailConstants.getMimeBoundary(key, QuoteStyle.EASendMailStyle, dt.Ticks, 0);
-            string c1 = currentDT.Substring(1);
+            string id = currentDT.Substring(1);
 
             if (style == QuoteStyle.EASendMailStyle)
             {
-                int atPos = c1.LastIndexOf('@');
+                int atPos = id.LastIndexOf('@');
                 if (atPos != -1)
-                    sb.Append(c1.Substring(0, atPos - 1));
+                    sb.Append(id.Substring(0, atPos - 1));
                 else
-                    sb.Append(c1.Substring(0, c1.Length - 1));
+                    sb.Append(id.Substring(0, id.Length - 1));
 
                 sb.Append("{0}");
             }
             else
             {
                 sb.Append("----=_NextPart_000_000{0}_");
-                sb.Append(c1.Substring(0, 8).ToUpper());
+                sb.Append(id.Substring(0, 8).ToUpper());
                 sb.Append(".");
-                sb.Append(c1.Substring(9, 8).ToUpper());
+                sb.Append(id.Substring(9, 8).ToUpper());
             }
 
             return sb.ToString();
@@ -2505,7 +2505,7 @@ namespace EASendMail
 
             Encoding enc = System.Text.Encoding.GetEncoding(_Charset);
             IMimePartPtr tempMsg = new MimePart();
-            IMimePartPtr msg2 = new MimePart();
+            IMimePartPtr rootPart = new MimePart();
 
             string textContentType = string.Format("text/plain;{0}charset=\"{1}\"", MailConstants.CRLFTAB, _Charset);
             string htmlContentType = string.Format("text/html;{0}charset=\"{1}\"", MailConstants.CRLFTAB, _Charset);
@@ -2594,13 +2594,13 @@ namespace EASendMail
 
                 if (objICalendar != null)
                 {
-                    IMimePartPtr cal2 = new MimePart();
-                    cal2.TransferEncoding = ContentTransferEncoding.Encoding7bit;
-                    cal2.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
+                    IMimePartPtr calendarPart = new MimePart();
+                    calendarPart.TransferEncoding = ContentTransferEncoding.Encoding7bit;
+                    calendarPart.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
                         _Charset, ICSMethod)));
-                    cal2.UnencodeContent = objICalendar.UnencodeContent;
-                    cal2.Charset = _Charset;
-                    tempMsg.MimeParts.Add(cal2);
+                    calendarPart.UnencodeContent = objICalendar.UnencodeContent;
+                    calendarPart.Charset = _Charset;
+                    tempMsg.MimeParts.Add(calendarPart);
                 }
 
                 tempMsg.Boundary = string.Format(_MimeSplitor, "0");
@@ -2614,16 +2614,16 @@ namespace EASendMail
 
                 if (objICalendar != null)
                 {
-                    IMimePartPtr cal2 = new MimePart();
-                    cal2.TransferEncoding = ContentTransferEncoding.Encoding7bit;
-                    cal2.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
+                    IMimePartPtr calendarPart = new MimePart();
+                    calendarPart.TransferEncoding = ContentTransferEncoding.Encoding7bit;
+                    calendarPart.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
                         _Charset, ICSMethod)));
-                    cal2.UnencodeContent = objICalendar.UnencodeContent;
-                    cal2.Charset = _Charset;
+                    calendarPart.UnencodeContent = objICalendar.UnencodeContent;
+                    calendarPart.Charset = _Charset;
                     IMimePartPtr bodyPart = tempMsg;
                     tempMsg = new MimePart();
                     tempMsg.MimeParts.Add(bodyPart);
-                    tempMsg.MimeParts.Add(cal2);
+                    tempMsg.MimeParts.Add(calendarPart);
                     tempMsg.Boundary = string.Format(_MimeSplitor, "0");
                 }
             }
@@ -2640,16 +2640,16 @@ namespace EASendMail
 
                 if (objICalendar != null && hasBody)
                 {
-                    IMimePartPtr cal2 = new MimePart();
-                    cal2.TransferEncoding = ContentTransferEncoding.Encoding7bit;
-                    cal2.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
+                    IMimePartPtr calendarPart = new MimePart();
+                    calendarPart.TransferEncoding = ContentTransferEncoding.Encoding7bit;
+                    calendarPart.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
                         _Charset, ICSMethod)));
-                    cal2.UnencodeContent = objICalendar.UnencodeContent;
-                    cal2.Charset = _Charset;
+                    calendarPart.UnencodeContent = objICalendar.UnencodeContent;
+                    calendarPart.Charset = _Charset;
                     IMimePartPtr bodyPart = tempMsg;
                     tempMsg = new MimePart();
                     tempMsg.MimeParts.Add(bodyPart);
-                    tempMsg.MimeParts.Add(cal2);
+                    tempMsg.MimeParts.Add(calendarPart);
                     tempMsg.Boundary = string.Format(_MimeSplitor, "0");
                 }
             }
@@ -2658,25 +2658,25 @@ namespace EASendMail
             {
                 if (hasBody)
                 {
-                    IMimePartPtr msg3 = new MimePart();
-                    msg3.MimeParts.Add(tempMsg);
+                    IMimePartPtr relatedPart = new MimePart();
+                    relatedPart.MimeParts.Add(tempMsg);
 
                     // put html attachment body into related mime-part
                     for (int i = 0; i < MimeParts.Count; i++)
                     {
                         IMimePartPtr item = MimeParts[i];
                         if (item.ContentID.Length > 0)
-                            msg3.MimeParts.Add(item);
+                            relatedPart.MimeParts.Add(item);
                     }
 
-                    if (msg3.MimeParts.Count > 1)
+                    if (relatedPart.MimeParts.Count > 1)
                     {
-                        msg3.Boundary = string.Format(_MimeSplitor, "2");
-                        msg2.MimeParts.Add(msg3);
+                        relatedPart.Boundary = string.Format(_MimeSplitor, "2");
+                        rootPart.MimeParts.Add(relatedPart);
                     }
                     else
                     {
-                        msg2.MimeParts.Add(tempMsg);
+                        rootPart.MimeParts.Add(tempMsg);
                     }
                 }
 
@@ -2685,41 +2685,41 @@ namespace EASendMail
                 {
                     IMimePartPtr item = MimeParts[i];
                     if (item.ContentID.Length == 0)
-                        msg2.MimeParts.Add(item);
+                        rootPart.MimeParts.Add(item);
                 }
             }
             else
             {
                 if (hasBody)
-                    msg2.MimeParts.Add(tempMsg);
+                    rootPart.MimeParts.Add(tempMsg);
 
                 for (int i = 0; i < MimeParts.Count; i++)
                 {
-                    msg2.MimeParts.Add(MimeParts[i]);
+                    rootPart.MimeParts.Add(MimeParts[i]);
                 }
             }
 
             if (objICalendar != null && !hasBody)
             {
-                msg2.MimeParts.RemoveAt(0);
-                IMimePartPtr cal2 = new MimePart();
-                cal2.TransferEncoding = ContentTransferEncoding.Encoding7bit;
-                cal2.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
+                rootPart.MimeParts.RemoveAt(0);
+                IMimePartPtr calendarPart = new MimePart();
+                calendarPart.TransferEncoding = ContentTransferEncoding.Encoding7bit;
+                calendarPart.Headers.ReplaceHeader(new HeaderItem2("Content-Type", string.Format("text/calendar; charset={0}; method={1}",
                     _Charset, ICSMethod)));
-                cal2.UnencodeContent = objICalendar.UnencodeContent;
-                cal2.Charset = _Charset;
-                msg2.MimeParts.Add(cal2);
+                calendarPart.UnencodeContent = objICalendar.UnencodeContent;
+                calendarPart.Charset = _Charset;
+                rootPart.MimeParts.Add(calendarPart);
             }
 
-            msg2.ReportType = _ReportType;
+            rootPart.ReportType = _ReportType;
 
-            msg2.Boundary = string.Format(_MimeSplitor, "1");
-            if (msg2.MimeParts.Count == 1)
+            rootPart.Boundary = string.Format(_MimeSplitor, "1");
+            if (rootPart.MimeParts.Count == 1)
             {
-                msg2 = msg2.MimeParts[0];
+                rootPart = rootPart.MimeParts[0];
             }
 
-            return msg2;
+            return rootPart;
         }
 
         public byte[] EncodedContent
