@@ -60,9 +60,9 @@ namespace EASendMail
             m_report_type = "";
             m_strSaveAsPath = "";
 
-            add_Default_Headers();
+            AddDefaultHeaders();
 
-            // add_Default_Headers left Content-Transfer-Encoding empty; this sets it to match the
+            // AddDefaultHeaders left Content-Transfer-Encoding empty; this sets it to match the
             // base64 default.
             m_TransEncoding = ContentTransferEncoding.EncodingBase64;
             Headers.ReplaceHeader(new HeaderItem2("Content-Transfer-Encoding", "base64"));
@@ -306,10 +306,10 @@ namespace EASendMail
 
         public IAsyncAction LoadAsync(string fileName)
         {
-            return private_LoadAsync(fileName).AsAsyncAction();
+            return LoadCoreAsync(fileName).AsAsyncAction();
         }
 
-        private async Task private_LoadAsync(string fileName)
+        private async Task LoadCoreAsync(string fileName)
         {
             encodedBytes = null;
 
@@ -475,7 +475,7 @@ namespace EASendMail
                 m_Charset = value.ToLower();
             }
         }
-        private void add_Default_Headers()
+        private void AddDefaultHeaders()
         {
             HeaderItem2 ht;
 
@@ -673,10 +673,10 @@ namespace EASendMail
 
         public IAsyncAction SaveAsAsync(string fileName, bool bOverwrite)
         {
-            return AsyncInfo.Run(token => private_SaveAsAsync(fileName, bOverwrite));
+            return AsyncInfo.Run(token => SaveAsCoreAsync(fileName, bOverwrite));
         }
 
-        private async Task private_SaveAsAsync(string fileName, bool bOverwrite)
+        private async Task SaveAsCoreAsync(string fileName, bool bOverwrite)
         {
             // The name must contain a slash or backslash; the part before the last one is the
             // folder and the rest the file name.

@@ -64,11 +64,11 @@ namespace EASendMail
                         if (pos == -1) goto exit_while;
                         break;
                     case '{':
-                        pos = FindEndPosExtA(ref s, '{', '}', pos);
+                        pos = FindBlockEndPos(ref s, '{', '}', pos);
                         if (pos == -1) goto exit_while;
                         break;
                     case '[':
-                        pos = FindEndPosExtA(ref s, '[', ']', pos);
+                        pos = FindBlockEndPos(ref s, '[', ']', pos);
                         if (pos == -1) goto exit_while;
                         break;
                     default:                        
@@ -276,7 +276,7 @@ namespace EASendMail
                 return "";
 
             // Only the outer braces are stripped. Nested objects stay whole and are skipped by
-            // FindEndPosExtA.
+            // FindBlockEndPos.
             if (s[s.Length - 1] == '}')
                 s = s.Substring(0, s.Length - 1);
 
@@ -303,11 +303,11 @@ namespace EASendMail
                         if (pos == -1) goto exit_while;
                         break;
                     case '{':
-                        pos = FindEndPosExtA(ref s, '{', '}', pos);
+                        pos = FindBlockEndPos(ref s, '{', '}', pos);
                         if (pos == -1) goto exit_while;
                         break;
                     case '[':
-                        pos = FindEndPosExtA(ref s, '[', ']', pos);
+                        pos = FindBlockEndPos(ref s, '[', ']', pos);
                         if (pos == -1) goto exit_while;
                         break;                        
                     default:                        
@@ -404,7 +404,7 @@ namespace EASendMail
         /// endTag. Only tags of the same kind are counted, and quoted text is skipped, so a "}"
         /// inside a string does not close the block.
         /// </summary>
-        private static int FindEndPosExtA(ref string s, char beginTag, char endTag, int pos)
+        private static int FindBlockEndPos(ref string s, char beginTag, char endTag, int pos)
         {
             // "rec": { "props": { "log": { "output": "console" } } }
             // get rec' value pair
@@ -424,7 +424,7 @@ namespace EASendMail
                 else
                 { 
                     // skip the nested block
-                    pos = FindEndPosExtA(ref s, beginTag, endTag, pos);
+                    pos = FindBlockEndPos(ref s, beginTag, endTag, pos);
                     if (pos == -1)
                         break;
                 }
