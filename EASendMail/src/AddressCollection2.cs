@@ -111,8 +111,8 @@ namespace EASendMail
                 int i = istart;
                 while (i < _AddrQueue.Count)
                 {
-                    MailAddress2 addr1 = (MailAddress2)_AddrQueue[i];
-                    if (String.Compare(domain, addr1.GetAddressDomain(), StringComparison.OrdinalIgnoreCase) == 0)
+                    MailAddress2 addr = _AddrQueue[i];
+                    if (String.Compare(domain, addr.GetAddressDomain(), StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         istart = i;
                         _AddrQueue.RemoveAt(i);
@@ -137,13 +137,13 @@ namespace EASendMail
             while (queueBackup.Count > 0)
             {
                 AddressCollection2 queue2 = new AddressCollection2();
-                MailAddress2 addrTmp = (MailAddress2)queueBackup[0];
+                MailAddress2 addrTmp = queueBackup[0];
                 queue2.Add(addrTmp);
                 queueBackup.RemoveAt(0);
                 string domain = addrTmp.GetAddressDomain();
                 for(int i = 0; i<queueBackup.Count; i++)
                 {
-                    MailAddress2 addr = (MailAddress2)queueBackup[i];
+                    MailAddress2 addr = queueBackup[i];
                     if (String.Compare(domain, addr.GetAddressDomain(), StringComparison.OrdinalIgnoreCase) == 0)
                         queue2.Add(addr);
                 }
@@ -159,7 +159,7 @@ namespace EASendMail
             
             for (int k=0; k< queueArray.Count; k++)
             {
-                exQueueArray[k] = (AddressCollection2)queueArray[k];
+                exQueueArray[k] = queueArray[k];
             }
 
             return exQueueArray;
@@ -224,8 +224,8 @@ namespace EASendMail
             StringBuilder sb = new StringBuilder();
             for (int i=0; i< _AddrQueue.Count; i++)
             {
-                MailAddress2 a = (MailAddress2)_AddrQueue[i];
-                sb.Append(a.ToString());
+                MailAddress2 address = _AddrQueue[i];
+                sb.Append(address.ToString());
                 if (i < _AddrQueue.Count - 1)
                 {
                     sb.Append(",");
@@ -243,8 +243,8 @@ namespace EASendMail
             StringBuilder sb = new StringBuilder();
             for (int i = startIndex; i < endIndex; i++)
             {
-                MailAddress2 a = (MailAddress2)_AddrQueue[i];
-                sb.Append(a.ToString());
+                MailAddress2 address = _AddrQueue[i];
+                sb.Append(address.ToString());
                 if (i < endIndex - 1)
                 {
                     sb.Append(",");
@@ -260,8 +260,8 @@ namespace EASendMail
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < _AddrQueue.Count; i++)
             {
-                MailAddress2 a = (MailAddress2)_AddrQueue[i];
-                sb.Append(a.ToEncodedString(encodingType, charset));
+                MailAddress2 address = _AddrQueue[i];
+                sb.Append(address.ToEncodedString(encodingType, charset));
                 if (i < _AddrQueue.Count - 1)
                 {
                     sb.Append(",");
@@ -277,8 +277,8 @@ namespace EASendMail
             AddressCollection2 theQueue = new AddressCollection2();
             for (int i = 0; i < num; i++)
             {
-                MailAddress2 theaddr = ((MailAddress2)this._AddrQueue[i]);
-                theQueue.Add(theaddr.Copy());
+                MailAddress2 address = this._AddrQueue[i];
+                theQueue.Add(address.Copy());
             }
 
             return theQueue;

@@ -235,12 +235,12 @@ namespace EASendMail
             // keep their old values, and the header is added when no key matches.
             for (int i = 0; i < innerList.Count; i++)
             {
-                HeaderItem2 a = innerList[i];
+                HeaderItem2 existing = innerList[i];
                 // Matching uses ordinal ignore-case comparison, so "subject" and "Subject" name
                 // the same header.
-                if (string.Compare(item.HeaderKey, a.HeaderKey, StringComparison.OrdinalIgnoreCase) == 0)
+                if (string.Compare(item.HeaderKey, existing.HeaderKey, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    a.HeaderValue = item.HeaderValue;
+                    existing.HeaderValue = item.HeaderValue;
                     return;
                 }
             }
@@ -258,10 +258,10 @@ namespace EASendMail
             // added.
             for (int i = 0; i < innerList.Count; i++)
             {
-                HeaderItem2 a = innerList[i];
-                if (string.Compare(a.HeaderKey, headerKey, StringComparison.OrdinalIgnoreCase) == 0)
+                HeaderItem2 existing = innerList[i];
+                if (string.Compare(existing.HeaderKey, headerKey, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    a.HeaderValue = headerValue;
+                    existing.HeaderValue = headerValue;
                     return;
                 }
             }
@@ -280,10 +280,10 @@ namespace EASendMail
 
             for (int i = 0; i < innerList.Count; i++)
             {
-                HeaderItem2 a = innerList[i];
-                if (string.Compare(item.HeaderKey, a.HeaderKey, StringComparison.OrdinalIgnoreCase) == 0)
+                HeaderItem2 existing = innerList[i];
+                if (string.Compare(item.HeaderKey, existing.HeaderKey, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    a.HeaderValue = item.HeaderValue;
+                    existing.HeaderValue = item.HeaderValue;
                     return;
                 }
             }
