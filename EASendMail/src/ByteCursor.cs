@@ -141,28 +141,28 @@ namespace EASendMail
             return p1.position <= p2.position;
         }
 
-        public byte[] ReadBytes(int a)
+        public byte[] ReadBytes(int count)
         {
-            int o = a;
+            int requested = count;
 
             // Clamps the count to what remains, so asking for 10 with 4 left returns 4 bytes.
-            if (o > bytes.Length - position)
-                a = bytes.Length - position;
+            if (requested > bytes.Length - position)
+                count = bytes.Length - position;
 
-            byte[] j = new byte[a];
-            Buffer.BlockCopy(bytes, position, j, 0, a);
+            byte[] result = new byte[count];
+            Buffer.BlockCopy(bytes, position, result, 0, count);
 
-            return j;
+            return result;
         }
 
         public byte[] ReadRemaining()
         {
-            int b = bytes.Length - position;
+            int count = bytes.Length - position;
 
-            byte[] a = new byte[b];
-            Buffer.BlockCopy(bytes, position, a, 0, b);
+            byte[] result = new byte[count];
+            Buffer.BlockCopy(bytes, position, result, 0, count);
 
-            return a;
+            return result;
         }
 
         public byte Peek()
@@ -173,13 +173,13 @@ namespace EASendMail
             return bytes[position];
         }
 
-        public byte PeekAt(int a)
+        public byte PeekAt(int offset)
         {
             // Only the exact end returns 0; an offset beyond it throws.
-            if (position + a == bytes.Length)
+            if (position + offset == bytes.Length)
                 return 0;
 
-            return bytes[position+a];
+            return bytes[position+offset];
         }
 
         public static ByteCursor operator ++(ByteCursor ptr)
@@ -212,20 +212,20 @@ namespace EASendMail
             return p1.position - p2.position;
         }
 
-        public ByteCursor Offset(int a)
+        public ByteCursor Offset(int offset)
         {
-            ByteCursor z = new ByteCursor();
-            z.bytes = bytes;
-            z.position = position + a;
-            return z;
+            ByteCursor result = new ByteCursor();
+            result.bytes = bytes;
+            result.position = position + offset;
+            return result;
         }
 
         public ByteCursor Clone()
         {
-            ByteCursor z = new ByteCursor();
-            z.bytes = bytes;
-            z.position = position;
-            return z;
+            ByteCursor result = new ByteCursor();
+            result.bytes = bytes;
+            result.position = position;
+            return result;
         }
 
         public int Remaining
@@ -236,72 +236,72 @@ namespace EASendMail
             }
         }
 
-        public ByteCursor IndexOfChar(char a)
+        public ByteCursor IndexOfChar(char value)
         {
-            return (IndexOfByte(System.Convert.ToByte(a)));
+            return (IndexOfByte(System.Convert.ToByte(value)));
         }
 
-        public ByteCursor LastIndexOfChar(char a)
+        public ByteCursor LastIndexOfChar(char value)
         {
-            return (LastIndexOfByte(System.Convert.ToByte(a)));
+            return (LastIndexOfByte(System.Convert.ToByte(value)));
         }
 
         /// <summary>
         /// Searches back from the last byte down to the current position; returns null when not
         /// found.
         /// </summary>
-        public ByteCursor LastIndexOfByte(byte a)
+        public ByteCursor LastIndexOfByte(byte value)
         {
-            ByteCursor z = null;
+            ByteCursor result = null;
 
             int len = bytes.Length - 1;
 
             while (len >= position)
             {
-                if (bytes[len] == a)
+                if (bytes[len] == value)
                 {
-                    z = new ByteCursor();
-                    z.position = len;
-                    z.bytes = bytes;
+                    result = new ByteCursor();
+                    result.position = len;
+                    result.bytes = bytes;
                     break;
                 }
 
                 len--;
             }
 
-            return z;
+            return result;
         }
 
-        public ByteCursor IndexOfByte(byte a)
+        public ByteCursor IndexOfByte(byte value)
         {
-            ByteCursor z = null;
+            ByteCursor result = null;
 
             int len = bytes.Length;
             int i = position;
 
             while (i < len)
             {
-                if (bytes[i] == a)
+                if (bytes[i] == value)
                 {
-                    z = new ByteCursor();
-                    z.position = i;
-                    z.bytes = bytes;
+                    result = new ByteCursor();
+                    result.position = i;
+                    result.bytes = bytes;
                     break;
                 }
 
                 i++;
             }
 
-            return z;
+            return result;
         }
 
         /// <summary>
-        /// Matches any single byte in a, not the sequence, so "\r\n" finds the first CR or the
+        /// Matches any single byte in anyOf, not the sequence, so "\r\n" finds the first CR or the
         /// first LF.
         /// </summary>
-        public ByteCursor IndexOfBytes(byte[] a)
+        public ByteCursor IndexOfBytes(byte[] anyOf)
         {
-            ByteCursor z = null;
+            ByteCursor result = null;
 
             int len = bytes.Length;
             int i = position;
@@ -310,18 +310,18 @@ namespace EASendMail
 
             while (i < len)
             {
-                byte b = bytes[i];
-                len1 = a.Length;
+                byte current = bytes[i];
+                len1 = anyOf.Length;
                 j = 0;
 
                 while (j < len1)
                 {
-                    if (b == a[j])
+                    if (current == anyOf[j])
                     {
-                        z = new ByteCursor();
-                        z.position = i;
-                        z.bytes = bytes;
-                        return z;
+                        result = new ByteCursor();
+                        result.position = i;
+                        result.bytes = bytes;
+                        return result;
                     }
 
                     j++;
@@ -330,13 +330,13 @@ namespace EASendMail
                 i++;
             }
 
-            return z;
+            return result;
         }
 
-        public ByteCursor IndexOfString(string a)
+        public ByteCursor IndexOfString(string value)
         {
-            byte[] b = System.Text.Encoding.UTF8.GetBytes(a);
-            return IndexOfBytes(b);
+            byte[] anyOf = System.Text.Encoding.UTF8.GetBytes(value);
+            return IndexOfBytes(anyOf);
         }
 
         /// <summary>
@@ -495,8 +495,8 @@ namespace EASendMail
 
         public static int CompareString(ByteCursor a, string b)
         {
-            ByteCursor v1 = (ByteCursor)System.Text.Encoding.UTF8.GetBytes(b);
-            return Compare(a, v1);
+            ByteCursor pattern = System.Text.Encoding.UTF8.GetBytes(b);
+            return Compare(a, pattern);
         }
 
         /// <summary>
@@ -545,8 +545,8 @@ namespace EASendMail
 
         public static int CompareStringIgnoreCase(ByteCursor a, string b)
         {
-            ByteCursor v1 = (ByteCursor)System.Text.Encoding.UTF8.GetBytes(b);
-            return CompareIgnoreCase(a, v1);
+            ByteCursor pattern = System.Text.Encoding.UTF8.GetBytes(b);
+            return CompareIgnoreCase(a, pattern);
         }
 
         public static int CompareIgnoreCase(ByteCursor a, ByteCursor b)
@@ -588,8 +588,8 @@ namespace EASendMail
 
         public static int ComparePrefixString(ByteCursor a, string b, int s)
         {
-            ByteCursor v1 = (ByteCursor)System.Text.Encoding.UTF8.GetBytes(b);
-            return ComparePrefix(a, v1, s);
+            ByteCursor pattern = System.Text.Encoding.UTF8.GetBytes(b);
+            return ComparePrefix(a, pattern, s);
         }
 
         /// <summary>
@@ -644,8 +644,8 @@ namespace EASendMail
 
         public static int ComparePrefixStringIgnoreCase(ByteCursor a, string b, int s)
         {
-            ByteCursor v1 = (ByteCursor)System.Text.Encoding.UTF8.GetBytes(b);
-            return ComparePrefixIgnoreCase(a, v1, s);
+            ByteCursor pattern = System.Text.Encoding.UTF8.GetBytes(b);
+            return ComparePrefixIgnoreCase(a, pattern, s);
         }
 
 
@@ -655,12 +655,12 @@ namespace EASendMail
         /// </summary>
         public static ByteCursor FindString(ByteCursor a, string b)
         {
-            ByteCursor v1 = (ByteCursor)System.Text.Encoding.UTF8.GetBytes(b);
+            ByteCursor pattern = System.Text.Encoding.UTF8.GetBytes(b);
             ByteCursor c = a.Clone();
 
             while (c.IsAtEnd != true)
             {
-                if (ComparePrefix(c, v1, v1.Remaining) == 0)
+                if (ComparePrefix(c, pattern, pattern.Remaining) == 0)
                     return c;
 
                 c++;
@@ -724,23 +724,23 @@ namespace EASendMail
         /// <summary>
         /// Writes into the shared array, so every cursor over it sees the change.
         /// </summary>
-        protected internal void WriteCurrent(byte a)
+        protected internal void WriteCurrent(byte value)
         {
-            bytes[position] = a;
+            bytes[position] = value;
 		}
 
         /// <summary>
         /// Clamps the count as ReadBytes does; decoding can split a multi-byte UTF-8 character at
         /// the cut.
         /// </summary>
-        public String ReadString(int a)
+        public String ReadString(int count)
         {
-            int i = bytes.Length - position;
+            int remaining = bytes.Length - position;
 
-            if (i < a)
-                a = bytes.Length - position;
+            if (remaining < count)
+                count = bytes.Length - position;
 
-            return System.Text.Encoding.UTF8.GetString(bytes, position, a);
+            return System.Text.Encoding.UTF8.GetString(bytes, position, count);
         }
     }
 }
