@@ -19,37 +19,37 @@ namespace EASendMail
             buffer = new byte[NextCapacity()];
         }
 
-        public ByteBuffer(int a)
+        public ByteBuffer(int capacity)
         {
             length = 0;
-            buffer = new byte[a];
+            buffer = new byte[capacity];
         }
 
-        public ByteBuffer(byte[] a)
+        public ByteBuffer(byte[] source)
         {
-            if (a == null)
+            if (source == null)
             {
                 // A null source leaves the buffer in the state Release sets.
                 Release();
                 return;
             }
 
-            length = a.Length;
+            length = source.Length;
             buffer = new byte[Math.Max(NextCapacity(), length)];
-            Buffer.BlockCopy(a, 0, buffer, 0, length);
+            Buffer.BlockCopy(source, 0, buffer, 0, length);
         }
 
-        public ByteBuffer(byte[] a, int b, int s)
+        public ByteBuffer(byte[] source, int offset, int count)
         {
-            if (a == null)
+            if (source == null)
             {
                 Release();
                 return;
             }
 
-            length = s;
+            length = count;
             buffer = new byte[Math.Max(NextCapacity(), length)];
-            Buffer.BlockCopy(a, b, buffer, 0, length);
+            Buffer.BlockCopy(source, offset, buffer, 0, length);
         }
 
         ~ByteBuffer()
@@ -59,16 +59,16 @@ namespace EASendMail
         
 
         /// <summary>
-        /// Strips trailing bytes that appear anywhere in a, in any order; for "\r\n" both CR and LF
-        /// are removed.
+        /// Strips trailing bytes that appear anywhere in trimChars, in any order; for "\r\n" both CR
+        /// and LF are removed.
         /// </summary>
-        public void TrimEnd(string a)
+        public void TrimEnd(string trimChars)
         {
-            //remove trailing bytes found in a
-            if (a.Length == 0)
+            //remove trailing bytes found in trimChars
+            if (trimChars.Length == 0)
                 return;
 
-            byte[] v1 = System.Text.Encoding.UTF8.GetBytes(a);
+            byte[] trimBytes = System.Text.Encoding.UTF8.GetBytes(trimChars);
             int i = 0;
             int j;
 
@@ -78,9 +78,9 @@ namespace EASendMail
             {
                 Boolean find = false;
 
-                for (int s = 0; s < v1.Length; s++)
+                for (int k = 0; k < trimBytes.Length; k++)
                 {
-                    if (buffer[j] == v1[s])
+                    if (buffer[j] == trimBytes[k])
                     {
                         find = true;
                         break;
@@ -103,10 +103,10 @@ namespace EASendMail
             length -= i;
         }
 
-        public void AppendString(string a)
+        public void AppendString(string value)
         {
-            byte[] b = System.Text.Encoding.UTF8.GetBytes(a);
-            AppendBytes(b);
+            byte[] bytes = System.Text.Encoding.UTF8.GetBytes(value);
+            AppendBytes(bytes);
         }
 
         /// <summary>
@@ -119,68 +119,68 @@ namespace EASendMail
 
         public byte[] ToArray()
         {
-            byte[] a = new byte[length];
-            Buffer.BlockCopy(buffer, 0, a, 0, length);
-            return a;
+            byte[] result = new byte[length];
+            Buffer.BlockCopy(buffer, 0, result, 0, length);
+            return result;
         }
 
-        private void EnsureCapacity(int a)
+        private void EnsureCapacity(int count)
         {
             // Grows only when free space is not strictly larger than the request, so an exact fit
             // still grows.
-            if (buffer.Length - length > a)
+            if (buffer.Length - length > count)
                 return;
 
-            byte[] b = buffer;
-            int i = length;
+            byte[] oldBuffer = buffer;
+            int oldLength = length;
             // New size is the old capacity plus the request, doubled under 10485760 bytes; for
             // example 256 + 100 gives 712.
-            int s = buffer.Length + a;
+            int newSize = buffer.Length + count;
 
-            if (s < 10485760) s *= 2;
-            else s += 10485760;
+            if (newSize < 10485760) newSize *= 2;
+            else newSize += 10485760;
 
-            buffer = new byte[s];
-            Buffer.BlockCopy(b, 0, buffer, 0, i);
-            length = i;
+            buffer = new byte[newSize];
+            Buffer.BlockCopy(oldBuffer, 0, buffer, 0, oldLength);
+            length = oldLength;
         }
 
-        public void AppendBytes(byte[] a)
+        public void AppendBytes(byte[] bytes)
         {
-            AppendRange(a, 0, a.Length);
+            AppendRange(bytes, 0, bytes.Length);
         }
 
-        public void AppendRemaining(ByteCursor a)
+        public void AppendRemaining(ByteCursor cursor)
         {
-            AppendRange(a.bytes, a.position, a.bytes.Length - a.position);
+            AppendRange(cursor.bytes, cursor.position, cursor.bytes.Length - cursor.position);
         }
 
-        public void AppendFrom(ByteCursor a, int b)
+        public void AppendFrom(ByteCursor cursor, int count)
         {
-            AppendRange(a.bytes, a.position, b);
+            AppendRange(cursor.bytes, cursor.position, count);
         }
 
-        public void AppendByte(byte a)
+        public void AppendByte(byte value)
         {
-            byte[] b = new byte[1];
-            b[0] = a;
-            AppendBytes(b);
+            byte[] bytes = new byte[1];
+            bytes[0] = value;
+            AppendBytes(bytes);
         }
 
         /// <summary>
-        /// Copies s bytes from offset b after ensuring room; a null array or a bad range throws
+        /// Copies count bytes from offset after ensuring room; a null array or a bad range throws
         /// from BlockCopy.
         /// </summary>
-        public void AppendRange(byte[] a, int b, int s)
+        public void AppendRange(byte[] source, int offset, int count)
         {
-            EnsureCapacity(s);            
-            Buffer.BlockCopy(a, b, buffer, length, s);
-            length += s;
+            EnsureCapacity(count);            
+            Buffer.BlockCopy(source, offset, buffer, length, count);
+            length += count;
         }
 
-        public void AppendBuffer(ByteBuffer a)
+        public void AppendBuffer(ByteBuffer other)
         {
-            AppendRange(a.buffer, 0, a.Length);
+            AppendRange(other.buffer, 0, other.Length);
         }
 
         /// <summary>
@@ -219,47 +219,44 @@ namespace EASendMail
             }
         }
 
-        public int IndexOfString(string a)
+        public int IndexOfString(string value)
         {
-            byte[] b = System.Text.Encoding.UTF8.GetBytes(a);
-            return IndexOfBytes(b);
+            byte[] pattern = System.Text.Encoding.UTF8.GetBytes(value);
+            return IndexOfBytes(pattern);
         }
 
-        public int IndexOfByte(byte a)
+        public int IndexOfByte(byte value)
         {
             int i;
 
             for (i = 0; i < length; i++)
             {
-                byte b = buffer[i];
-                byte c = a;
-
-                if (b == c)
+                if (buffer[i] == value)
                     return i;
             }
 
             return -1;
         }
 
-        public int IndexOfChar(char a)
+        public int IndexOfChar(char value)
         {
-            return IndexOfByte((byte)a);
+            return IndexOfByte((byte)value);
         }
 
         /// <summary>
         /// Returns the first index where the whole sequence matches, or -1; an empty or null
         /// pattern is -1.
         /// </summary>
-        public int IndexOfBytes(byte[] a)
+        public int IndexOfBytes(byte[] pattern)
         {
             //should return index, forward order
-            if (a == null)
+            if (pattern == null)
                 return -1;
 
-            if (a.Length == 0)
+            if (pattern.Length == 0)
                 return -1;
 
-            if (a.Length > length)
+            if (pattern.Length > length)
                 return -1;
 
             int i;
@@ -270,16 +267,16 @@ namespace EASendMail
                 int k = 0;
 
                 //find match byte or byte sequence
-                if (length - j < a.Length)
+                if (length - j < pattern.Length)
                     return -1;
 
-                while (j < length && k < a.Length && buffer[j] == a[k])
+                while (j < length && k < pattern.Length && buffer[j] == pattern[k])
                 {
                     j++;
                     k++;
                 }
 
-                if (k == a.Length)
+                if (k == pattern.Length)
                     return i;
             }
 
@@ -287,23 +284,23 @@ namespace EASendMail
 
         }
 
-        public int LastIndexOfString(string a)
+        public int LastIndexOfString(string value)
         {
-            byte[] b = System.Text.Encoding.UTF8.GetBytes(a);
-            return LastIndexOfBytes(b);
+            byte[] pattern = System.Text.Encoding.UTF8.GetBytes(value);
+            return LastIndexOfBytes(pattern);
         }
 
-        public int LastIndexOfBytes(byte[] a)
+        public int LastIndexOfBytes(byte[] pattern)
         {
             //should return index, backward order
 
-            if (a == null)
+            if (pattern == null)
                 return -1;
 
-            if (a.Length == 0)
+            if (pattern.Length == 0)
                 return -1;
 
-            if (a.Length > length)
+            if (pattern.Length > length)
                 return -1;
 
             int i;
@@ -315,34 +312,31 @@ namespace EASendMail
                 int j = i;
                 int k = 0;
 
-                while (j < length && k < a.Length && buffer[j] == a[k])
+                while (j < length && k < pattern.Length && buffer[j] == pattern[k])
                 {
                     j++;
                     k++;
                 }
 
-                if (k == a.Length)
+                if (k == pattern.Length)
                     return i;
             }
 
             return -1;
         }
 
-        public int LastIndexOfChar(char a)
+        public int LastIndexOfChar(char value)
         {
-            return LastIndexOfByte((byte)a);
+            return LastIndexOfByte((byte)value);
         }
 
-        public int LastIndexOfByte(byte a)
+        public int LastIndexOfByte(byte value)
         {
             int i;
 
             for (i = length - 1; i >= 0; i--)
             {
-                byte b = buffer[i];
-                byte c = a;
-
-                if (b == c)
+                if (buffer[i] == value)
                     return i;
             }
 
