@@ -292,7 +292,7 @@ namespace EASendMail
 			
 		public ByteString TrimLeft()
 			{
-			return this.TrimCore(0);
+			return this.TrimCore(TrimModeLeft);
 			}
 		
 
@@ -302,39 +302,39 @@ namespace EASendMail
 		public ByteString TrimLeft( ByteString trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(0);
+				return this.TrimCore(TrimModeLeft);
 				}
-			return this.TrimCore(trimBytes.ToByteArray(), 0);
+			return this.TrimCore(trimBytes.ToByteArray(), TrimModeLeft);
 			}
 			
 		public ByteString TrimLeft( byte[] trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(0);
+				return this.TrimCore(TrimModeLeft);
 				}
-			return this.TrimCore(trimBytes, 0);
+			return this.TrimCore(trimBytes, TrimModeLeft);
 			}
 			
 
 		public ByteString Trim()
 			{
-			return this.TrimCore(2);
+			return this.TrimCore(TrimModeBoth);
 			}
 		
 		public ByteString Trim( ByteString trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(2);
+				return this.TrimCore(TrimModeBoth);
 				}
-			return this.TrimCore(trimBytes.ToByteArray(), 2);
+			return this.TrimCore(trimBytes.ToByteArray(), TrimModeBoth);
 			}
 			
 		public ByteString Trim( byte[] trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(2);
+				return this.TrimCore(TrimModeBoth);
 				}
-			return this.TrimCore(trimBytes, 2);
+			return this.TrimCore(trimBytes, TrimModeBoth);
 			}
 			
 
@@ -356,22 +356,22 @@ namespace EASendMail
 			
 		public ByteString TrimRight()
 			{
-			return this.TrimCore(1);
+			return this.TrimCore(TrimModeRight);
 			}
 		public ByteString TrimRight( ByteString trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(1);
+				return this.TrimCore(TrimModeRight);
 				}
-			return this.TrimCore(trimBytes.ToByteArray(), 1);
+			return this.TrimCore(trimBytes.ToByteArray(), TrimModeRight);
 			}
 			
 		public ByteString TrimRight( byte[] trimBytes ) 
 			{
 			if ( trimBytes == null || trimBytes.Length == 0 ) {
-				return this.TrimCore(1);
+				return this.TrimCore(TrimModeRight);
 				}
-			return this.TrimCore(trimBytes, 1);
+			return this.TrimCore(trimBytes, TrimModeRight);
 			}
 
 		static public bool IsNullOrEmpty( ByteString value )

@@ -476,7 +476,7 @@ namespace EASendMail
             // value https.
             if (string.Compare(url, 0, "http", 0, "http".Length) != 0)
             {
-                if (currentServer.ConnectType == default)
+                if (currentServer.ConnectType == ConnectionType.ConnectNormal)
                 {
                     url = "http://" + url;
                 }
