@@ -349,15 +349,15 @@ namespace EASendMail
                     tail = tail.Substring(0, tail.Length - 1);
             }
 
-            string name1 = "";
-            string value1 = "";
+            string tailName = "";
+            string tailValue = "";
 
-            if (ParseNameValue(tail, ref name1, ref value1))
+            if (ParseNameValue(tail, ref tailName, ref tailValue))
             {
-                if (string.Compare(name1, key, true) == 0)
+                if (string.Compare(tailName, key, true) == 0)
                 {
                     IsGood = true;
-                    return value1;
+                    return tailValue;
                 }
             }
 
