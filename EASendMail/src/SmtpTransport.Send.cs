@@ -29,16 +29,16 @@ namespace EASendMail
             public SmtpTransport Owner;
             public ServerProfile Account;
             public MailMessage Message;
-            public string ServerHost;
+            public string ServiceUrl;
             public string UserName;
             public string Password;
-            public string Folder;
+            public string Instance;
 
-            internal Task SendWithOptionsAsync(CancellationToken token)
+            internal Task PostAsync(CancellationToken token)
             {
                 Owner.lastError = "";
                 Owner.cancellationToken = token;
-                return Owner.PostRemoteQueueCoreAsync(Account, Message, Folder, ServerHost, UserName, Password);
+                return Owner.PostRemoteQueueCoreAsync(Account, Message, Instance, ServiceUrl, UserName, Password);
             }
         }
 

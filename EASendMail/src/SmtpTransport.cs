@@ -462,7 +462,7 @@ namespace EASendMail
         /// 
         public Windows.Foundation.IAsyncAction PostToRemoteQueueAsync(ServerProfile server, MailMessage mail, string instance, string url, string user, string password)
         {
-            return AsyncInfo.Run(new PostRemoteQueueState { Owner = this, Account = server, Message = mail, ServerHost = url, UserName = user, Password = password, Folder = instance }.SendWithOptionsAsync);
+            return AsyncInfo.Run(new PostRemoteQueueState { Owner = this, Account = server, Message = mail, ServiceUrl = url, UserName = user, Password = password, Instance = instance }.PostAsync);
         }
 
         /// <summary>
